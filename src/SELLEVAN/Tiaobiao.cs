@@ -1,0 +1,9 @@
+namespace Special.Lanlefen.ReportDataProvider
+{
+    public class Tiaobiao
+    { 
+        public Tiaobiao()
+        { 
+        }
+    }
+}
