@@ -1,14 +1,5 @@
 using System.Collections;
-using FP_UAP.Common;
-using FP_UAP.DataModi;
-using FP_UAP.Rule;
-using Compare=FP_UAP.Compare;
-using QuerySchema;
-using FP_UAP.DataModi.Attri;
-using FP_UAP.APIContainer;
-using FP_UAP.DataAccess;
 using System.Xml.Serialization;
-using Fetch.BusinessLogic;
 
 namespace Special.Lanlefen
 {

@@ -1,0 +1,56 @@
+// The example host: opens the stand-in database, builds the Context and calls one plug-in entry the way the salary system does.
+using System;
+using System.IO;
+using Fetch.DatabaseAccess;
+using Salary.Common.Context;
+using Special.Lanlefen;
+
+namespace Example
+{
+	public static class Host
+	{
+		const string Usage = @"usage: dotnet run --project example -- <db file> <entry> <args...>
+entries:
+  distsubsidy <salary> <地区类别>      PublicDefine.ComputeDistSubsidy
+  pxbh <emp_id> <n>                   PXBH.SetRYPX: give the employee sort number n in its section";
+
+		/// <summary>Opens the database file, creating it from schema.sql and sample.sql when it does not exist.</summary>
+		public static Context Open(string file)
+		{
+			bool fresh = !File.Exists(file);
+			DB db = new DB("sql", "Data source=" + file);
+			if (fresh)
+				foreach (string script in new[] { "schema.sql", "sample.sql" })
+					db.NewCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, script))).ExecuteNonQuery();
+			return new Context(db);
+		}
+
+		public static int Main(string[] args)
+		{
+			if (args.Length == 0) { Console.WriteLine(Usage); return 1; }
+			Context context = Open(args[0]);
+			if (args.Length == 1) { Console.WriteLine(Usage); return 0; }
+			try
+			{
+				switch (args[1])
+				{
+					case "distsubsidy":
+						Console.WriteLine(PublicDefine.ComputeDistSubsidy(decimal.Parse(args[2]), args[3], context));
+						break;
+					case "pxbh":
+						Console.WriteLine(new PXBH(context).SetRYPX(int.Parse(args[2]), int.Parse(args[3])));
+						break;
+					default:
+						Console.WriteLine(Usage);
+						return 1;
+				}
+				return 0;
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e.GetType().Name + ": " + e.Message);
+				return 2;
+			}
+		}
+	}
+}

@@ -1,0 +1,60 @@
+// Stand-in for the salary system's framework (Fetch.Common): date and number helpers.
+using System;
+using System.Globalization;
+
+namespace Fetch.Common
+{
+	public class DateFormat
+	{
+		public static string Format(object date, string format)
+		{
+			return date is DateTime d ? d.ToString(format, CultureInfo.InvariantCulture) : "";
+		}
+	}
+
+	public class PowerTools
+	{
+		/// <summary>part: "d" days, "m" months, "y"/"yyyy" years.</summary>
+		public static DateTime DateAdd(string part, int n, DateTime d)
+		{
+			switch (part.ToLower())
+			{
+				case "d": case "day": return d.AddDays(n);
+				case "m": case "month": return d.AddMonths(n);
+				default: return d.AddYears(n);
+			}
+		}
+
+		/// <summary>a less b, in whole parts ("m" months counts the calendar months between).</summary>
+		public static int DateDiff(string part, DateTime a, DateTime b)
+		{
+			switch (part.ToLower())
+			{
+				case "d": case "day": return (a.Date - b.Date).Days;
+				case "m": case "month": return (a.Year - b.Year) * 12 + a.Month - b.Month;
+				default: return a.Year - b.Year;
+			}
+		}
+
+		public static DateTime FirstDayOfMonth(DateTime d) { return new DateTime(d.Year, d.Month, 1); }
+		public static DateTime LastDayOfMonth(DateTime d) { return FirstDayOfMonth(d).AddMonths(1).AddDays(-1); }
+
+		static int Digits(string format)
+		{
+			int dot = format.IndexOf('.');
+			return dot < 0 ? 0 : format.Length - dot - 1;
+		}
+
+		/// <summary>Rounds half away from zero to the digits of format ("0", "0.00").</summary>
+		public static decimal Round(decimal d, string format) { return Math.Round(d, Digits(format), MidpointRounding.AwayFromZero); }
+
+		/// <summary>Rounds up to the digits of format.</summary>
+		public static decimal RoundUp(decimal d, string format)
+		{
+			decimal f = (decimal)Math.Pow(10, Digits(format));
+			return Math.Ceiling(d * f) / f;
+		}
+
+		public static bool IsInteger(string s) { return int.TryParse(s, out _); }
+	}
+}

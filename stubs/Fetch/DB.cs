@@ -1,0 +1,91 @@
+// Stand-in for the salary system's framework (Fetch.DatabaseAccess): SQLite in place of SQL Server.
+using System;
+using System.Data;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace Fetch.DatabaseAccess
+{
+	public class DB
+	{
+		public const string DateForm = "yyyy-MM-dd";
+		public SqliteConnection Connection;
+		public SqliteTransaction Transaction;
+
+		/// <summary>type is the host's provider name ("sql", "oleDb"); the "Data source" of connstr is the SQLite file.</summary>
+		public DB(string type, string connstr)
+		{
+			string file = Regex.Match(connstr, @"Data source\s*=\s*([^;]+)", RegexOptions.IgnoreCase).Groups[1].Value;
+			Connection = new SqliteConnection("Data Source=" + (file == "" ? connstr : file));
+			Connection.Open();
+			Register(Connection);
+		}
+
+		public DB(string file) : this("sql", file) { }
+
+		static DateTime ToDate(object o)
+		{
+			return o is DateTime d ? d : DateTime.Parse(Convert.ToString(o, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The SQL Server functions that the plug-in's SQL sends.</summary>
+		static void Register(SqliteConnection c)
+		{
+			c.CreateFunction("isnull", (object a, object b) => a ?? b);
+			c.CreateFunction("substring", (string s, int start, int len) =>
+				s == null ? null : start > s.Length ? "" : s.Substring(Math.Max(start - 1, 0), Math.Min(len, s.Length - Math.Max(start - 1, 0))));
+			c.CreateFunction("year", (object d) => d == null ? (int?)null : ToDate(d).Year);
+			c.CreateFunction("cast_int", (object o) => o == null ? (long?)null : Convert.ToInt64(Convert.ToDecimal(o, CultureInfo.InvariantCulture)));
+			c.CreateFunction("dateadd", (string part, int n, object d) => d == null ? null : Fetch.Common.PowerTools.DateAdd(part, n, ToDate(d)).ToString(DateForm));
+			c.CreateFunction("datediff", (string part, object a, object b) => a == null || b == null ? (int?)null : Fetch.Common.PowerTools.DateDiff(part, ToDate(b), ToDate(a)));
+		}
+
+		/// <summary>Rewrites convert(type, x) to cast(x as type); dateadd/datediff part names to strings.</summary>
+		public static string Translate(string sql)
+		{
+			sql = Regex.Replace(sql, @"\bconvert\s*\(\s*(\w+)(\s*\(\s*\d+\s*\))?\s*,", m => "cast_" + m.Groups[1].Value.ToLower() + "(", RegexOptions.IgnoreCase);
+			sql = Regex.Replace(sql, @"\b(dateadd|datediff)\s*\(\s*(\w+)\s*,", "$1('$2',", RegexOptions.IgnoreCase);
+			return sql;
+		}
+
+		public SqliteCommand NewCommand(string sql)
+		{
+			SqliteCommand cmd = Connection.CreateCommand();
+			cmd.Transaction = Transaction;
+			cmd.CommandText = sql;
+			return cmd;
+		}
+
+		/// <summary>Writes a value as an SQL literal; dates in the one form yyyy-MM-dd.</summary>
+		public string DBString(object o)
+		{
+			if (o == null || o is DBNull) return "null";
+			if (o is DateTime d) return "'" + d.ToString(DateForm) + "'";
+			if (o is bool b) return b ? "1" : "0";
+			if (o is string s) return "'" + s.Replace("'", "''") + "'";
+			return Convert.ToString(o, CultureInfo.InvariantCulture);
+		}
+
+		public int Fill(IDbCommand cmd, DataSet ds) { return Fill(cmd, ds, "Table", false); }
+		public int Fill(IDbCommand cmd, DataSet ds, string table) { return Fill(cmd, ds, table, false); }
+
+		/// <summary>Loads the command's rows into ds.Tables[table]; returns the row count.</summary>
+		public int Fill(IDbCommand cmd, DataSet ds, string table, bool schema)
+		{
+			Prepare(cmd);
+			DataTable dt = ds.Tables.Contains(table) ? ds.Tables[table] : ds.Tables.Add(table);
+			int before = dt.Rows.Count;
+			using (IDataReader r = cmd.ExecuteReader())
+				dt.Load(r, LoadOption.PreserveChanges);
+			return dt.Rows.Count - before;
+		}
+
+		internal void Prepare(IDbCommand cmd)
+		{
+			if (cmd.Connection == null) cmd.Connection = Connection;
+			if (cmd is SqliteCommand sc && sc.Connection == Connection) sc.Transaction = Transaction;
+			cmd.CommandText = Translate(cmd.CommandText);
+		}
+	}
+}

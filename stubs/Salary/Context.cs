@@ -1,0 +1,66 @@
+// Stand-in for the salary system's framework (Salary.Common.Context): the connection the host hands the plug-in.
+using System.Data;
+using Fetch.DatabaseAccess;
+
+namespace Salary.Common.Context
+{
+	public class Context
+	{
+		public DB db;
+		/// <summary>The reader of the last ExecuteReader; the caller closes it.</summary>
+		public IDataReader Reader;
+
+		public Context(DB db)
+		{
+			this.db = db;
+		}
+
+		public IDbConnection Connection { get { return db.Connection; } }
+		public IDbTransaction Transaction { get { return db.Transaction; } }
+
+		public IDbCommand GetCommand()
+		{
+			return db.NewCommand("");
+		}
+
+		IDbCommand Command(string sql)
+		{
+			IDbCommand cmd = GetCommand();
+			cmd.CommandText = sql;
+			db.Prepare(cmd);
+			return cmd;
+		}
+
+		public IDataReader ExecuteReader(string sql)
+		{
+			if (Reader != null && !Reader.IsClosed) Reader.Close();
+			Reader = Command(sql).ExecuteReader();
+			return Reader;
+		}
+
+		public object ExecuteScalar(string sql)
+		{
+			return Command(sql).ExecuteScalar();
+		}
+
+		public int ExecuteNonQuery(string sql)
+		{
+			return Command(sql).ExecuteNonQuery();
+		}
+
+		/// <summary>A second context on the same connection and transaction, with a reader of its own.</summary>
+		public Context Clone()
+		{
+			return new Context(db);
+		}
+
+		public void BeginTrans() { db.Transaction = db.Connection.BeginTransaction(); }
+		public void Commit() { db.Transaction.Commit(); db.Transaction = null; }
+		public void Rollback() { db.Transaction.Rollback(); db.Transaction = null; }
+
+		public void Close()
+		{
+			if (Reader != null && !Reader.IsClosed) Reader.Close();
+		}
+	}
+}
