@@ -177,7 +177,7 @@ namespace Special.Lanlefen
 		/// <summary>
 		/// 机关管理人员
 		/// </summary>
-		private bool F0101A_2_x(bool blnXueLi)
+		internal bool F0101A_2_x(bool blnXueLi)
 		{
             string strOffice = "";
             string strOffice2 = "";
@@ -334,7 +334,7 @@ namespace Special.Lanlefen
 		/// <summary>
 		/// 行政技术工人
 		/// </summary>
-		private bool F0101B_2()
+		internal bool F0101B_2()
 		{
 			//发薪年份重新计算
 			int _iGongRank = 0;
@@ -403,7 +403,7 @@ namespace Special.Lanlefen
 		/// <summary>
 		/// 专业技术人员
 		/// </summary>
-		private bool F0101C_2()
+		internal bool F0101C_2()
 		{
 			//发薪年份重新计算
 			int _iGongRank = 0;

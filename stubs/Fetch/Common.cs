@@ -10,6 +10,12 @@ namespace Fetch.Common
 		{
 			return date is DateTime d ? d.ToString(format, CultureInfo.InvariantCulture) : "";
 		}
+
+		/// <summary>Reads a date written in format.</summary>
+		public static DateTime Format(string date, string format)
+		{
+			return DateTime.ParseExact(date, format, CultureInfo.InvariantCulture);
+		}
 	}
 
 	public class PowerTools

@@ -12,15 +12,14 @@ namespace Salary.SystemFramework
 
 namespace Salary.DataAccess
 {
-	public enum ICommandCallerStyle { CaseSensitive }
+	/// <summary>How a caller shows in the host's command lists; each plug-in class names its own.</summary>
+	public enum ICommandCallerStyle { CaseSensitive, Independent, None, Normal, OFFICE, MULTILINE, Others, ExeRule, Trivial, Rule, OneEmp }
 
-	/// <summary>What the host calls a command on: Action and its base ActionEntry.</summary>
+	/// <summary>What the host lists and calls commands on: the rules, the converters and Action's base ActionEntry.</summary>
 	public interface ICommandCaller
 	{
-		bool Execute(Salary.Common.Context.Context context);
-		XmlElement ExeInfoContainer { get; set; }
 		string CallerDescription { get; }
 		ICommandCallerStyle CallerStyle { get; }
-		int CallerID { get; }
+		XmlElement ExeInfoContainer { get; }
 	}
 }

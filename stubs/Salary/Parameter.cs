@@ -11,7 +11,18 @@ namespace Salary.Rule.Parameter
 	public class Parameter
 	{
 		public int ID;
+		public string[] Columns = new string[0];
 		public Parameter(int id) { ID = id; }
+
+		/// <summary>Reads the names of the parameter's value columns.</summary>
+		public void LoadDetail(Context context)
+		{
+			ArrayList cols = new ArrayList();
+			IDataReader r = context.Clone().ExecuteReader("select distinct col from parameter_value where param_id=" + ID);
+			while (r.Read()) cols.Add(r.GetString(0));
+			r.Close();
+			Columns = (string[])cols.ToArray(typeof(string));
+		}
 	}
 
 	public class ParameterDataAccess
@@ -22,7 +33,7 @@ namespace Salary.Rule.Parameter
 		}
 	}
 
-	public class ParameterInstance
+	public partial class ParameterInstance
 	{
 		public Parameter Parameter;
 		public DateTime BgnDate;
@@ -52,6 +63,28 @@ namespace Salary.Rule.Parameter
 				throw new Salary.SystemFramework.ApplicationException(string.Format("参数{0}中没有[{1}]的{2}", Parameter.ID, string.Join(",", keys), col));
 			return o;
 		}
+	}
+
+	public partial class ParameterInstance
+	{
+		/// <summary>
+		/// The last key of the row, among those matching the other keys, whose col is the nearest to amount:
+		/// the smallest not below it (higher) or the largest not above it (lower); null when there is none.
+		/// </summary>
+		object Nearest(string[] keys, string col, object amount, bool higher, Context context)
+		{
+			string prefix = string.Join("|", keys, 0, keys.Length - 1) + (keys.Length > 1 ? "|" : "");
+			object key = context.ExecuteScalar(string.Format(
+				"select keys from parameter_value where param_id={0} and bgn_date={1} and col={2} and keys like {3} and value {4} {5} order by value {6} limit 1",
+				Parameter.ID, context.db.DBString(BgnDate), context.db.DBString(col), context.db.DBString(prefix.Replace("%", "") + "%"),
+				higher ? ">=" : "<=", context.db.DBString(Convert.ToDecimal(amount)), higher ? "asc" : "desc"));
+			if (key == null) return null;
+			string last = ((string)key).Substring(prefix.Length);
+			return int.TryParse(last, out int n) ? (object)n : last;
+		}
+
+		public object JiuGao(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, true, context); }
+		public object JiuDi(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, false, context); }
 	}
 
 	public class ParameterInstanceDataAccess
@@ -93,6 +126,18 @@ namespace Salary.Rule.Parameter
 			return pi == null ? null : pi.GetValue(keys, col, context);
 		}
 
+		public object JiuGao(int id, DateTime date, string[] keys, string col, object amount, Context context)
+		{
+			ParameterInstance pi = Instance(id, date, context);
+			return pi == null ? null : pi.JiuGao(keys, col, amount, context);
+		}
+
+		public object JiuDi(int id, DateTime date, string[] keys, string col, object amount, Context context)
+		{
+			ParameterInstance pi = Instance(id, date, context);
+			return pi == null ? null : pi.JiuDi(keys, col, amount, context);
+		}
+
 		public object GetValueEx(int id, DateTime date, string[] keys, string col, Context context)
 		{
 			ParameterInstance pi = Instance(id, date, context);
@@ -101,10 +146,4 @@ namespace Salary.Rule.Parameter
 			return pi.GetValueEx(keys, col, context);
 		}
 	}
-}
-
-namespace Salary.Rule.Parameter.RuleXmlSchema
-{
-	// the rule XML schema of parameters: the plug-in names the namespace and uses none of it.
-	internal class NamespaceMarker { }
 }

@@ -43,6 +43,7 @@ namespace Special.Lanlefen
         private bool blnSJ;
 
         public String Message;
+        public XmlElement exeInfoContainer;
         #endregion
 
         #region 规则变量
@@ -105,7 +106,7 @@ namespace Special.Lanlefen
         #endregion
 
         #region 单人工资核算入口
-        public static bool Caculate(int empid, Salary.Common.Context.Context context)
+        public static bool Caculate(int empid, Salary.Common.Context.Context context, XmlElement exeInfoContainer)
         {
             if (s_helper == null)
                 s_helper = new ParameterHelper();
@@ -117,6 +118,7 @@ namespace Special.Lanlefen
                 try
                 {
                     NewXZRule cl = new NewXZRule(emp, context);         /*新建员工变动规则*/
+                    cl.exeInfoContainer = exeInfoContainer;
                     cl.helper = s_helper;
                     cl.Init();
                     cl.NewEmployee();/*按规则处理*/
@@ -132,7 +134,98 @@ namespace Special.Lanlefen
         }
         #endregion
 
+        #region 构造
+        public NewXZRule(Employee emp, Salary.Common.Context.Context context)
+        {
+            this.emp = emp;
+            this._Context = context;
+            vars = new HybridDictionary();
+            sjList = new SortedList();
+            sjIndex = -1;
+            GZList = new ArrayList();
+            SenFen = (string)emp["身份"];
+            CanJiaGongZuoSiJian = (DateTime)emp["参加工作时间"];
+            JinRuDanWeiSiJian = (DateTime)emp["进入单位时间"];
+            ZuanZenSiJian = (DateTime)emp["转正时间"];
+            VarsZhongDuanGongLin = (int)emp["中断工作年限"];
+            VarsZhiWuGongZiDaiYu = "";
+            varsZiWuGongZiZiXinZiWu = "";
+            VarsGongZiBianDongYuanyin = "";
+            VarsYuDingRenWuLeiRong = "";
+            VarsYuDingRenWuRiQi = new DateTime(1900, 1, 1);
+            VarsGongZiBIanDongSiJian = new DateTime(1900, 1, 1);
+            VarsGongZiBiaoZunZiXinSiJian = new DateTime(1900, 1, 1);
+        }
+        #endregion
+
+        #region 检查核定结果
+        public static string Compare(int empid, Salary.Common.Context.Context context, XmlElement exeInfoContainer)
+        {
+            if (s_helper == null)
+                s_helper = new ParameterHelper();
+            Employee emp = new Employee(empid);
+            if (emp.SetEnv(context, new TimeScope(context)) == false)
+                return "";
+            if ((int)emp["人员类型ID"] != 1)
+                return "";
+            NewXZRule cl = new NewXZRule(emp, context);
+            try
+            {
+                cl.exeInfoContainer = exeInfoContainer;
+                cl.helper = s_helper;
+                cl.Init();
+                cl.NewEmployee();
+                cl.F0107A(TimeController.CurrentDate(context));
+            }
+            catch (Exception exp)
+            {
+                throw new Exception("比较" + emp["姓名"] + "(" + emp.EmpID + ")工资信息出现错误", exp);
+            }
+            return cl.CompareBase();
+        }
+
+        private string CompareBase()
+        {
+            string err = "";
+            if (GZList.Count == 0)
+                return err;
+            GZItem gzTemp = (GZItem)GZList[GZList.Count - 1];
+            if ((string)emp["职务工资待遇"] != VarsZhiWuGongZiDaiYu)
+                err = err + "“职务工资待遇”不匹配，上报为" + emp["职务工资待遇"] + "，系统核算为" + VarsZhiWuGongZiDaiYu + "。";
+            if ((int)emp["新档次"] != VarsZhiWuGongZiDanCi)
+                err = err + "“档次”不匹配，上报为" + emp["新档次"] + "，系统核算为" + VarsZhiWuGongZiDanCi + "。";
+            if ((int)emp["新级别"] != VarsJiBie)
+                err = err + "“级别”不匹配，上报为" + emp["新级别"] + "，系统核算为" + VarsJiBie + "。";
+            if ((decimal)emp["新职务工资"] != gzTemp.ZiWuGongZi)
+                err = err + "“职务工资”不匹配，上报为" + emp["新职务工资"] + "，系统核算为" + gzTemp.ZiWuGongZi + "。";
+            if ((decimal)emp["新级别工资"] != gzTemp.JiBieGongZi)
+                err = err + "“级别工资”不匹配，上报为" + emp["新级别工资"] + "，系统核算为" + gzTemp.JiBieGongZi + "。";
+            if (err != "")
+                err = (string)emp["姓名"] + err;
+            return err;
+        }
+        #endregion
+
         #region NewEmployee
+        internal void NewEmployee()
+        {
+            ZiWuQingLi();
+            if (CanJiaGongZuoSiJian >= new DateTime(2006, 7, 1))    /*工改后参加工作*/
+            {
+                NewEmployee_1();
+                return;
+            }
+            SetSJDate(new DateTime(2006, 7, 1));                     /*工改前参加工作，按2006-7-1套改*/
+            F0101();
+            AddGZList();
+            VarsJiBieGongZiYouXiuYouXiaQiSiNianFen = 2006;
+            VarsGanWeiGongZiYouXiuYouXiaoQiSiNianFen = 2006;
+            VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = 2006;
+            VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen = 2006;
+            VarsZuiXinKaoHeJieGuoNianfen = 2005;
+            DteBegin = SJDate;
+        }
+
         internal void NewEmployee_1()
         {
             VarsJiBieGongZiYouXiuYouXiaQiSiNianFen = 2006;
@@ -396,6 +489,21 @@ namespace Special.Lanlefen
             return succ;
         }
         #endregion
+        #region G0105(学历变动)
+        public bool G0105()
+        {
+            /*新学历对应的定级职务高于现职务时，按职务变动套入*/
+            if ((SenFen != "1") || (VarsXueLi == null) || (VarsXueLi == "") || (VarsZhiWuGongZiDaiYu == ""))
+                return false;
+            int tableId = 3;
+            if ((int)emp["硕博高定一级职务"] == 1)
+                tableId = 96;
+            object zwdy = helper.GetValue(tableId, SJDate, new string[] { VarsXueLi }, "职务工资待遇", _Context);
+            if ((zwdy == null) || (Int32.Parse((string)zwdy) >= Int32.Parse(VarsZhiWuGongZiDaiYu)))
+                return false;
+            return G0102(VarsZhiWuGongZiDaiYu, (string)zwdy);
+        }
+        #endregion
         #region F0107(转正)
         public bool G0107()
         {
@@ -562,6 +670,47 @@ namespace Special.Lanlefen
         #endregion
 
         #region 年度考核
+        #region G0101(考核结果)
+        public int G0101()
+        {
+            /*按上年度考核结果计算称职年限：1 无晋升，2/3 晋升档次，4/5 晋升级别，6/7 两者都晋升（单数为优秀）；负数不计年限*/
+            int khnd = SJDate.Year - 1;
+            ExtProperty khHistory = (ExtProperty)emp.GetExtPorperty("考核结果历史记录");
+            if (khHistory.Select("khnd=" + khnd) == 0)
+                return 1;
+            khHistory.First();
+            string kh = khHistory["考核结果代码"].ToString();
+            VarsZuiXinKaoHeJieGuoNianfen = khnd;
+            if (kh == "6")  /*不称职，称职年限重新计算*/
+            {
+                VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen = khnd + 1;
+                VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = khnd + 1;
+                return -1;
+            }
+            if ((kh == "4") || (kh == "5"))  /*不定等次、不参加考核，当年不计*/
+            {
+                VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen = VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen + 1;
+                VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = VarsJiBieGongZiChengZiYouXiaoQiSiNianFen + 1;
+                return kh == "4" ? -2 : -3;
+            }
+            int result = 0;
+            if (khnd - VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen + 1 >= 2)  /*两年称职晋升一档*/
+            {
+                result = result + 2;
+                VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen = khnd + 1;
+            }
+            if (khnd - VarsJiBieGongZiChengZiYouXiaoQiSiNianFen + 1 >= 5)  /*五年称职晋升一级*/
+            {
+                result = result + 4;
+                VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = khnd + 1;
+            }
+            if (result == 0)
+                return 1;
+            if (kh == "1")
+                result = result + 1;
+            return result;
+        }
+        #endregion
         #region G0112(优秀)
         public bool G0112(int year)
         {
@@ -585,6 +734,22 @@ namespace Special.Lanlefen
             VarsGongZiBianDongYuanyin = "01";
             VarsZhenCanJinSenXianXiYuanYin = "00001";
             return succ;
+        }
+        #endregion
+        #region G0114(晋升级别)
+        public bool G0114()
+        {
+            int highest = (int)helper.GetValue(116, TimeController.CurrentDate(_Context), new string[] { VarsZhiWuGongZiDaiYu }, "最高级别", _Context);
+            if (VarsJiBie <= highest)   /*已到职务的最高级别*/
+                return false;
+            decimal levelwage = (decimal)helper.GetValueEx(115, SJDate, new string[] { VarsJiBie.ToString(), VarsZhiWuGongZiDanCi.ToString() }, "级别工资", _Context);
+            VarsJiBie = VarsJiBie - 1;
+            VarsZhiWuGongZiDanCi = (int)helper.JiuGao(115, SJDate, new string[] { VarsJiBie.ToString(), "" }, "级别工资", levelwage, _Context);
+            VarsGongZiBIanDongSiJian = SJDate;
+            VarsGongZiBiaoZunZiXinSiJian = SJDate;
+            VarsGongZiBianDongYuanyin = "01";
+            VarsZhenCanJinSenXianXiYuanYin = "00100";
+            return true;
         }
         #endregion
         #endregion
@@ -1480,6 +1645,80 @@ namespace Special.Lanlefen
             return F0101A_2_x(false);
         }
         #endregion
+        #region F0101A_2_x
+        private bool F0101A_2_x(bool blnXueLi)
+        {/*按2006-7-1时的职务、任职年限及工龄套改*/
+            string strOffice2 = "";
+            int iOfficeYear2 = 0;
+            ExtProperty zhiWuHis = (ExtProperty)emp.GetExtPorperty("职务历史记录");
+            if (zhiWuHis.Select("rq<'2006-07-01'") == 0)
+                throw new Exception("必须提供 " + (string)emp["姓名"] + " 2006年7月1日前的职务记录！");
+            zhiWuHis.Last();
+            string strOffice = (string)zhiWuHis["职务待遇"];
+            int iOfficeYear = 2006 - ((DateTime)zhiWuHis["日期"]).Year + 1;
+            VarsNinDao = (int)zhiWuHis["是否领导职务"];
+            if (zhiWuHis.Pre())
+            {
+                strOffice2 = (string)zhiWuHis["职务待遇"];
+                iOfficeYear2 = 2006 - ((DateTime)zhiWuHis["日期"]).Year + 1;
+            }
+            if (blnXueLi)
+            {
+                ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
+                if (xlHistory.Select("rq<'2006-07-01'") > 0)
+                {
+                    xlHistory.Last();
+                    VarsXueLi = (string)xlHistory["学历"];
+                    VarsXueLiQuDeSiJian = (DateTime)xlHistory["日期"];
+                }
+            }
+            else
+                VarsXueLi = (string)emp["学历"];
+            G0202(strOffice, strOffice2, iOfficeYear, iOfficeYear2);
+            VarsZhiWuGongZiDaiYu = strOffice;
+            varsZiWuGongZiZiXinZiWu = strOffice;
+            varsZiWuGongZiZiXinNingDao = VarsNinDao;
+            VarsDaoJiCa = 0;
+            VarsGangZiYouXiaoFou = 1;
+            VarsGongZiBIanDongSiJian = SJDate;
+            VarsGongZiBiaoZunZiXinSiJian = SJDate;
+            VarsGongZiBianDongYuanyin = "15";
+            return true;
+        }
+        #endregion
+        #region F0101B_2
+        private bool F0101B_2()
+        {/*技术工人按2006-7-1时的技术等级套改*/
+            ExtProperty djHistory = (ExtProperty)emp.GetExtPorperty("行政技术工人技术等级历史记录");
+            if (djHistory.Select("rq<'2006-07-01'") == 0)
+                throw new Exception("必须提供 " + (string)emp["姓名"] + " 2006年7月1日前的技术等级记录！");
+            djHistory.Last();
+            string strGrade = (string)djHistory["技术等级"];
+            G0202(strGrade, "", 2006 - ((DateTime)djHistory["日期"]).Year + 1, 0);
+            VarsZhiWuGongZiDaiYu = strGrade;
+            VarsJiBie = 0;
+            VarsDaoJiCa = 0;
+            VarsGangZiYouXiaoFou = 1;
+            VarsGongZiBIanDongSiJian = SJDate;
+            VarsGongZiBiaoZunZiXinSiJian = SJDate;
+            VarsGongZiBianDongYuanyin = "15";
+            return true;
+        }
+        #endregion
+        #region F0101C_2
+        private bool F0101C_2()
+        {/*普通工人按工龄套改*/
+            G0202("01", "", 0, 0);
+            VarsZhiWuGongZiDaiYu = "";
+            VarsJiBie = 0;
+            VarsDaoJiCa = 0;
+            VarsGangZiYouXiaoFou = 1;
+            VarsGongZiBIanDongSiJian = SJDate;
+            VarsGongZiBiaoZunZiXinSiJian = SJDate;
+            VarsGongZiBianDongYuanyin = "15";
+            return true;
+        }
+        #endregion
         #region F0101C_1
         private bool F0101C_1()
         {/*征求意见工资待遇起始时间 2006-7-1*/
@@ -1695,6 +1934,6 @@ namespace Special.Lanlefen
         public string CallerDescription { get { return "行政核定工资"; } }
         public ICommandCallerStyle CallerStyle { get { return ICommandCallerStyle.Rule; } }
         public string CallerID { get { return ""; } }
-        public System.Xml.XmlElement ExeInfoContainer { get { return null; } }
+        public System.Xml.XmlElement ExeInfoContainer { get { return exeInfoContainer; } }
     }
 }

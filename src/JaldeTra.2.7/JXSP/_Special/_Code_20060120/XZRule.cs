@@ -75,6 +75,7 @@ namespace Special.Lanlefen
 		private ArrayList CaYiList;
 		private string strXueLi;
 		private int intGongLing;
+		public System.Xml.XmlElement exeInfoContainer;
 
     	private static ParameterHelper s_helper=null;
 		public ParameterHelper helper 
@@ -93,7 +94,57 @@ namespace Special.Lanlefen
 			SJDate = time;
 		}
 
-		public static bool Caculate(int empid,Context context)
+		public XZRule(Employee emp,Context context)
+		{
+			this.emp=emp;
+			this._Context=context;
+			vars=new HybridDictionary();
+			sjList=new SortedList();
+			sjIndex=-1;
+			GZList=new ArrayList();
+			CaYiList=new ArrayList();
+			SenFen=(string)emp["身份"];
+			CanJiaGongZuoSiJian=(DateTime)emp["参加工作时间"];
+			JinRuDanWeiSiJian=(DateTime)emp["进入单位时间"];
+			ZuanZenSiJian=(DateTime)emp["转正时间"];
+			VarsZhongDuanGongLin=(int)emp["中断工作年限"];
+			VarsZhiWuGongZiDaiYu="";
+			VarsGongZiBianDongYuanyin="";
+			VarsYuDingRenWuLeiRong="";
+			VarsYuDingRenWuRiQi=new DateTime(1900,1,1);
+			VarsGongZiBIanDongSiJian=new DateTime(1900,1,1);
+			VarsGongZiBiaoZunZiXinSiJian=new DateTime(1900,1,1);
+			VarsRenZhiSiJian=new DateTime(1900,1,1);
+			//旧系统工资记录的起止时间，其间的变动与旧系统比较差异
+			ExtProperty work=emp.GetExtPorperty("A109");
+			if(work.Select("1=1")>0)
+			{
+				work.First();
+				FirstTime=(DateTime)work["工资变动时间"];
+				work.Last();
+				EndTime=(DateTime)work["工资变动时间"];
+			}
+		}
+
+		internal void NewEmployee()
+		{
+			ZiWuQingLi();
+			if(CanJiaGongZuoSiJian>=new DateTime(1993,10,1))//工改后参加工作
+			{
+				NewEmployee_1();
+				return;
+			}
+			SetSJDate(new DateTime(1993,10,1));//工改套改
+			F0101();
+			AddGZList();
+			VarsJiBieGongZiYouXiuYouXiaQiSiNianFen	= 1993;
+			VarsGanWeiGongZiYouXiuYouXiaoQiSiNianFen = 1993;
+			VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen = 1993;
+			VarsZuiXinKaoHeJieGuoNianfen				= 1992;
+			DteBegin=SJDate;
+		}
+
+		public static bool Caculate(int empid,Context context,System.Xml.XmlElement exeInfoContainer)
 		{
 			if(s_helper==null)
 				s_helper=new ParameterHelper();
@@ -107,6 +158,7 @@ namespace Special.Lanlefen
 				try
 				{
 					XZRule zgzGz=new XZRule(emp,context);
+					zgzGz.exeInfoContainer=exeInfoContainer;
 					zgzGz.helper=s_helper;
 					zgzGz.Init();
 					zgzGz.NewEmployee();
@@ -544,6 +596,80 @@ namespace Special.Lanlefen
 			VarsGongZiBIanDongSiJian	= SJDate;
 			VarsGongZiBiaoZunZiXinSiJian= VarsGongZiBIanDongSiJian;
 			VarsGongZiBianDongYuanyin	= "99";
+			return true;
+		}
+		#endregion
+
+		#region 工资待遇调整-级别工资
+		public bool G0111(string Zhizwu)
+		{
+			return false;
+		}
+		#endregion
+
+		#region 年度考核
+		public int G0101()
+		{
+			//按上年度考核结果计算称职年限：1 无晋升，2/3 晋升档次，4/5 晋升级别，6/7 两者都晋升（单数为优秀）；负数不计年限
+			int khnd=SJDate.Year-1;
+			ExtProperty works=emp.GetExtPorperty("考核结果历史记录");
+			if(works.Select("khnd="+khnd)==0) return 1;
+			works.First();
+			string kh=works["考核结果代码"].ToString();
+			VarsZuiXinKaoHeJieGuoNianfen=khnd;
+			if(kh=="6")//不称职
+			{
+				VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen=khnd+1;
+				VarsJiBieGongZiChengZiYouXiaoQiSiNianFen=khnd+1;
+				return -1;
+			}
+			if(kh=="4" || kh=="5")//不定等次、不参加考核
+			{
+				VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen++;
+				VarsJiBieGongZiChengZiYouXiaoQiSiNianFen++;
+				return kh=="4"?-2:-3;
+			}
+			int result=0;
+			if(khnd-VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen+1>=2)//两年称职晋升一档
+			{
+				result+=2;
+				VarsGanWeiGongZiChengZiYouXiaoQiSiNianFen=khnd+1;
+			}
+			if(khnd-VarsJiBieGongZiChengZiYouXiaoQiSiNianFen+1>=5)//五年称职晋升一级
+			{
+				result+=4;
+				VarsJiBieGongZiChengZiYouXiaoQiSiNianFen=khnd+1;
+			}
+			if(result==0) return 1;
+			if(kh=="1") result++;
+			return result;
+		}
+		#endregion
+
+		#region 学历变动
+		public bool G0105()
+		{
+			//新学历对应的定级职务高于现职务时，按职务变动套入
+			if(SenFen!="1" || VarsXueLi==null || VarsXueLi=="" || VarsZhiWuGongZiDaiYu=="") return false;
+			int workid=3;
+			if((int)emp["硕博高定一级职务"]==1) workid=96;
+			object o=helper.GetValue(workid,SJDate,new string[]{VarsXueLi},"职务工资待遇",_Context);
+			if(o==null || int.Parse((string)o)>=int.Parse(VarsZhiWuGongZiDaiYu)) return false;
+			return G0102(VarsZhiWuGongZiDaiYu,(string)o);
+		}
+		#endregion
+
+		#region 十月晋升级别
+		public bool G0114()
+		{
+			object o=helper.GetValue(90,TimeController.CurrentDate(_Context),new string[]{VarsZhiWuGongZiDaiYu},"最高级别",_Context);
+			if(o==null) return false;
+			if(VarsJiBie>(int)o) VarsJiBie--;
+			else VarsDaoJiCa++;//最高级别后晋升倒级差
+			VarsGongZiBIanDongSiJian	= SJDate;//工资变动时间
+			VarsGongZiBiaoZunZiXinSiJian= SJDate;//工资标准执行时间
+			VarsGongZiBianDongYuanyin	= "01";//工资变动原因
+			VarsZhenCanJinSenXianXiYuanYin	= "00100";
 			return true;
 		}
 		#endregion
@@ -1723,6 +1849,38 @@ namespace Special.Lanlefen
 			return F0101A_2_x(false);//正常计算工资
 		}
 
+		//正常计算工资：按1993年工资制度改革套改，取套改结果
+		private bool F0101A_2_x(bool blnXueLi)
+		{
+			new XinZhenGongGai1993(emp,_Context).F0101A_2_x(blnXueLi);
+			return TaoGaiJieGuo();
+		}
+		private bool F0101B_2()
+		{
+			new XinZhenGongGai1993(emp,_Context).F0101B_2();
+			return TaoGaiJieGuo();
+		}
+		private bool F0101C_2()
+		{
+			new XinZhenGongGai1993(emp,_Context).F0101C_2();
+			return TaoGaiJieGuo();
+		}
+		private bool TaoGaiJieGuo()
+		{
+			VarsZhiWuGongZiDaiYu		= (string)emp["职务工资待遇"];
+			VarsZhiWuGongZiDanCi		= (int)emp["职务工资档次"];
+			VarsJiBie					= (int)emp["级别"];
+			VarsDaoJiCa					= (int)emp["倒级差"];
+			VarsDiQuCa					= (decimal)emp["地区差"];
+			VarsYuanSiDiQuCa			= VarsDiQuCa;
+			VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = (int)emp["级别工资称职有效起始年份"];
+			VarsGangZiYouXiaoFou		= 1;
+			VarsGongZiBIanDongSiJian	= (DateTime)emp["工资变动时间"];
+			VarsGongZiBiaoZunZiXinSiJian= (DateTime)emp["工资标准执行时间"];
+			VarsGongZiBianDongYuanyin	= (string)emp["工资变动原因"];
+			return true;
+		}
+
 		private bool F0101A_1_x(bool blnXueLi)//计算93制基本工资
 		{
 			string work="";
@@ -2044,7 +2202,7 @@ namespace Special.Lanlefen
 		}
 		public System.Xml.XmlElement ExeInfoContainer
 		{
-			get{ return null;}
+			get{ return exeInfoContainer;}
 		}
 		#endregion
 	}

@@ -1,0 +1,402 @@
+// Stand-in for the salary system's framework (Salary.DataAccess): an employee, its department and section,
+// and its extended properties, read and written by Chinese field name through the field dictionary (field_dict).
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.Data;
+using System.Globalization;
+using System.Xml;
+using Salary.Common.Context;
+using Salary.Common.Etype;
+using Salary.Common.Time;
+
+namespace Salary.DataAccess
+{
+	/// <summary>The field dictionary: Chinese field name to table, column and type (int, decimal, date, string).</summary>
+	internal static class FieldDict
+	{
+		public static DataTable Of(Context context, string tables)
+		{
+			DataTable dt = new DataTable();
+			IDbCommand cmd = context.GetCommand();
+			cmd.CommandText = "select name, table_name, column_name, type, sort from field_dict where table_name in (" + tables + ")";
+			using (IDataReader r = cmd.ExecuteReader()) dt.Load(r);
+			dt.PrimaryKey = new[] { dt.Columns["name"] };
+			return dt;
+		}
+
+		public static DataRow Field(DataTable dict, string name, string owner)
+		{
+			DataRow f = dict.Rows.Find(name);
+			if (f == null)
+				throw new Salary.SystemFramework.ApplicationException(owner + "没有字段“" + name + "”");
+			return f;
+		}
+
+		/// <summary>A stored value as the type of its field; null reads as 0, "" or 1900-1-1.</summary>
+		public static object Typed(object raw, string type)
+		{
+			bool empty = raw == null || raw is DBNull;
+			switch (type)
+			{
+				case "int": return empty ? 0 : Convert.ToInt32(raw, CultureInfo.InvariantCulture);
+				case "decimal": return empty ? 0m : Convert.ToDecimal(raw, CultureInfo.InvariantCulture);
+				case "date": return empty || raw as string == "" ? new DateTime(1900, 1, 1) : raw is DateTime d ? d : DateTime.Parse((string)raw, CultureInfo.InvariantCulture);
+				default: return empty ? "" : Convert.ToString(raw, CultureInfo.InvariantCulture);
+			}
+		}
+
+		/// <summary>A value to store: 1900-1-1 and null are null.</summary>
+		public static object Stored(object value)
+		{
+			if (value == null || value is DateTime d && d == new DateTime(1900, 1, 1)) return DBNull.Value;
+			return value;
+		}
+
+		public static Type ClrType(string type)
+		{
+			switch (type)
+			{
+				case "int": return typeof(int);
+				case "decimal": return typeof(decimal);
+				case "date": return typeof(DateTime);
+				default: return typeof(string);
+			}
+		}
+
+		public static void Log(XmlElement container, string what, string detail)
+		{
+			if (container == null) return;
+			XmlElement e = container.OwnerDocument.CreateElement(what);
+			e.InnerText = detail;
+			container.AppendChild(e);
+		}
+	}
+
+	/// <summary>One row of history tables valid at a date, read by Chinese field name.</summary>
+	public class Record
+	{
+		protected Context context;
+		protected DataTable dict;
+		protected Hashtable row = new Hashtable();	// column -> stored value
+		protected string owner;
+
+		protected Record(string owner)
+		{
+			this.owner = owner;
+		}
+
+		internal Record(Context context, string tables, string sql, string owner) : this(owner)
+		{
+			this.context = context;
+			dict = FieldDict.Of(context, tables);
+			Load(sql);
+		}
+
+		internal bool Load(string sql)
+		{
+			row.Clear();
+			IDataReader r = context.Clone().ExecuteReader(sql);
+			bool found = r.Read();
+			if (found)
+				for (int i = 0; i < r.FieldCount; i++)
+					if (!row.ContainsKey(r.GetName(i)) || row[r.GetName(i)] is DBNull) row[r.GetName(i)] = r.GetValue(i);
+			r.Close();
+			return found;
+		}
+
+		public object this[string name]
+		{
+			get
+			{
+				DataRow f = FieldDict.Field(dict, name, owner);
+				return FieldDict.Typed(row[(string)f["column_name"]], (string)f["type"]);
+			}
+		}
+
+		public int ID { get { return Convert.ToInt32(row[IdColumn]); } }
+		protected virtual string IdColumn { get { return "dept_id"; } }
+
+		internal static string Valid(string table, TimeScope ts, Context context)
+		{
+			return ts.TableTimeString(table, context) + " and " + ts.TableVersionString(table, context);
+		}
+	}
+
+	public class Department : Record
+	{
+		internal Department(Context context, int deptid, TimeScope ts) : base(context, "'departmentfix','departmentunfix'",
+			string.Format("select * from departmentfix left join departmentunfix on departmentunfix.dept_id=departmentfix.dept_id and {1} where departmentfix.dept_id={0} and {2}",
+				deptid, Valid("departmentunfix", ts, context), Valid("departmentfix", ts, context)), "单位") { }
+	}
+
+	public class Section : Record
+	{
+		internal Section(Context context, int secid, TimeScope ts) : base(context, "'Section'",
+			string.Format("select * from [Section] where sec_id={0} and {1}", secid, Valid("[Section]", ts, context)), "科室") { }
+		protected override string IdColumn { get { return "sec_id"; } }
+	}
+
+	public class Employee : Record
+	{
+		int empid;
+		TimeScope ts;
+		Hashtable exts = new Hashtable();
+		OrderedDictionary changed = new OrderedDictionary();	// name -> value set since BeginUpdate
+		ICommandCaller caller;
+		bool updating;
+
+		public Employee(int empid) : base("人员")
+		{
+			this.empid = empid;
+		}
+
+		public int EmpID { get { return empid; } }
+
+		/// <summary>Reads the employee's fix and unfix rows valid in the time scope; false when there are none.</summary>
+		public bool SetEnv(Context context, TimeScope ts)
+		{
+			this.context = context;
+			this.ts = ts;
+			dict = FieldDict.Of(context, "'employeefix','employeeunfix'");
+			exts.Clear();
+			return Load(string.Format("select * from employeefix left join employeeunfix on employeeunfix.emp_id=employeefix.emp_id and {1} where employeefix.emp_id={0} and {2}",
+				empid, Valid("employeeunfix", ts, context), Valid("employeefix", ts, context)));
+		}
+
+		/// <summary>As SetEnv, writing through the update of a caller whose ExeInfoContainer logs the changes.</summary>
+		public bool SetEnv(ICommandCaller caller, Update update, TimeScope ts)
+		{
+			this.caller = caller;
+			return SetEnv(update.Context, ts);
+		}
+
+		public new object this[string name]
+		{
+			get { return changed.Contains(name) ? Typed(name, changed[name]) : base[name]; }
+			set
+			{
+				FieldDict.Field(dict, name, owner);
+				changed[name] = value;
+			}
+		}
+
+		object Typed(string name, object value)
+		{
+			return FieldDict.Typed(value, (string)FieldDict.Field(dict, name, owner)["type"]);
+		}
+
+		public EtypeData Etype { get { return new EtypeData((int)this["人员类型ID"]); } }
+
+		public Department Department { get { return new Department(context, Convert.ToInt32(row["dept_id"]), ts); } }
+
+		public Section Section { get { return new Section(context, Convert.ToInt32(row["sec_id"]), ts); } }
+
+		/// <summary>The employee's rows of the extended property (table Ext_name), kept while the environment holds.</summary>
+		public ExtProperty GetExtPorperty(string name)
+		{
+			if (!exts.Contains(name)) exts[name] = new ExtProperty(this, name, context, ts);
+			return (ExtProperty)exts[name];
+		}
+
+		public void BeginUpdate()
+		{
+			changed.Clear();
+			updating = true;
+		}
+
+		/// <summary>Writes the fields set since BeginUpdate into the rows valid in the time scope.</summary>
+		public void EndUpdate()
+		{
+			if (!updating) return;
+			foreach (DictionaryEntry e in changed)
+			{
+				DataRow f = FieldDict.Field(dict, (string)e.Key, owner);
+				string table = (string)f["table_name"], col = (string)f["column_name"];
+				object value = FieldDict.Stored(e.Value is DBNull ? null : e.Value);
+				context.ExecuteNonQuery(string.Format("update {0} set {1}={2} where emp_id={3} and {4}",
+					table, col, context.db.DBString(value), empid, Valid(table, ts, context)));
+				row[col] = value;
+				FieldDict.Log(caller == null ? null : caller.ExeInfoContainer, "修改", string.Format("{0}({1}) {2}={3}",
+					row["emp_name"], empid, e.Key, value is DBNull ? "" : value is DateTime d ? d.ToString("yyyy-MM-dd") : Convert.ToString(value, CultureInfo.InvariantCulture)));
+			}
+			changed.Clear();
+			updating = false;
+		}
+	}
+
+	/// <summary>
+	/// The rows of one extended property of an employee, ordered by their sort field, with a cursor over
+	/// the rows that the last Select kept. Changes stay in memory until SaveDirect.
+	/// </summary>
+	public class ExtProperty
+	{
+		Employee emp;
+		string name, table, sortCol = "_seq";
+		DataTable dict, rows = new DataTable();
+		DataRow[] sel = new DataRow[0];
+		int pos = -1, seq;
+		XmlElement exeInfo;
+
+		internal ExtProperty(Employee emp, string name, Context context, TimeScope ts)
+		{
+			this.emp = emp;
+			this.name = name;
+			table = "[Ext_" + name + "]";
+			dict = FieldDict.Of(context, "'Ext_" + name + "'");
+			foreach (DataRow f in dict.Rows)
+			{
+				rows.Columns.Add((string)f["column_name"], FieldDict.ClrType((string)f["type"]));
+				if (Convert.ToInt32(f["sort"]) == 1) sortCol = (string)f["column_name"];
+			}
+			rows.Columns.Add("_seq", typeof(int));
+			IDataReader r = context.Clone().ExecuteReader(string.Format("select * from {0} where emp_id={1} and {2} order by sort_index",
+				table, emp.EmpID, ts.TableVersionString(table, context)));
+			while (r.Read())
+			{
+				DataRow row = rows.NewRow();
+				foreach (DataRow f in dict.Rows)
+				{
+					object v = r[(string)f["column_name"]];
+					row[(string)f["column_name"]] = v is DBNull ? v : FieldDict.Typed(v, (string)f["type"]);
+				}
+				row["_seq"] = ++seq;
+				rows.Rows.Add(row);
+			}
+			r.Close();
+		}
+
+		/// <summary>Keeps the rows matching filter (a DataTable expression on the columns), in order; returns their count.</summary>
+		public int Select(string filter)
+		{
+			sel = rows.Select(filter, sortCol == "_seq" ? "_seq" : sortCol + ",_seq");
+			pos = -1;
+			return sel.Length;
+		}
+
+		public bool First() { pos = 0; return pos < sel.Length; }
+		public bool Last() { pos = sel.Length - 1; return pos >= 0; }
+		public bool Next() { if (pos < sel.Length) pos++; return pos < sel.Length; }
+		public bool Pre() { if (pos >= 0) pos--; return pos >= 0; }
+
+		DataRow Current
+		{
+			get
+			{
+				if (pos < 0 || pos >= sel.Length)
+					throw new Salary.SystemFramework.ApplicationException(name + "没有当前记录");
+				return sel[pos];
+			}
+		}
+
+		string Column(string field) { return (string)FieldDict.Field(dict, field, name)["column_name"]; }
+
+		public object this[string field]
+		{
+			get { return FieldDict.Typed(Current[Column(field)], (string)FieldDict.Field(dict, field, name)["type"]); }
+			set { Current[Column(field)] = FieldDict.Stored(value); }
+		}
+
+		/// <summary>Deletes the current row (-1) or the row at that index of the selection; the cursor stays where the row was.</summary>
+		public void Delete(int index)
+		{
+			DataRow row = index < 0 ? Current : sel[index];
+			int at = Array.IndexOf(sel, row);
+			ArrayList rest = new ArrayList(sel);
+			rest.RemoveAt(at);
+			sel = (DataRow[])rest.ToArray(typeof(DataRow));
+			rows.Rows.Remove(row);
+		}
+
+		public void Add(ListDictionary ld)
+		{
+			DataRow row = rows.NewRow();
+			foreach (DictionaryEntry e in ld)
+				row[Column((string)e.Key)] = FieldDict.Stored(e.Value);
+			row["_seq"] = ++seq;
+			rows.Rows.Add(row);
+		}
+
+		public void AcceptSingleListDictionary(ListDictionary ld, Context context)
+		{
+			Add(ld);
+		}
+
+		/// <summary>Adds the row unless a row with the same values is there.</summary>
+		public void AcceptSingleListDictionaryIfNotExist(ListDictionary ld, Context context)
+		{
+			foreach (DataRow row in rows.Rows)
+			{
+				bool same = true;
+				foreach (DictionaryEntry e in ld)
+					same &= Equals(row[Column((string)e.Key)], FieldDict.Stored(e.Value)) || row[Column((string)e.Key)].ToString() == Convert.ToString(e.Value);
+				if (same) return;
+			}
+			Add(ld);
+		}
+
+		/// <summary>Replaces all rows with these.</summary>
+		public void AcceptListDictionaryArray(ListDictionary[] lds, Context context)
+		{
+			rows.Clear();
+			sel = new DataRow[0];
+			foreach (ListDictionary ld in lds) Add(ld);
+		}
+
+		public void SetExeInfo(XmlElement container)
+		{
+			exeInfo = container;
+		}
+
+		/// <summary>Writes the rows back: the employee's rows of the table are replaced by these, in order.</summary>
+		public void SaveDirect(Context context)
+		{
+			context.ExecuteNonQuery(string.Format("delete from {0} where emp_id={1}", table, emp.EmpID));
+			DataRow[] all = rows.Select("", sortCol == "_seq" ? "_seq" : sortCol + ",_seq");
+			string now = context.db.DBString(TimeController.CurrentDate(context)), max = context.db.DBString(TimeController.MaxDate());
+			for (int i = 0; i < all.Length; i++)
+			{
+				string cols = "emp_id,sort_index,implement_date,disable_date", vals = emp.EmpID + "," + (i + 1) + "," + now + "," + max;
+				foreach (DataRow f in dict.Rows)
+				{
+					cols += "," + f["column_name"];
+					vals += "," + context.db.DBString(all[i][(string)f["column_name"]]);
+				}
+				context.ExecuteNonQuery("insert into " + table + " (" + cols + ") values (" + vals + ")");
+			}
+			FieldDict.Log(exeInfo, "保存", string.Format("{0}({1}) {2}: {3}条", emp["姓名"], emp.EmpID, name, all.Length));
+		}
+	}
+
+	/// <summary>A batch of employee updates of some employee types, in one transaction.</summary>
+	public class Update
+	{
+		public Context Context;
+		public EtypeData[] Etypes;
+		bool began;
+
+		public Update(Context context, EtypeData[] etypes)
+		{
+			Context = context;
+			Etypes = etypes;
+		}
+
+		public void BeginUpdate()
+		{
+			began = Context.db.Transaction == null;
+			if (began) Context.BeginTrans();
+		}
+
+		public void EndUpdate()
+		{
+			if (began) Context.Commit();
+			began = false;
+		}
+
+		public void CancelUpdate()
+		{
+			if (began) Context.Rollback();
+			began = false;
+		}
+	}
+}
