@@ -15,7 +15,14 @@ entries:
   distsubsidy <salary> <地区类别>      PublicDefine.ComputeDistSubsidy
   pxbh <emp_id> <n>                   PXBH.SetRYPX: give the employee sort number n in its section
   caculate <rule> <emp_id>            <rule>.Caculate: XZRule, NewXZRule
-  compare <rule> <emp_id>             <rule>.Compare: NewXZRule";
+  compare <rule> <emp_id>             <rule>.Compare: NewXZRule
+  form <executor> <etype> <dept_id> <sec_id> <字段=值>...
+                                      CheckForm of a form of one row: CreateTX, CreateZZ, Normal (emp_id=<id>)
+  match <matcher> <dfc00,efc02,姓名,身份证>...
+                                      Match of imported employees: EmployeeMatch, EmployeeMatchForNew:<dept_id>
+  tcompare <etype>                    T_Compare.Execute: the T table against the system's data
+  tmaker <output file>                TMaker.Run: writes the T tables to the output database
+  newtmaker <output file> [xml]       NewTMaker.Run with the T-table layout (TTables.xml)";
 
 		/// <summary>Opens the database file, creating it from schema.sql and sample.sql when it does not exist.</summary>
 		public static Context Open(string file)
@@ -23,9 +30,67 @@ entries:
 			bool fresh = !File.Exists(file);
 			DB db = new DB("sql", "Data source=" + file);
 			if (fresh)
-				foreach (string script in new[] { "schema.sql", "sample.sql" })
+				foreach (string script in new[] { "ttables.sql", "schema.sql", "sample.sql" })
 					db.NewCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, script))).ExecuteNonQuery();
 			return new Context(db);
+		}
+
+		/// <summary>The output database of the T tables: created with their tables when it does not exist.</summary>
+		public static DB Output(string file)
+		{
+			bool fresh = !File.Exists(file);
+			DB db = new DB("oleDb", "Data source=" + file);
+			if (fresh) db.NewCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ttables.sql"))).ExecuteNonQuery();
+			return db;
+		}
+
+		/// <summary>A form of the named fields with one row: dept_id, sec_id and the values (emp_id=N names the employee).</summary>
+		public static Salary.DataModi.Form.Form Form(Context context, int etype, int dept, int sec, string[] values)
+		{
+			System.Collections.ArrayList fields = new System.Collections.ArrayList();
+			foreach (string v in values)
+				if (!v.StartsWith("emp_id=")) fields.Add(v.Substring(0, v.IndexOf('=')));
+			Salary.DataModi.Form.Form form = new Salary.DataModi.Form.Form(context, etype, (string[])fields.ToArray(typeof(string)));
+			System.Data.DataRow row = form.Rows.NewRow();
+			row["dept_id"] = dept;
+			row["sec_id"] = sec;
+			foreach (string v in values)
+			{
+				string name = v.Substring(0, v.IndexOf('=')), value = v.Substring(v.IndexOf('=') + 1);
+				string column = name == "emp_id" ? name : form.Items[Array.FindIndex(form.Items, i => i.ColumnField.Title == name)].ColumnField.FieldName;
+				if (value != "") row[column] = Convert.ChangeType(value, form.Rows.Columns[column].DataType);
+			}
+			form.Rows.Rows.Add(row);
+			return form;
+		}
+
+		public static System.Data.DataTable Query(Context context, string sql)
+		{
+			System.Data.DataSet ds = new System.Data.DataSet();
+			System.Data.IDbCommand cmd = context.GetCommand();
+			cmd.CommandText = sql;
+			context.db.Fill(cmd, ds, "Result");
+			return ds.Tables[0];
+		}
+
+		public static void Print(System.Data.DataTable table)
+		{
+			Console.WriteLine(table.TableName + ": " + table.Rows.Count + " rows");
+			foreach (System.Data.DataRow row in table.Rows)
+				Console.WriteLine("  " + string.Join(" | ", Array.ConvertAll(row.ItemArray, v => v is DateTime d ? d.ToString("yyyy-MM-dd") : Convert.ToString(v))));
+		}
+
+		/// <summary>Runs a background task as the host's container does and prints its state and the output's row counts.</summary>
+		static void RunTask(Salary.DataAccess.IBackgroundTask task, string output)
+		{
+			task.BackgroundTaskID = Guid.NewGuid();
+			task.Run();
+			Salary.DataAccess.BackgroundTaskState state = Salary.DataAccess.BackgroundTaskContainer.State(task.BackgroundTaskID);
+			Console.WriteLine((state.Finished ? "finished" : "not finished") + " " + state.Percent + "% " + state.Message);
+			if (state.Exception != null) Console.WriteLine("exception: " + state.Exception.Message);
+			Context outputContext = new Context(new DB("oleDb", "Data source=" + output));
+			foreach (string t in new[] { "T101", "TCGZ1", "T103", "TCLTGZ1" })
+				Console.WriteLine(t + ": " + outputContext.ExecuteScalar("select count(*) from " + t) + " rows");
 		}
 
 		public static int Main(string[] args)
@@ -49,6 +114,54 @@ entries:
 						Console.WriteLine(caculate(int.Parse(args[3]), context, container));
 						Console.WriteLine(container.OuterXml);
 						break;
+					case "form":
+						Salary.DataModi.Form.Form form = Form(context, int.Parse(args[3]), int.Parse(args[4]), int.Parse(args[5]), args[6..]);
+						Salary.Common.Time.TimeScope date = new Salary.Common.Time.TimeScope(context);
+						Salary.DataAccess.RuntimeInfo info = new Salary.DataAccess.RuntimeInfo(context);
+						Salary.DataModi.Form.FormExecutor executor = args[2] switch
+						{
+							"CreateTX" => new LanlefenCreateTXEmployeeForm(form, info, date, context),
+							"CreateZZ" => new LanlefenCreateZZEmployeeForm(form, info, date, context),
+							_ => new LanlefenNormalEmployeeForm(form, info, date, context)
+						};
+						bool passed = executor.CheckForm();
+						Console.WriteLine(passed ? "passed" : "refused: " + string.Join("; ", executor.ErrorMessages));
+						if (passed)
+							Print(Query(context, "select emp_id, emp_name, efc02, efc11, efc05 from employeefix where sec_id=" + args[5] + " order by efc11"));
+						break;
+					case "match":
+						Salary.Feedback.DataAccess.IObjectMatch matcher = args[2].StartsWith("EmployeeMatchForNew:")
+							? new EmployeeMatchForNew(int.Parse(args[2].Substring(20))) : new EmployeeMatch();
+						System.Data.DataTable emps = new System.Data.DataTable("Imported"), depts = new System.Data.DataTable("Dept"), secs = new System.Data.DataTable("Sec");
+						emps.Columns.Add("dept_id", typeof(int)); emps.Columns.Add("emp_id", typeof(int));
+						foreach (string c in new[] { "dfc00", "efc02", "emp_name", "efc05" }) emps.Columns.Add(c, typeof(string));
+						depts.Columns.Add("dept_id", typeof(int)); depts.Columns.Add("dfc00", typeof(string));
+						secs.Columns.Add("dept_id", typeof(int)); secs.Columns.Add("sec_id", typeof(int));
+						for (int i = 3; i < args.Length; i++)
+						{
+							string[] v = args[i].Split(',');
+							if (depts.Select("dfc00='" + v[0] + "'").Length == 0) depts.Rows.Add(depts.Rows.Count + 1, v[0]);
+							emps.Rows.Add(depts.Select("dfc00='" + v[0] + "'")[0]["dept_id"], i - 2, v[0], v[1], v[2], v[3]);
+						}
+						foreach (System.Data.DataTable t in matcher.Match(context, emps, depts, secs).Tables) Print(t);
+						break;
+					case "tcompare":
+						Salary.Query.QueryResultCollection results = new T_Compare(int.Parse(args[2]), new Salary.DataAccess.RuntimeInfo(context)).Execute(context, 0, -1);
+						for (int i = 0; i < results.Count; i++)
+						{
+							Console.WriteLine(results[i].QueryName);
+							Print(results[i].DataMatrix);
+						}
+						break;
+					case "tmaker":
+						Output(args[2]);
+						RunTask(new TMaker(args[2], context), args[2]);
+						break;
+					case "newtmaker":
+						Output(args[2]);
+						RunTask(new NewTMaker(args.Length > 3 ? args[3] : Path.Combine(AppContext.BaseDirectory, "TTables.xml"), args[2], context,
+							new Salary.DataAccess.RuntimeInfo(context)), args[2]);
+						break;
 					case "compare":
 						Console.WriteLine("[" + NewXZRule.Compare(int.Parse(args[3]), context, container) + "]");
 						break;
@@ -67,7 +180,7 @@ entries:
 			catch (Exception e)
 			{
 				for (Exception x = e; x != null; x = x.InnerException)
-					Console.WriteLine(x.GetType().Name + ": " + x.Message);
+					Console.WriteLine(x.GetType().Name + ": " + x.Message + (Environment.GetEnvironmentVariable("TRACE") != null ? x.StackTrace : ""));
 				return 2;
 			}
 		}

@@ -5,41 +5,43 @@
 create table settings (name text primary key, value text);
 
 create table departmentfix (dept_id integer, dfc00 text, dept_name text, dept_super integer,
-  bgn_date text, implement_date text, end_date text default '9999-12-31', disable_date text default '9999-12-31');
+  bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table [Section] (sec_id integer, sec_name text, dept_id integer, sec_super integer,
-  bgn_date text, implement_date text, end_date text default '9999-12-31', disable_date text default '9999-12-31');
-create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00 text, efc03 text, efc02 text, efc05 text, efc11 text, efd01 text, efd03 text, efd05 text, efn03 integer, efn04 integer, efn05 integer, efn06 integer, efa00 numeric, emp_name text, etype_id integer,
-  bgn_date text, implement_date text, end_date text default '9999-12-31', disable_date text default '9999-12-31');
-create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 text, eud01 text, eud02 text, eud03 text, eud04 text, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
-  bgn_date text, implement_date text, end_date text default '9999-12-31', disable_date text default '9999-12-31');
-create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 text,
-  bgn_date text, implement_date text, end_date text default '9999-12-31', disable_date text default '9999-12-31');
-create table [Ext_学历历史记录] (emp_id integer, sort_index integer, rq text, xl text, bjrgl integer,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_职务历史记录] (emp_id integer, sort_index integer, rq text, zwdy text, zwmc text, bdyy text, sfld integer, bz text,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
+  bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
+create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00 text, efc12 text, efc03 text, efc02 text, efc05 text, efc11 text, efd01 datetime, efd03 datetime, efd05 datetime, efn03 integer, efn04 integer, efn05 integer, efn06 integer, efa00 numeric, emp_name text, etype_id integer,
+  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer,
+  bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
+create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 datetime, eud01 datetime, eud02 datetime, eud03 datetime, eud04 datetime, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
+  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric,
+  bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
+create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime,
+  bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
+create table [Ext_学历历史记录] (emp_id integer, sort_index integer, rq datetime, xl text, bjrgl integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwdy text, zwmc text, bdyy text, sfld integer, bz text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_考核结果历史记录] (emp_id integer, sort_index integer, khnd integer, kaohe integer, bz text,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_奖励历史记录] (emp_id integer, sort_index integer, rq text, jldm text,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_特殊工资变动历史记录] (emp_id integer, sort_index integer, rq text, bddc integer,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_奖励历史记录] (emp_id integer, sort_index integer, rq datetime, jldm text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_特殊工资变动历史记录] (emp_id integer, sort_index integer, rq datetime, bddc integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_一年优晋升历史记录] (emp_id integer, sort_index integer, nf integer,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_降级处分历史记录] (emp_id integer, sort_index integer, rq text, jdjbs integer,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_浮动工资历史记录] (emp_id integer, sort_index integer, rq text, fdqs text, fddc integer, fdzgd integer,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_行政技术工人技术等级历史记录] (emp_id integer, sort_index integer, rq text, jsdj text, bdyy text,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_军队转业人员职务历史记录] (emp_id integer, sort_index integer, rq text, jgdj text, zyjsdj text, wzgbdj text, zydc integer, zwbdyy text,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_工资历史记录] (emp_id integer, sort_index integer, dc integer, jb integer, djc integer, gz integer, zwdy text, bdsj text, zxsj text, bdyy text, xxyy text, fddc integer, zwgz numeric, jbgz numeric,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_差异工资历史记录] (emp_id integer, sort_index integer, dc integer, jb integer, djc integer, gz integer, zwdy text, bdsj text, zxsj text, bdyy text, xxyy text, fddc integer, zwgz numeric, jbgz numeric, ydc integer, yjb integer, ydjc integer, yzwdy text, yfddc integer, cyyy text,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
-create table [Ext_A109] (emp_id integer, sort_index integer, A10908 text, A10909 text, A10903 text, A10904 integer, A10905 integer, A10906 integer, A10907 text, A10910 text,
-  implement_date text default '1900-01-01', disable_date text default '9999-12-31');
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_降级处分历史记录] (emp_id integer, sort_index integer, rq datetime, jdjbs integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_浮动工资历史记录] (emp_id integer, sort_index integer, rq datetime, fdqs datetime, fddc integer, fdzgd integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_行政技术工人技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, jsdj text, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_军队转业人员职务历史记录] (emp_id integer, sort_index integer, rq datetime, jgdj text, zyjsdj text, wzgbdj text, zydc integer, zwbdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_工资历史记录] (emp_id integer, sort_index integer, dc integer, jb integer, djc integer, gz integer, zwdy text, bdsj datetime, zxsj datetime, bdyy text, xxyy text, fddc integer, zwgz numeric, jbgz numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_差异工资历史记录] (emp_id integer, sort_index integer, dc integer, jb integer, djc integer, gz integer, zwdy text, bdsj datetime, zxsj datetime, bdyy text, xxyy text, fddc integer, zwgz numeric, jbgz numeric, ydc integer, yjb integer, ydjc integer, yzwdy text, yfddc integer, cyyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_A109] (emp_id integer, sort_index integer, A10908 datetime, A10909 text, A10903 text, A10904 integer, A10905 integer, A10906 integer, A10907 datetime, A10910 text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
  ('姓名','employeefix','emp_name','string',0),
@@ -57,6 +59,9 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('硕博高定一级职务','employeefix','efn05','int',0),
  ('中断工作年限','employeefix','efn06','int',0),
  ('93工改前工资额','employeefix','efa00','decimal',0),
+ ('进入单位原因','employeefix','efc12','string',0),
+ ('离退休类别','employeefix','efc07','string',0),
+ ('批准离退时间','employeefix','efd02','date',0),
  ('职务工资待遇','employeeunfix','euc00','string',0),
  ('职务名称','employeeunfix','euc01','string',0),
  ('学历','employeeunfix','euc02','string',0),
@@ -160,4 +165,10 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('工资变动详细原因','Ext_A109','A10910','string',0);
 
 -- parameters: one row a value; keys joined by '|'; value keeps its type (1 int, 1.0 decimal, 'x' text).
-create table parameter_value (param_id integer, bgn_date text, end_date text default '9999-12-31', keys text, col text, value);
+create table parameter_value (param_id integer, bgn_date datetime, end_date datetime default '9999-12-31', keys text, col text, value);
+
+-- The system's copies of the old T tables (ttables.sql, created first) carry the matched employee.
+alter table T101 add column emp_id integer;
+alter table TCGZ1 add column emp_id integer;
+alter table T103 add column emp_id integer;
+alter table TCLTGZ1 add column emp_id integer;

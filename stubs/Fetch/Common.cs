@@ -62,5 +62,21 @@ namespace Fetch.Common
 		}
 
 		public static bool IsInteger(string s) { return int.TryParse(s, out _); }
+
+		/// <summary>A 身份证号码 in its 18-digit form (a 15-digit one is converted), or "" when it is not valid.</summary>
+		public static string SFZ(string id)
+		{
+			id = (id ?? "").Trim().ToUpper();
+			if (id.Length == 15 && long.TryParse(id, out _)) id = id.Substring(0, 6) + "19" + id.Substring(6) + "?";
+			if (id.Length != 18 || !long.TryParse(id.Substring(0, 17), out _)) return "";
+			int[] w = { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2 };
+			int sum = 0;
+			for (int i = 0; i < 17; i++) sum += (id[i] - '0') * w[i];
+			char check = "10X98765432"[sum % 11];
+			if (id[17] == '?') id = id.Substring(0, 17) + check;
+			if (id[17] != check) return "";
+			if (!DateTime.TryParseExact(id.Substring(6, 8), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _)) return "";
+			return id;
+		}
 	}
 }

@@ -51,6 +51,7 @@ namespace Fetch.DatabaseAccess
 
 		public SqliteCommand NewCommand(string sql)
 		{
+			if (Connection.State != ConnectionState.Open) Connection.Open();
 			SqliteCommand cmd = Connection.CreateCommand();
 			cmd.Transaction = Transaction;
 			cmd.CommandText = sql;
@@ -67,18 +68,87 @@ namespace Fetch.DatabaseAccess
 			return Convert.ToString(o, CultureInfo.InvariantCulture);
 		}
 
-		public int Fill(IDbCommand cmd, DataSet ds) { return Fill(cmd, ds, "Table", false); }
-		public int Fill(IDbCommand cmd, DataSet ds, string table) { return Fill(cmd, ds, table, false); }
+		public int Fill(IDbCommand cmd, DataSet ds) { return Fill(cmd, ds, "Table", true); }
+		public int Fill(IDbCommand cmd, DataSet ds, string table) { return Fill(cmd, ds, table, true); }
 
-		/// <summary>Loads the command's rows into ds.Tables[table]; returns the row count.</summary>
-		public int Fill(IDbCommand cmd, DataSet ds, string table, bool schema)
+		/// <summary>Loads the command's rows into ds.Tables[table] (as unchanged rows, or as added ones to copy elsewhere); returns the row count.</summary>
+		public int Fill(IDbCommand cmd, DataSet ds, string table, bool acceptChanges)
 		{
+			if (cmd.CommandText == "") cmd.CommandText = "select * from [" + table + "] where 0";	// the table's columns only
 			Prepare(cmd);
 			DataTable dt = ds.Tables.Contains(table) ? ds.Tables[table] : ds.Tables.Add(table);
-			int before = dt.Rows.Count;
-			using (IDataReader r = cmd.ExecuteReader())
-				dt.Load(r, LoadOption.PreserveChanges);
-			return dt.Rows.Count - before;
+			int n = 0;
+			using (IDataReader r = Reader(cmd))
+			{
+				for (int i = 0; i < r.FieldCount; i++)
+					if (!dt.Columns.Contains(r.GetName(i))) dt.Columns.Add(r.GetName(i), r.GetFieldType(i));
+				while (r.Read())
+				{
+					DataRow row = dt.NewRow();
+					for (int i = 0; i < r.FieldCount; i++) row[r.GetName(i)] = r.GetValue(i);
+					dt.Rows.Add(row);
+					n++;
+				}
+			}
+			if (acceptChanges) dt.AcceptChanges();
+			return n;
+		}
+
+		public IDbConnection getConnection() { return Connection; }
+
+		public IDbCommand getCommand() { return NewCommand(""); }
+
+		public static void SetPrimaryKey(DataTable table, params string[] keys)
+		{
+			DataColumn[] cols = new DataColumn[keys.Length];
+			for (int i = 0; i < keys.Length; i++) cols[i] = table.Columns[keys[i]];
+			table.PrimaryKey = cols;
+		}
+
+		/// <summary>Writes the added, changed and deleted rows to their table (the DataTable's name), keyed by its primary key or emp_id.</summary>
+		public void Update(IDbConnection con, DataRow[] rows)
+		{
+			if (con.State != ConnectionState.Open) con.Open();
+			foreach (DataRow row in rows)
+			{
+				DataTable t = row.Table;
+				string where = "";
+				DataColumn[] keys = t.PrimaryKey.Length > 0 ? t.PrimaryKey : new[] { t.Columns["emp_id"] };
+				foreach (DataColumn k in keys)
+					where += (where == "" ? "" : " and ") + "[" + k.ColumnName + "]=" + DBString(row.RowState == DataRowState.Deleted ? row[k, DataRowVersion.Original] : row[k]);
+				string sql = null;
+				if (row.RowState == DataRowState.Added)
+				{
+					string cols = "", vals = "";
+					foreach (DataColumn c in t.Columns)
+					{
+						cols += (cols == "" ? "" : ",") + "[" + c.ColumnName + "]";
+						vals += (vals == "" ? "" : ",") + DBString(row[c]);
+					}
+					sql = "insert into [" + t.TableName + "] (" + cols + ") values (" + vals + ")";
+				}
+				else if (row.RowState == DataRowState.Modified)
+				{
+					string set = "";
+					foreach (DataColumn c in t.Columns)
+						set += (set == "" ? "" : ",") + "[" + c.ColumnName + "]=" + DBString(row[c]);
+					sql = "update [" + t.TableName + "] set " + set + " where " + where;
+				}
+				else if (row.RowState == DataRowState.Deleted)
+					sql = "delete from [" + t.TableName + "] where " + where;
+				if (sql == null) continue;
+				IDbCommand cmd = con.CreateCommand();
+				if (con == Connection) ((SqliteCommand)cmd).Transaction = Transaction;
+				cmd.CommandText = sql;
+				cmd.ExecuteNonQuery();
+				row.AcceptChanges();
+			}
+		}
+
+		/// <summary>Runs the command; values come in SQL Server's types.</summary>
+		public static IDataReader Reader(IDbCommand cmd)
+		{
+			return new SqlReader((SqliteDataReader)cmd.ExecuteReader());
 		}
 
 		internal void Prepare(IDbCommand cmd)

@@ -34,13 +34,15 @@ namespace Salary.Common.Context
 		public IDataReader ExecuteReader(string sql)
 		{
 			if (Reader != null && !Reader.IsClosed) Reader.Close();
-			Reader = Command(sql).ExecuteReader();
+			Reader = DB.Reader(Command(sql));
 			return Reader;
 		}
 
+		/// <summary>The first value of the first row, in SQL Server's type; null when there is no row.</summary>
 		public object ExecuteScalar(string sql)
 		{
-			return Command(sql).ExecuteScalar();
+			using (IDataReader r = DB.Reader(Command(sql)))
+				return r.Read() ? r.GetValue(0) : null;
 		}
 
 		public int ExecuteNonQuery(string sql)

@@ -17,10 +17,11 @@ namespace Salary.DataAccess
 	{
 		public static DataTable Of(Context context, string tables)
 		{
-			DataTable dt = new DataTable();
 			IDbCommand cmd = context.GetCommand();
 			cmd.CommandText = "select name, table_name, column_name, type, sort from field_dict where table_name in (" + tables + ")";
-			using (IDataReader r = cmd.ExecuteReader()) dt.Load(r);
+			DataSet ds = new DataSet();
+			context.db.Fill(cmd, ds);
+			DataTable dt = ds.Tables[0];
 			dt.PrimaryKey = new[] { dt.Columns["name"] };
 			return dt;
 		}
@@ -195,7 +196,7 @@ namespace Salary.DataAccess
 		/// <summary>The employee's rows of the extended property (table Ext_name), kept while the environment holds.</summary>
 		public ExtProperty GetExtPorperty(string name)
 		{
-			if (!exts.Contains(name)) exts[name] = new ExtProperty(this, name, context, ts);
+			if (!exts.Contains(name)) exts[name] = new ExtProperty(empid, name, context, ts);
 			return (ExtProperty)exts[name];
 		}
 
@@ -231,16 +232,19 @@ namespace Salary.DataAccess
 	/// </summary>
 	public class ExtProperty
 	{
-		Employee emp;
+		int empid;
 		string name, table, sortCol = "_seq";
 		DataTable dict, rows = new DataTable();
 		DataRow[] sel = new DataRow[0];
 		int pos = -1, seq;
 		XmlElement exeInfo;
 
-		internal ExtProperty(Employee emp, string name, Context context, TimeScope ts)
+		/// <summary>The ext property of the table for the employee of ex, as it stands at the working date.</summary>
+		public ExtProperty(ExtProperties ex, ExtTable table, Context context) : this(ex.EmpID, table.Name, context, new TimeScope(context)) { }
+
+		internal ExtProperty(int empid, string name, Context context, TimeScope ts)
 		{
-			this.emp = emp;
+			this.empid = empid;
 			this.name = name;
 			table = "[Ext_" + name + "]";
 			dict = FieldDict.Of(context, "'Ext_" + name + "'");
@@ -251,7 +255,7 @@ namespace Salary.DataAccess
 			}
 			rows.Columns.Add("_seq", typeof(int));
 			IDataReader r = context.Clone().ExecuteReader(string.Format("select * from {0} where emp_id={1} and {2} order by sort_index",
-				table, emp.EmpID, ts.TableVersionString(table, context)));
+				table, empid, ts.TableVersionString(table, context)));
 			while (r.Read())
 			{
 				DataRow row = rows.NewRow();
@@ -351,12 +355,12 @@ namespace Salary.DataAccess
 		/// <summary>Writes the rows back: the employee's rows of the table are replaced by these, in order.</summary>
 		public void SaveDirect(Context context)
 		{
-			context.ExecuteNonQuery(string.Format("delete from {0} where emp_id={1}", table, emp.EmpID));
+			context.ExecuteNonQuery(string.Format("delete from {0} where emp_id={1}", table, empid));
 			DataRow[] all = rows.Select("", sortCol == "_seq" ? "_seq" : sortCol + ",_seq");
 			string now = context.db.DBString(TimeController.CurrentDate(context)), max = context.db.DBString(TimeController.MaxDate());
 			for (int i = 0; i < all.Length; i++)
 			{
-				string cols = "emp_id,sort_index,implement_date,disable_date", vals = emp.EmpID + "," + (i + 1) + "," + now + "," + max;
+				string cols = "emp_id,sort_index,implement_date,disable_date", vals = empid + "," + (i + 1) + "," + now + "," + max;
 				foreach (DataRow f in dict.Rows)
 				{
 					cols += "," + f["column_name"];
@@ -364,8 +368,22 @@ namespace Salary.DataAccess
 				}
 				context.ExecuteNonQuery("insert into " + table + " (" + cols + ") values (" + vals + ")");
 			}
-			FieldDict.Log(exeInfo, "保存", string.Format("{0}({1}) {2}: {3}条", emp["姓名"], emp.EmpID, name, all.Length));
+			FieldDict.Log(exeInfo, "保存", string.Format("{0} {1}: {2}条", empid, name, all.Length));
 		}
+	}
+
+	/// <summary>An extended property's table, by name (table Ext_name).</summary>
+	public class ExtTable
+	{
+		public string Name;
+		public ExtTable(string name, Context context) { Name = name; }
+	}
+
+	/// <summary>The extended properties of one employee.</summary>
+	public class ExtProperties
+	{
+		public int EmpID;
+		public ExtProperties(int empid, Context context) { EmpID = empid; }
 	}
 
 	/// <summary>A batch of employee updates of some employee types, in one transaction.</summary>

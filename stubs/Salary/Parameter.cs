@@ -92,13 +92,14 @@ namespace Salary.Rule.Parameter
 		/// <summary>The instances of a parameter valid in the time scope, latest first.</summary>
 		public static ParameterInstance[] SearchByParameter(Parameter p, TimeScope ts, Context context)
 		{
-			DataTable dt = new DataTable();
+			DataSet ds = new DataSet();
 			IDbCommand cmd = context.GetCommand();
 			cmd.CommandText = string.Format("select distinct bgn_date from parameter_value where param_id={0} and bgn_date<={1} and end_date>={2} order by bgn_date desc",
 				p.ID, context.db.DBString(ts.ToDate), context.db.DBString(ts.FromDate));
-			using (IDataReader r = cmd.ExecuteReader()) dt.Load(r);
+			context.db.Fill(cmd, ds);
+			DataTable dt = ds.Tables[0];
 			ArrayList list = new ArrayList();
-			foreach (DataRow row in dt.Rows) list.Add(new ParameterInstance(p, DateTime.Parse((string)row[0])));
+			foreach (DataRow row in dt.Rows) list.Add(new ParameterInstance(p, Convert.ToDateTime(row[0])));
 			return (ParameterInstance[])list.ToArray(typeof(ParameterInstance));
 		}
 

@@ -43,6 +43,11 @@ namespace Salary.Common.DataSqlHelper
 			}
 		}
 
+		public void AddTable(Salary.Common.Field.DataField field)
+		{
+			AddTable(field.FieldName);
+		}
+
 		ArrayList Used()
 		{
 			ArrayList list = new ArrayList();
@@ -97,13 +102,15 @@ namespace Salary.Common.DataSqlHelper
 			return Each(t => ts.TableVersionString(t, context));
 		}
 
-		/// <summary>Qualifies the key columns of sql that more than one used table holds with their owner.</summary>
+		/// <summary>Qualifies the key and history columns of sql that more than one used table holds with their owner.</summary>
 		public string AttechFieldPrefix(string sql)
 		{
 			string[] parts = sql.Split('\'');
 			for (int p = 0; p < parts.Length; p += 2)
-				parts[p] = Regex.Replace(parts[p], @"(?<![\w.\]])(emp_id|dept_id|sec_id|etype_id)\b", m =>
+				parts[p] = Regex.Replace(parts[p], @"(?<![\w.\]])(emp_id|dept_id|sec_id|etype_id|bgn_date|end_date|implement_date|disable_date)\b", m =>
 				{
+					if (m.Value.EndsWith("_date"))	// every table keeps history: the first used one's
+						return Used().Count > 1 ? Tables[(int)Used()[0]] + "." + m.Value : m.Value;
 					int n = 0;
 					foreach (int i in Used()) if (System.Array.IndexOf(Keys[i], m.Value) >= 0) n++;
 					return n > 1 ? Owner(m.Value) + "." + m.Value : m.Value;

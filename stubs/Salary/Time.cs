@@ -16,7 +16,7 @@ namespace Salary.Common.Time
 		public static DateTime MaxDate() { return new DateTime(9999, 12, 31); }
 	}
 
-	/// <summary>The dates a query looks at: the history rows valid at ToDate, of the version in force then.</summary>
+	/// <summary>The dates a query looks at: the history rows valid from FromDate to ToDate, of the version in force now.</summary>
 	public class TimeScope
 	{
 		public enum TimeUnit { Day, Month, Year }
@@ -31,9 +31,14 @@ namespace Salary.Common.Time
 			FromDate = ToDate = date;
 		}
 
+		public TimeScope Clone()
+		{
+			return (TimeScope)MemberwiseClone();
+		}
+
 		public string TableTimeString(string table, Context.Context context)
 		{
-			return string.Format("{0}.bgn_date<={1} and {0}.end_date>={1}", table, context.db.DBString(ToDate));
+			return string.Format("{0}.bgn_date<={1} and {0}.end_date>={2}", table, context.db.DBString(ToDate), context.db.DBString(FromDate));
 		}
 
 		public string TableVersionString(string table, Context.Context context)

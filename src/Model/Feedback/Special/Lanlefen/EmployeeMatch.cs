@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using System.Collections;
 
 using Salary.Common;
@@ -27,6 +28,16 @@ namespace Special.Lanlefen
 		public string MatchName
 		{
 			get{return matchname;}
+		}
+
+		/// <summary>
+		/// 按单位代码、人员编码、姓名、身份证匹配
+		/// </summary>
+		public EmployeeMatch()
+		{
+			matchCols=new string[]{"dfc00","efc02","emp_name","efc05"};
+			matchname="人员匹配";
+			MinDate=new DateTime(1900,1,1);
 		}
 
 		private static string[] resultCols=

@@ -8,6 +8,7 @@ using Salary.Common.Context;
 using Salary.Common.DataSqlHelper;
 using Fetch.Common.ConditionProvide;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using Salary.Common.Scope;
 using Salary.Data.Access.DataObjectAccess;
 using Salary.Common.Time;
@@ -34,6 +35,17 @@ namespace Special.Lanlefen
             get { return this.matchname; }
         }
        
+        /// <summary>
+        /// 按身份证匹配，新人员归入指定单位
+        /// </summary>
+        public EmployeeMatchForNew(int deptID)
+        {
+            this.DeptID = deptID;
+            this.matchCols = new string[] { "efc02", "efc05", "emp_name", "dfc00" };
+            this.matchname = "新人员匹配";
+            this.MinDate = new DateTime(1900, 1, 1);
+        }
+
         //构造结果集的数据结构
         private void BuildDataSet(DataSet result)
         {
