@@ -20,7 +20,7 @@ create table [Ext_学历历史记录] (emp_id integer, sort_index integer, rq da
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwdy text, zwmc text, bdyy text, sfld integer, bz text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_考核结果历史记录] (emp_id integer, sort_index integer, khnd integer, kaohe integer, bz text,
+create table [Ext_考核结果历史记录] (emp_id integer, sort_index integer, khnd integer, kaohe text, bz text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_奖励历史记录] (emp_id integer, sort_index integer, rq datetime, jldm text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -103,7 +103,8 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('是否领导职务','Ext_职务历史记录','sfld','int',0),
  ('备注','Ext_职务历史记录','bz','string',0),
  ('考核年度','Ext_考核结果历史记录','khnd','int',1),
- ('考核结果代码','Ext_考核结果历史记录','kaohe','int',0),
+ ('考核结果代码','Ext_考核结果历史记录','kaohe','string',0),
+ ('考核结果','Ext_考核结果历史记录','kaohe','string',0),
  ('备注','Ext_考核结果历史记录','bz','string',0),
  ('日期','Ext_奖励历史记录','rq','date',1),
  ('奖励代码','Ext_奖励历史记录','jldm','string',0),
@@ -163,6 +164,9 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('倒级差数','Ext_A109','A10906','int',0),
  ('工资执行时间','Ext_A109','A10907','date',0),
  ('工资变动详细原因','Ext_A109','A10910','string',0);
+
+-- enums (code tables): key and name; a proxy enum's items also carry the proxy key that selects them.
+create table enum_item (enum_id integer, proxy_key text default '', key text, name text);
 
 -- parameters: one row a value; keys joined by '|'; value keeps its type (1 int, 1.0 decimal, 'x' text).
 create table parameter_value (param_id integer, bgn_date datetime, end_date datetime default '9999-12-31', keys text, col text, value);

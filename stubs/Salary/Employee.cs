@@ -74,13 +74,26 @@ namespace Salary.DataAccess
 		}
 	}
 
-	/// <summary>One row of history tables valid at a date, read by Chinese field name.</summary>
-	public class Record
+	/// <summary>A record of the system, read and written by Chinese field name.</summary>
+	public abstract class DataObject
+	{
+		public abstract object this[string name] { get; set; }
+
+		public virtual EtypeData Etype
+		{
+			get { return new EtypeData((int)this["人员类型ID"]); }
+			set { this["人员类型ID"] = value.ID; }
+		}
+	}
+
+	/// <summary>One row of history tables valid at a date, read by Chinese field name; values set stay in memory.</summary>
+	public class Record : DataObject
 	{
 		protected Context context;
 		protected DataTable dict;
 		protected Hashtable row = new Hashtable();	// column -> stored value
 		protected string owner;
+		protected OrderedDictionary changed = new OrderedDictionary();	// name -> value set
 
 		protected Record(string owner)
 		{
@@ -106,12 +119,17 @@ namespace Salary.DataAccess
 			return found;
 		}
 
-		public object this[string name]
+		public override object this[string name]
 		{
 			get
 			{
 				DataRow f = FieldDict.Field(dict, name, owner);
-				return FieldDict.Typed(row[(string)f["column_name"]], (string)f["type"]);
+				return FieldDict.Typed(changed.Contains(name) ? changed[name] : row[(string)f["column_name"]], (string)f["type"]);
+			}
+			set
+			{
+				FieldDict.Field(dict, name, owner);
+				changed[name] = value;
 			}
 		}
 
@@ -143,7 +161,6 @@ namespace Salary.DataAccess
 		int empid;
 		TimeScope ts;
 		Hashtable exts = new Hashtable();
-		OrderedDictionary changed = new OrderedDictionary();	// name -> value set since BeginUpdate
 		ICommandCaller caller;
 		bool updating;
 
@@ -172,22 +189,12 @@ namespace Salary.DataAccess
 			return SetEnv(update.Context, ts);
 		}
 
-		public new object this[string name]
+		/// <summary>The caller whose ExeInfoContainer logs the changes.</summary>
+		public ICommandCaller _Caller
 		{
-			get { return changed.Contains(name) ? Typed(name, changed[name]) : base[name]; }
-			set
-			{
-				FieldDict.Field(dict, name, owner);
-				changed[name] = value;
-			}
+			get { return caller; }
+			set { caller = value; }
 		}
-
-		object Typed(string name, object value)
-		{
-			return FieldDict.Typed(value, (string)FieldDict.Field(dict, name, owner)["type"]);
-		}
-
-		public EtypeData Etype { get { return new EtypeData((int)this["人员类型ID"]); } }
 
 		public Department Department { get { return new Department(context, Convert.ToInt32(row["dept_id"]), ts); } }
 
@@ -248,9 +255,10 @@ namespace Salary.DataAccess
 			this.name = name;
 			table = "[Ext_" + name + "]";
 			dict = FieldDict.Of(context, "'Ext_" + name + "'");
-			foreach (DataRow f in dict.Rows)
+			foreach (DataRow f in dict.Rows)	// a column may carry several field names: the first one types it
 			{
-				rows.Columns.Add((string)f["column_name"], FieldDict.ClrType((string)f["type"]));
+				if (!rows.Columns.Contains((string)f["column_name"]))
+					rows.Columns.Add((string)f["column_name"], FieldDict.ClrType((string)f["type"]));
 				if (Convert.ToInt32(f["sort"]) == 1) sortCol = (string)f["column_name"];
 			}
 			rows.Columns.Add("_seq", typeof(int));
@@ -259,15 +267,14 @@ namespace Salary.DataAccess
 			while (r.Read())
 			{
 				DataRow row = rows.NewRow();
-				foreach (DataRow f in dict.Rows)
-				{
-					object v = r[(string)f["column_name"]];
-					row[(string)f["column_name"]] = v is DBNull ? v : FieldDict.Typed(v, (string)f["type"]);
-				}
+				foreach (DataColumn c in rows.Columns)
+					if (c.ColumnName != "_seq")
+						row[c] = r[c.ColumnName] is DBNull ? DBNull.Value : Convert.ChangeType(r[c.ColumnName], c.DataType, CultureInfo.InvariantCulture);
 				row["_seq"] = ++seq;
 				rows.Rows.Add(row);
 			}
 			r.Close();
+			Select("");	// all rows, the cursor before the first
 		}
 
 		/// <summary>Keeps the rows matching filter (a DataTable expression on the columns), in order; returns their count.</summary>
@@ -301,9 +308,10 @@ namespace Salary.DataAccess
 			set { Current[Column(field)] = FieldDict.Stored(value); }
 		}
 
-		/// <summary>Deletes the current row (-1) or the row at that index of the selection; the cursor stays where the row was.</summary>
+		/// <summary>Deletes the current row (-1) or the row at that index of the selection (none past its end); the cursor stays where the row was.</summary>
 		public void Delete(int index)
 		{
+			if (index >= sel.Length) return;
 			DataRow row = index < 0 ? Current : sel[index];
 			int at = Array.IndexOf(sel, row);
 			ArrayList rest = new ArrayList(sel);
@@ -361,11 +369,12 @@ namespace Salary.DataAccess
 			for (int i = 0; i < all.Length; i++)
 			{
 				string cols = "emp_id,sort_index,implement_date,disable_date", vals = empid + "," + (i + 1) + "," + now + "," + max;
-				foreach (DataRow f in dict.Rows)
-				{
-					cols += "," + f["column_name"];
-					vals += "," + context.db.DBString(all[i][(string)f["column_name"]]);
-				}
+				foreach (DataColumn c in rows.Columns)
+					if (c.ColumnName != "_seq")
+					{
+						cols += "," + c.ColumnName;
+						vals += "," + context.db.DBString(all[i][c]);
+					}
 				context.ExecuteNonQuery("insert into " + table + " (" + cols + ") values (" + vals + ")");
 			}
 			FieldDict.Log(exeInfo, "保存", string.Format("{0} {1}: {2}条", empid, name, all.Length));

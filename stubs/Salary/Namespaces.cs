@@ -16,7 +16,6 @@ namespace Salary.Common.CtrlUtil.Grid { internal class NamespaceMarker { } }
 namespace Salary.Common.Data { internal class NamespaceMarker { } }
 namespace Salary.Common.DataSqlHelper.SchemaBuilder { internal class NamespaceMarker { } }
 namespace Salary.Common.Department { internal class NamespaceMarker { } }
-namespace Salary.Common.Enum { internal class NamespaceMarker { } }
 namespace Salary.Common.ExceptionProcess { internal class NamespaceMarker { } }
 namespace Salary.Common.ExecuteInfo { internal class NamespaceMarker { } }
 namespace Salary.Common.Expression { internal class NamespaceMarker { } }
