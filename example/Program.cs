@@ -14,8 +14,8 @@ namespace Example
 entries:
   distsubsidy <salary> <地区类别>      PublicDefine.ComputeDistSubsidy
   pxbh <emp_id> <n>                   PXBH.SetRYPX: give the employee sort number n in its section
-  caculate <rule> <emp_id>            <rule>.Caculate: XZRule, NewXZRule
-  compare <rule> <emp_id>             <rule>.Compare: NewXZRule
+  caculate <rule> <emp_id>            <rule>.Caculate: XZRule, NewXZRule, SYRule, NewSYRule
+  compare <rule> <emp_id>             <rule>.Compare: NewXZRule, NewSYRule
   form <executor> <etype> <dept_id> <sec_id> <字段=值>...
                                       CheckForm of a form of one row: CreateTX, CreateZZ, Normal (emp_id=<id>)
   match <matcher> <dfc00,efc02,姓名,身份证>...
@@ -109,6 +109,8 @@ entries:
 						{
 							"XZRule" => XZRule.Caculate,
 							"NewXZRule" => NewXZRule.Caculate,
+							"SYRule" => SYRule.Caculate,
+							"NewSYRule" => NewSYRule.Caculate,
 							_ => null
 						};
 						Console.WriteLine(caculate(int.Parse(args[3]), context, container));
@@ -163,7 +165,8 @@ entries:
 							new Salary.DataAccess.RuntimeInfo(context)), args[2]);
 						break;
 					case "compare":
-						Console.WriteLine("[" + NewXZRule.Compare(int.Parse(args[3]), context, container) + "]");
+						Console.WriteLine("[" + (args[2] == "NewSYRule" ? NewSYRule.Compare(int.Parse(args[3]), context, container)
+							: NewXZRule.Compare(int.Parse(args[3]), context, container)) + "]");
 						break;
 					case "distsubsidy":
 						Console.WriteLine(PublicDefine.ComputeDistSubsidy(decimal.Parse(args[2]), args[3], context));

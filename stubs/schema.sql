@@ -6,15 +6,15 @@ create table settings (name text primary key, value text);
 
 create table departmentfix (dept_id integer, dfc00 text, dept_name text, dept_super integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
-create table [Section] (sec_id integer, sec_name text, dept_id integer, sec_super integer,
+create table [Section] (sec_id integer, sec_name text, dept_id integer, sec_super integer, sfc00 text, sfc01 text, sfn00 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00 text, efc12 text, efc03 text, efc02 text, efc05 text, efc11 text, efd01 datetime, efd03 datetime, efd05 datetime, efn03 integer, efn04 integer, efn05 integer, efn06 integer, efa00 numeric, emp_name text, etype_id integer,
-  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer,
+  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 datetime, eud01 datetime, eud02 datetime, eud03 datetime, eud04 datetime, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
-  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric,
+  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
-create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime,
+create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime, dun00 integer, dun01 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table [Ext_学历历史记录] (emp_id integer, sort_index integer, rq datetime, xl text, bjrgl integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -30,7 +30,7 @@ create table [Ext_一年优晋升历史记录] (emp_id integer, sort_index integ
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_降级处分历史记录] (emp_id integer, sort_index integer, rq datetime, jdjbs integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_浮动工资历史记录] (emp_id integer, sort_index integer, rq datetime, fdqs datetime, fddc integer, fdzgd integer,
+create table [Ext_浮动工资历史记录] (emp_id integer, sort_index integer, rq datetime, fdqs datetime, fddc integer, fdzgd integer, zgdsj datetime, synx integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_行政技术工人技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, jsdj text, bdyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -41,6 +41,30 @@ create table [Ext_工资历史记录] (emp_id integer, sort_index integer, dc in
 create table [Ext_差异工资历史记录] (emp_id integer, sort_index integer, dc integer, jb integer, djc integer, gz integer, zwdy text, bdsj datetime, zxsj datetime, bdyy text, xxyy text, fddc integer, zwgz numeric, jbgz numeric, ydc integer, yjb integer, ydjc integer, yzwdy text, yfddc integer, cyyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_A109] (emp_id integer, sort_index integer, A10908 datetime, A10909 text, A10903 text, A10904 integer, A10905 integer, A10906 integer, A10907 datetime, A10910 text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业身份历史记录] (emp_id integer, sort_index integer, rq datetime, sf text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业专业技术职务历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, zwmc text, zxgzbz text, bdyy text, zjgwdy text, zwdy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业行政职务历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, zwmc text, bdyy text, zwxldm text, zwmcdm text, glgwmc text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, jsdjmc text, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业处分历史记录] (emp_id integer, sort_index integer, rq datetime, cflsdm text, cfhzw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业特殊工资变动历史记录] (emp_id integer, sort_index integer, rq datetime, dc integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业降级历史记录] (emp_id integer, sort_index integer, rq datetime, dc integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业管理人员工资历史记录] (emp_id integer, sort_index integer, dc integer, zwdy text, bdrq datetime, zxrq datetime, bdyy text, fddc integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业专业人员工资历史记录] (emp_id integer, sort_index integer, dc integer, zwdy text, bdrq datetime, zxrq datetime, bdyy text, fddc integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业技术工人工资历史记录] (emp_id integer, sort_index integer, dc integer, zwdy text, bdrq datetime, zxrq datetime, bdyy text, fddc integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业普通工人工资历史记录] (emp_id integer, sort_index integer, dc integer, zwdy text, bdrq datetime, zxrq datetime, bdyy text, fddc integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业差异工资历史记录] (emp_id integer, sort_index integer, dc integer, zwdy text, fdgzdc integer, bdrq datetime, zxrq datetime, bdyy text, fddc integer, ydc integer, yzwdy text, yfddc integer, cyyy text, sf text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
@@ -163,7 +187,96 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('工资级别','Ext_A109','A10905','int',0),
  ('倒级差数','Ext_A109','A10906','int',0),
  ('工资执行时间','Ext_A109','A10907','date',0),
- ('工资变动详细原因','Ext_A109','A10910','string',0);
+ ('工资变动详细原因','Ext_A109','A10910','string',0),
+ ('执行工资标准','employeefix','efc13','string',0),
+ ('93以前中断工龄','employeefix','efn07','int',0),
+ ('是否有奖励','employeefix','efn08','int',0),
+ ('工改前奖励档次','employeefix','efn09','int',0),
+ ('是否享受专家高定两级待遇','employeefix','efn10','int',0),
+ ('工改时工种年限','employeefix','efn11','int',0),
+ ('军转年度','employeefix','efn12','int',0),
+ ('原始地区差','employeeunfix','eua34','decimal',0),
+ ('试用期工资','employeeunfix','eua35','decimal',0),
+ ('职务','employeeunfix','euc10','string',0),
+ ('岗位工资待遇','employeeunfix','euc12','string',0),
+ ('工改后应奖励档次','employeeunfix','eun10','int',0),
+ ('薪级','employeeunfix','eun11','int',0),
+ ('浮动工资档次','departmentunfix','dun00','int',0),
+ ('事业标准类型','departmentunfix','dun01','int',0),
+ ('部门地区类型','Section','sfc00','string',0),
+ ('部门地区工资类别','Section','sfc01','string',0),
+ ('部门事业标准类型','Section','sfn00','int',0),
+ ('日期','Ext_事业身份历史记录','rq','date',1),
+ ('身份','Ext_事业身份历史记录','sf','string',0),
+ ('日期','Ext_事业专业技术职务历史记录','rq','date',1),
+ ('聘任日期','Ext_事业专业技术职务历史记录','rq','date',0),
+ ('专业技术职务','Ext_事业专业技术职务历史记录','zw','string',0),
+ ('职务名称','Ext_事业专业技术职务历史记录','zwmc','string',0),
+ ('执行工资标准','Ext_事业专业技术职务历史记录','zxgzbz','string',0),
+ ('变动原因','Ext_事业专业技术职务历史记录','bdyy','string',0),
+ ('专业技术岗位待遇','Ext_事业专业技术职务历史记录','zjgwdy','string',0),
+ ('职务工资待遇','Ext_事业专业技术职务历史记录','zwdy','string',0),
+ ('日期','Ext_事业行政职务历史记录','rq','date',1),
+ ('聘任日期','Ext_事业行政职务历史记录','rq','date',0),
+ ('职务工资待遇','Ext_事业行政职务历史记录','zw','string',0),
+ ('岗位工资待遇','Ext_事业行政职务历史记录','zw','string',0),
+ ('职务名称','Ext_事业行政职务历史记录','zwmc','string',0),
+ ('变动原因','Ext_事业行政职务历史记录','bdyy','string',0),
+ ('职务系列代码','Ext_事业行政职务历史记录','zwxldm','string',0),
+ ('职务名称代码','Ext_事业行政职务历史记录','zwmcdm','string',0),
+ ('管理岗位名称','Ext_事业行政职务历史记录','glgwmc','string',0),
+ ('日期','Ext_事业技术等级历史记录','rq','date',1),
+ ('聘任日期','Ext_事业技术等级历史记录','rq','date',0),
+ ('技术等级','Ext_事业技术等级历史记录','zw','string',0),
+ ('工勤技术岗位待遇','Ext_事业技术等级历史记录','zw','string',0),
+ ('技术等级名称','Ext_事业技术等级历史记录','jsdjmc','string',0),
+ ('变动原因','Ext_事业技术等级历史记录','bdyy','string',0),
+ ('日期','Ext_事业处分历史记录','rq','date',1),
+ ('执行时间','Ext_事业处分历史记录','rq','date',0),
+ ('处分项目','Ext_事业处分历史记录','cflsdm','string',0),
+ ('处分后职务岗位','Ext_事业处分历史记录','cfhzw','string',0),
+ ('日期','Ext_事业特殊工资变动历史记录','rq','date',1),
+ ('档次','Ext_事业特殊工资变动历史记录','dc','int',0),
+ ('日期','Ext_事业降级历史记录','rq','date',1),
+ ('档次','Ext_事业降级历史记录','dc','int',0),
+ ('浮动转固定时间','Ext_浮动工资历史记录','zgdsj','date',0),
+ ('顺延年限','Ext_浮动工资历史记录','synx','int',0),
+ ('职务工资档次','Ext_事业管理人员工资历史记录','dc','int',0),
+ ('职务工资待遇','Ext_事业管理人员工资历史记录','zwdy','string',0),
+ ('变动日期','Ext_事业管理人员工资历史记录','bdrq','date',0),
+ ('执行日期','Ext_事业管理人员工资历史记录','zxrq','date',0),
+ ('变动原因','Ext_事业管理人员工资历史记录','bdyy','string',0),
+ ('浮动档次','Ext_事业管理人员工资历史记录','fddc','int',0),
+ ('职务工资档次','Ext_事业专业人员工资历史记录','dc','int',0),
+ ('职务工资待遇','Ext_事业专业人员工资历史记录','zwdy','string',0),
+ ('变动日期','Ext_事业专业人员工资历史记录','bdrq','date',0),
+ ('执行日期','Ext_事业专业人员工资历史记录','zxrq','date',0),
+ ('变动原因','Ext_事业专业人员工资历史记录','bdyy','string',0),
+ ('浮动档次','Ext_事业专业人员工资历史记录','fddc','int',0),
+ ('职务工资档次','Ext_事业技术工人工资历史记录','dc','int',0),
+ ('职务工资待遇','Ext_事业技术工人工资历史记录','zwdy','string',0),
+ ('变动日期','Ext_事业技术工人工资历史记录','bdrq','date',0),
+ ('执行日期','Ext_事业技术工人工资历史记录','zxrq','date',0),
+ ('变动原因','Ext_事业技术工人工资历史记录','bdyy','string',0),
+ ('浮动档次','Ext_事业技术工人工资历史记录','fddc','int',0),
+ ('职务工资档次','Ext_事业普通工人工资历史记录','dc','int',0),
+ ('职务工资待遇','Ext_事业普通工人工资历史记录','zwdy','string',0),
+ ('变动日期','Ext_事业普通工人工资历史记录','bdrq','date',0),
+ ('执行日期','Ext_事业普通工人工资历史记录','zxrq','date',0),
+ ('变动原因','Ext_事业普通工人工资历史记录','bdyy','string',0),
+ ('浮动档次','Ext_事业普通工人工资历史记录','fddc','int',0),
+ ('职务工资档次','Ext_事业差异工资历史记录','dc','int',0),
+ ('职务工资待遇','Ext_事业差异工资历史记录','zwdy','string',0),
+ ('浮动工资档次','Ext_事业差异工资历史记录','fdgzdc','int',0),
+ ('变动日期','Ext_事业差异工资历史记录','bdrq','date',0),
+ ('执行日期','Ext_事业差异工资历史记录','zxrq','date',0),
+ ('变动原因','Ext_事业差异工资历史记录','bdyy','string',0),
+ ('浮动档次','Ext_事业差异工资历史记录','fddc','int',0),
+ ('原职务工资档次','Ext_事业差异工资历史记录','ydc','int',0),
+ ('原职务工资待遇','Ext_事业差异工资历史记录','yzwdy','string',0),
+ ('原浮动工资档次','Ext_事业差异工资历史记录','yfddc','int',0),
+ ('差异原因','Ext_事业差异工资历史记录','cyyy','string',0),
+ ('身份','Ext_事业差异工资历史记录','sf','string',0);
 
 -- enums (code tables): key and name; a proxy enum's items also carry the proxy key that selects them.
 create table enum_item (enum_id integer, proxy_key text default '', key text, name text);

@@ -8,6 +8,17 @@ using Salary.Common.Time;
 
 namespace Salary.Rule.Parameter
 {
+	/// <summary>The ids of the parameters the host names.</summary>
+	public enum ParameterId
+	{
+		职务工资级次待目表 = 1,
+		职务学历对应职务工资及工资待遇 = 3,
+		基本工资标准表 = 11,
+		职务工资档次 = 12,
+		地方职务工资及待遇对照表 = 97,
+		工资制度常见表 = 99
+	}
+
 	public class Parameter
 	{
 		public int ID;

@@ -29,7 +29,7 @@ namespace Salary.Common.DataSqlHelper
 			if (Regex.IsMatch(w, @"^eu[a-z]\d+$")) return 1;
 			if (Regex.IsMatch(w, @"^df[a-z]\d+$") || w == "dept_name" || w == "dept_super") return 2;
 			if (Regex.IsMatch(w, @"^du[a-z]\d+$")) return 3;
-			if (w == "sec_name" || w == "sec_super") return 4;
+			if (w == "sec_name" || w == "sec_super" || Regex.IsMatch(w, @"^s[fu][a-z]\d+$")) return 4;
 			return -1;
 		}
 

@@ -25,7 +25,7 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("01100002", context.ExecuteScalar("select efc11 from employeefix where emp_id=101"));
 			Assert.Equal("01100003", context.ExecuteScalar("select euc11 from employeeunfix where emp_id=102"));
 			// another section keeps its numbers
-			Assert.Equal("02100001", context.ExecuteScalar("select efc11 from employeefix where emp_id=201"));
+			Assert.Equal("02200001", context.ExecuteScalar("select efc11 from employeefix where emp_id=201"));
 		}
 
 		[Fact]

@@ -82,6 +82,8 @@ namespace Special.Lanlefen
 
         #region 外部注入资源
         private static ParameterHelper s_helper = null;
+        /// <summary>新参加工作人员试用期地区差</summary>
+        public static decimal XinCanJiaDiQiCha;
         ParameterHelper _helper;
         public ParameterHelper helper
         {
@@ -852,6 +854,7 @@ namespace Special.Lanlefen
                    PublicDefine.ComputeDistSubsidy(t,
                    emp.Department["地区工资类别"].ToString(), _Context);
                 VarsDiQuCa = (decimal)vars["第一年地区差"];
+                XinCanJiaDiQiCha = VarsDiQuCa;
                 #endregion
             }
             if (SenFen == "4")

@@ -6,6 +6,7 @@ using Salary.DataAccess;
 using Salary.DataConfig;
 using Salary.Rule;
 using System.Collections.Specialized;
+using System.Xml;
 using Salary.Rule.Parameter;
 using Salary.Common.Time;
 
@@ -22,12 +23,16 @@ namespace Special.Lanlefen
     {
         public static string GWJB;
         public static string XJ;
+        /// <summary>新参加工作人员试用期地区差</summary>
+        public static decimal XinCanJiaDiQiCha;
+        /// <summary>转正起地区差</summary>
+        public static decimal ZZDiQuCha;
 		
         #region NiuBility 静态过程
         /// <summary>
 		/// 进行计算的静态过程
 		/// </summary>
-		public static bool Caculate(int empid,Salary.Common.Context.Context context)
+		public static bool Caculate(int empid,Salary.Common.Context.Context context,XmlElement exeInfoContainer)
 		{
             if (s_helper == null)
                 s_helper = new Salary.Rule.Parameter.ParameterHelper();
@@ -42,6 +47,7 @@ namespace Special.Lanlefen
                 try
                 {
                     NewSYRule r = new NewSYRule(emp, context);
+                    r.exeInfoContainer = exeInfoContainer;
                     r.helper = s_helper;
                     r.Run(false);
                 }
@@ -52,7 +58,26 @@ namespace Special.Lanlefen
             }
             return true;
         }
+
+        /// <summary>
+        /// 检查核定结果：核算的薪级与上报的不同时返回说明
+        /// </summary>
+        public static string Compare(int empid, Salary.Common.Context.Context context, XmlElement exeInfoContainer)
+        {
+            GWJB = null;
+            XJ = null;
+            if (!Caculate(empid, context, exeInfoContainer))
+                return "";
+            Employee emp = new Employee(empid);
+            emp.SetEnv(context, new TimeScope(context));
+            if ((int)emp["人员类型ID"] != 2 || XJ == null)
+                return "";
+            if (((int)emp["薪级"]).ToString() != XJ)
+                return (string)emp["姓名"] + "“薪级”不匹配，上报为" + emp["薪级"] + "，系统核算为" + XJ + "。";
+            return "";
+        }
         #endregion
+        public XmlElement exeInfoContainer;
         private HybridDictionary vars =	new HybridDictionary();
 		
 		/// <summary>
@@ -484,7 +509,31 @@ namespace Special.Lanlefen
 
             string SFMZ = (string)SFHis["身份"];
 
+            DiQuCha();
             TaoGaiGongZiBase(SFMZ, false);
+        }
+
+        //新参加工作人员试用期和转正起的地区差
+        private void DiQuCha()
+        {
+            XinCanJiaDiQiCha = 0;
+            ZZDiQuCha = 0;
+            ExtProperty XueLi_EP = emp.GetExtPorperty("学历历史记录");
+            if (XueLi_EP.Select("rq<='" + DateFormat.Format(CanJiaGongZuoSiJian, "yyyy-MM-dd") + "'") == 0)
+                return;
+            XueLi_EP.Last();
+            string[] strQyc = new string[2];
+            strQyc[0] = (string)XueLi_EP["学历"];
+            if (strDiQuGongZi != null && strDiQuGongZi != "" && Int32.Parse(strDiQuGongZi) < 5)
+                strQyc[1] = strDiQuGongZi;
+            else
+                strQyc[1] = "4";
+            object o = helper.GetValue(111, CanJiaGongZuoSiJian, strQyc, "试用期地区差", _Context);
+            if (o != null)
+                XinCanJiaDiQiCha = (decimal)o;
+            o = helper.GetValue(111, TimeController.CurrentDate(_Context), strQyc, "地区差", _Context);
+            if (o != null)
+                ZZDiQuCha = (decimal)o;
         }
         private static Salary.Rule.Parameter.ParameterHelper s_helper = null;
     }

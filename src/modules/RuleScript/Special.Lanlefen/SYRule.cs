@@ -580,7 +580,7 @@ namespace Special.Lanlefen
 
         public XmlElement ExeInfoContainer
         {
-            get { return null; }
+            get { return exeInfoContainer; }
         }
 
         #endregion

@@ -38,7 +38,7 @@ namespace Special.Lanlefen
 			}
 		}
 
-		public static bool Caculate(int empid,Context.Context context)
+		public static bool Caculate(int empid,Salary.Common.Context.Context context,System.Xml.XmlElement exeInfoContainer)
 		{
 			if(s_helper==null)
 				s_helper=new ParameterHelper();
@@ -50,6 +50,7 @@ namespace Special.Lanlefen
 				try
 				{
 					SYRule rule=new SYRule(emp,context);
+					rule.exeInfoContainer=exeInfoContainer;
 					rule.helper=s_helper;
 					rule.Run(false);
 					rule.SaveToDB();
@@ -72,7 +73,7 @@ namespace Special.Lanlefen
 
 		public string Message;//消息
         private Salary.DataAccess.Employee emp;//当前人员
-        private Context.Context _Context;
+        private Salary.Common.Context.Context _Context;
         private bool blnTaoGaiFanSi = true;
         private DateTime ZuanZenSiJian;
         private DateTime CanJiaGongZuoSiJian;
@@ -114,9 +115,10 @@ namespace Special.Lanlefen
         ArrayList GZ2List = new ArrayList();
         ArrayList GZ3List = new ArrayList();
         ArrayList GZ4List = new ArrayList();
+        public System.Xml.XmlElement exeInfoContainer;
 		/// <param name="_emp">当前人员</param>
 
-		public SYRule( Salary.DataAccess.Employee _emp,Context.Context context)
+		public SYRule( Salary.DataAccess.Employee _emp,Salary.Common.Context.Context context)
 		{
 			this.emp = _emp;
             this.ZuanZenSiJian =(DateTime)emp["转正时间"];
@@ -134,6 +136,108 @@ namespace Special.Lanlefen
             DWFDDC = (int)emp.Department["浮动工资档次"];
             DWLX = (int)emp.Department["事业标准类型"];
         }
+
+		#region Run
+		/// <summary>
+		/// 按事业身份历史记录逐个身份产生事件并计算，当前身份最后计算
+		/// </summary>
+		void Run(bool blnSFChange)
+		{
+			DateTime now=TimeController.CurrentDate(_Context);
+			ExtProperty sfls=emp.GetExtPorperty("事业身份历史记录");
+			if(sfls.Select("1=1")==0)
+				throw new Exception("必须要事业身份历史记录");
+			ArrayList order=new ArrayList();
+			sfls.First();
+			while(true)
+			{
+				string sf=(string)sfls["身份"];
+				DateTime bgn=(DateTime)sfls["日期"];
+				DateTime end=new DateTime(9999,12,31);
+				bool more=sfls.Next();
+				if(more) end=((DateTime)sfls["日期"]).AddDays(-1);
+				SFData.Add(new object[]{sf,bgn,end});
+				order.Remove(sf);
+				order.Add(sf);
+				vars["身份"]=sf;
+				if(!more) break;
+			}
+			//未转正的预定转正
+			if(ZuanZenSiJian==new DateTime(1900,1,1))
+				AddFutureTask(CanJiaGongZuoSiJian.AddMonths((int)emp["试用期限"]==0?12:(int)emp["试用期限"]),"转正");
+			else if(ZuanZenSiJian>now)
+				AddFutureTask(ZuanZenSiJian,"转正");
+			GenerateSJ();
+			bool jz=JinRuDanWeiYuanYin=="2";
+			foreach(string sf in order)
+			{
+				SortedList sl=null;
+				if(sf=="1") sl=GLSJ;
+				if(sf=="2") sl=ZYSJ;
+				if(sf=="3") sl=JGSJ;
+				if(sf=="4") sl=PGSJ;
+				if(sl==null) continue;
+				vars["职务工资档次"]=0;
+				vars["职务工资待遇"]="";
+				vars["浮动档次"]=0;
+				vars["职务名称"]="";
+				vars["工资变动原因"]="";
+				vars["执行日期"]=new DateTime(1900,1,1);
+				vars["变动日期"]=new DateTime(1900,1,1);
+				bool sfjz=jz && sf=="1";
+				for(int i=0;i<sl.Count;i++)
+				{
+					DateTime rq=new DateTime(1900,1,1);
+					string sj="";
+					GetSJ(sl,i,ref rq,ref sj);
+					if(rq>now) continue;
+					switch(sj)
+					{
+						case "01":
+							if(sfjz) JZTaoGai(sf);
+							else if(blnSFChange) SFTaoGai(sf);
+							else TaoGaiGongZi(sf);
+							break;
+						case "02":
+							if((string)vars["职务工资待遇"]=="") JZFirstRecord(sf,rq);
+							JZDangCiQueDing(sf,rq);
+							break;
+						case "03": DiaoJin(sf,rq); break;
+						case "04": ZhuanZhengDingJi(sf,rq); break;
+						case "05":
+							if(sfjz) JZZhengChangJinSheng(sf,rq);
+							else ZhengChangJinSheng(sf,rq);
+							break;
+						case "06": TiQianYueJi(sf,rq); break;
+						case "07":
+							if(sfjz) JZZhiWuJinSheng(sf,rq);
+							else ZhiWuJinSheng(sf,rq);
+							break;
+						case "08": ZhiWuJianDi(sf,rq); break;
+						case "09": JiangLi(sf,rq); break;
+						case "10": CheZhi(sf,rq); break;
+						case "11": FuDongZhuanGuDing(sf,rq); break;
+						case "12":
+							if(sfjz) JZXueLiBianDong(sf,rq);
+							else XueLiBianDong(sf,rq);
+							break;
+						case "14": XinCanJia(sf,rq); break;
+						case "15": FuYuanTuiWu(sf,rq); break;
+						case "16": TeShuBianDong(sf,rq); break;
+						case "17": JianJi(sf,rq); break;
+						case "18": JianZhi(sf,rq); break;
+						case "19": KaiChuLiuYong(sf,rq); break;
+						case "20": ShouCiJinSheng(rq); break;
+						case "25": ZhaoGan(sf,rq); break;
+						case "27": ShenFenBianDong(sf,rq); break;
+						case "28": FirstShenFenBianDong(sf,rq); break;
+					}
+				}
+				NewDelRecord(sf);
+			}
+			vars["工龄"]=now.Year-CanJiaGongZuoSiJian.Year+1+(int)emp["参加工作前工龄"]-GetZDGL(now);
+		}
+		#endregion
         
         #region SaveToDB
         void SaveToDB()
