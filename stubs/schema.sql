@@ -1,7 +1,8 @@
 -- Stand-in for the salary system's database (SQL Server in the host): the tables, columns and rows the plug-in reads.
 -- Dates are text yyyy-MM-dd. History tables: bgn_date..end_date is when a row holds, implement_date..disable_date its version.
 -- Extended properties are tables Ext_<name>, one row per record of an employee, in sort_index order.
--- field_dict maps each Chinese field name to its table, column and type; sort marks an Ext table's order field.
+-- field_dict maps each Chinese field name to its table, column and type; sort marks an Ext table's order field,
+-- enum_id the code table of a coded field.
 create table settings (name text primary key, value text);
 
 create table departmentfix (dept_id integer, dfc00 text, dept_name text, dept_super integer,
@@ -9,10 +10,10 @@ create table departmentfix (dept_id integer, dfc00 text, dept_name text, dept_su
 create table [Section] (sec_id integer, sec_name text, dept_id integer, sec_super integer, sfc00 text, sfc01 text, sfn00 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00 text, efc12 text, efc03 text, efc02 text, efc05 text, efc11 text, efd01 datetime, efd03 datetime, efd05 datetime, efn03 integer, efn04 integer, efn05 integer, efn06 integer, efa00 numeric, emp_name text, etype_id integer,
-  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer,
+  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer, efc01 text, efc14 text, efc16 text, efn13 integer, efn14 integer, efn15 integer, efn16 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 datetime, eud01 datetime, eud02 datetime, eud03 datetime, eud04 datetime, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
-  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer,
+  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime, dun00 integer, dun01 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
@@ -66,7 +67,23 @@ create table [Ext_事业普通工人工资历史记录] (emp_id integer, sort_in
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_事业差异工资历史记录] (emp_id integer, sort_index integer, dc integer, zwdy text, fdgzdc integer, bdrq datetime, zxrq datetime, bdyy text, fddc integer, ydc integer, yzwdy text, yfddc integer, cyyy text, sf text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0);
+create table [Ext_06工资审批表数据信息] (emp_id integer, sort_index integer, bblx text, bdrq datetime, bdyy text, scrq datetime, zxrq datetime, c00 text, c01 text, c02 text, c03 text, c04 text, c05 text, c06 text, c07 text, c08 text, c09 text, c10 text, c11 text, c12 text, c13 text, c14 text, c15 text, c16 text, c17 text, c18 text, c19 text, d00 datetime, d01 datetime, d02 datetime, d03 datetime, d04 datetime, d05 datetime, d06 datetime, d07 datetime, n00 integer, n01 integer, n02 integer, n03 integer, n04 text, n05 integer, n06 integer, n07 integer, a00 numeric, a01 numeric, a02 numeric, a03 numeric, a04 numeric, a05 numeric, a06 numeric, a07 numeric, a08 numeric, a09 numeric, a10 numeric, a11 numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017职务序列历史记录] (emp_id integer, sort_index integer, rq datetime, type integer, zwxl text, zzsj datetime,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_93以前中断工龄] (emp_id integer, sort_index integer, kssj datetime, zzsj datetime,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_警衔历史记录] (emp_id integer, sort_index integer, rq datetime, jxdm text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, bdyy text, zwdy text, sfld text, jb integer, dc integer, ddc integer, fddc integer, fldj integer, fldc integer, zwgz numeric, jbgz numeric, flzwgz numeric, fldjgz numeric, jjyzw text, jyzw text, flzw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度试用期历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gw text, syqgz numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资套改信息] (emp_id integer, sort_index integer, tgnx integer, xrzwnx integer, dyrzwnx integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工改前工资信息] (emp_id integer, sort_index integer, gqgddc integer, gqdqc numeric, gqfdsj datetime, yfs numeric, zwdj text, dc integer, fddc integer, zwgze numeric, jb integer, djc integer, jbgze numeric, jsdjgz numeric, jcgz numeric, glgz numeric, hgzbl integer, hgze numeric, jbgzhj numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0, enum_id integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
  ('姓名','employeefix','emp_name','string',0),
  ('人员类型ID','employeefix','etype_id','int',0),
@@ -276,7 +293,139 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('原职务工资待遇','Ext_事业差异工资历史记录','yzwdy','string',0),
  ('原浮动工资档次','Ext_事业差异工资历史记录','yfddc','int',0),
  ('差异原因','Ext_事业差异工资历史记录','cyyy','string',0),
- ('身份','Ext_事业差异工资历史记录','sf','string',0);
+ ('身份','Ext_事业差异工资历史记录','sf','string',0),
+ ('单位ID','employeefix','dept_id','int',0),
+ ('部门ID','employeefix','sec_id','int',0),
+ ('性别','employeefix','efc01','string',0),
+ ('出生日期','employeefix','efd00','date',0),
+ ('是否执行警员职务套改','employeefix','efc14','string',0),
+ ('是否兼任分类职务','employeefix','efc16','string',0),
+ ('公务员套改类型','employeefix','efn13','int',0),
+ ('增10%','employeefix','efn14','int',0),
+ ('工改后军转','employeefix','efn15','int',0),
+ ('特殊事业管理岗位类别','employeefix','efn16','int',0),
+ ('实际职务代码','employeeunfix','euc13','string',0),
+ ('军转取高岗位','employeeunfix','euc14','string',0),
+ ('军转取高岗位级别','employeeunfix','euc15','string',0),
+ ('军转取高岗位薪级','employeeunfix','eun12','int',0),
+ ('浮动工资薪级','employeeunfix','eun13','int',0),
+ ('特殊岗位津贴','employeeunfix','eua06','decimal',0),
+ ('物价性补贴','employeeunfix','eua07','decimal',0),
+ ('福利性补贴','employeeunfix','eua08','decimal',0),
+ ('职务岗位津贴','employeeunfix','eua09','decimal',0),
+ ('山区工龄津贴','employeeunfix','eua27','decimal',0),
+ ('警员职务','employeeunfix','euc16','string',0),
+ ('单位名称','departmentfix','dept_name','string',0),
+ ('部门名称','Section','sec_name','string',0),
+ ('报表类型','Ext_06工资审批表数据信息','bblx','string',0),
+ ('变动日期','Ext_06工资审批表数据信息','bdrq','date',0),
+ ('变动原因','Ext_06工资审批表数据信息','bdyy','string',0),
+ ('生成日期','Ext_06工资审批表数据信息','scrq','date',0),
+ ('执行日期','Ext_06工资审批表数据信息','zxrq','date',0),
+ ('c00','Ext_06工资审批表数据信息','c00','string',0),
+ ('c01','Ext_06工资审批表数据信息','c01','string',0),
+ ('c02','Ext_06工资审批表数据信息','c02','string',0),
+ ('c03','Ext_06工资审批表数据信息','c03','string',0),
+ ('c04','Ext_06工资审批表数据信息','c04','string',0),
+ ('c05','Ext_06工资审批表数据信息','c05','string',0),
+ ('c06','Ext_06工资审批表数据信息','c06','string',0),
+ ('c07','Ext_06工资审批表数据信息','c07','string',0),
+ ('c08','Ext_06工资审批表数据信息','c08','string',0),
+ ('c09','Ext_06工资审批表数据信息','c09','string',0),
+ ('c10','Ext_06工资审批表数据信息','c10','string',0),
+ ('c11','Ext_06工资审批表数据信息','c11','string',0),
+ ('c12','Ext_06工资审批表数据信息','c12','string',0),
+ ('c13','Ext_06工资审批表数据信息','c13','string',0),
+ ('c14','Ext_06工资审批表数据信息','c14','string',0),
+ ('c15','Ext_06工资审批表数据信息','c15','string',0),
+ ('c16','Ext_06工资审批表数据信息','c16','string',0),
+ ('c17','Ext_06工资审批表数据信息','c17','string',0),
+ ('c18','Ext_06工资审批表数据信息','c18','string',0),
+ ('c19','Ext_06工资审批表数据信息','c19','string',0),
+ ('d00','Ext_06工资审批表数据信息','d00','date',0),
+ ('d01','Ext_06工资审批表数据信息','d01','date',0),
+ ('d02','Ext_06工资审批表数据信息','d02','date',0),
+ ('d03','Ext_06工资审批表数据信息','d03','date',0),
+ ('d04','Ext_06工资审批表数据信息','d04','date',0),
+ ('d05','Ext_06工资审批表数据信息','d05','date',0),
+ ('d06','Ext_06工资审批表数据信息','d06','date',0),
+ ('d07','Ext_06工资审批表数据信息','d07','date',0),
+ ('n00','Ext_06工资审批表数据信息','n00','int',0),
+ ('n01','Ext_06工资审批表数据信息','n01','int',0),
+ ('n02','Ext_06工资审批表数据信息','n02','int',0),
+ ('n03','Ext_06工资审批表数据信息','n03','int',0),
+ ('n04','Ext_06工资审批表数据信息','n04','string',0),
+ ('n05','Ext_06工资审批表数据信息','n05','int',0),
+ ('n06','Ext_06工资审批表数据信息','n06','int',0),
+ ('n07','Ext_06工资审批表数据信息','n07','int',0),
+ ('a00','Ext_06工资审批表数据信息','a00','decimal',0),
+ ('a01','Ext_06工资审批表数据信息','a01','decimal',0),
+ ('a02','Ext_06工资审批表数据信息','a02','decimal',0),
+ ('a03','Ext_06工资审批表数据信息','a03','decimal',0),
+ ('a04','Ext_06工资审批表数据信息','a04','decimal',0),
+ ('a05','Ext_06工资审批表数据信息','a05','decimal',0),
+ ('a06','Ext_06工资审批表数据信息','a06','decimal',0),
+ ('a07','Ext_06工资审批表数据信息','a07','decimal',0),
+ ('a08','Ext_06工资审批表数据信息','a08','decimal',0),
+ ('a09','Ext_06工资审批表数据信息','a09','decimal',0),
+ ('a10','Ext_06工资审批表数据信息','a10','decimal',0),
+ ('a11','Ext_06工资审批表数据信息','a11','decimal',0),
+ ('任职时间','Ext_2017职务序列历史记录','rq','date',1),
+ ('日期','Ext_2017职务序列历史记录','rq','date',0),
+ ('type','Ext_2017职务序列历史记录','type','int',0),
+ ('职务序列','Ext_2017职务序列历史记录','zwxl','string',0),
+ ('终止时间','Ext_2017职务序列历史记录','zzsj','date',0),
+ ('开始时间','Ext_93以前中断工龄','kssj','date',1),
+ ('终止时间','Ext_93以前中断工龄','zzsj','date',0),
+ ('日期','Ext_警衔历史记录','rq','date',1),
+ ('警衔代码','Ext_警衔历史记录','jxdm','string',0),
+ ('工资标准执行时间','Ext_06工资制度历史记录','zxrq','date',1),
+ ('工资变动时间','Ext_06工资制度历史记录','bdrq','date',0),
+ ('变动原因','Ext_06工资制度历史记录','bdyy','string',0),
+ ('职务工资待遇','Ext_06工资制度历史记录','zwdy','string',0),
+ ('是否领导','Ext_06工资制度历史记录','sfld','string',0),
+ ('级别','Ext_06工资制度历史记录','jb','int',0),
+ ('级别工资档次','Ext_06工资制度历史记录','dc','int',0),
+ ('倒档差','Ext_06工资制度历史记录','ddc','int',0),
+ ('浮动档次','Ext_06工资制度历史记录','fddc','int',0),
+ ('分类等级','Ext_06工资制度历史记录','fldj','int',0),
+ ('分类档次','Ext_06工资制度历史记录','fldc','int',0),
+ ('职务工资','Ext_06工资制度历史记录','zwgz','decimal',0),
+ ('级别工资','Ext_06工资制度历史记录','jbgz','decimal',0),
+ ('分类职务工资','Ext_06工资制度历史记录','flzwgz','decimal',0),
+ ('分类等级工资','Ext_06工资制度历史记录','fldjgz','decimal',0),
+ ('旧警员职务','Ext_06工资制度历史记录','jjyzw','string',0),
+ ('警员职务','Ext_06工资制度历史记录','jyzw','string',0),
+ ('分类职务','Ext_06工资制度历史记录','flzw','string',0),
+ ('执行日期','Ext_06工资制度试用期历史记录','zxrq','date',1),
+ ('变动日期','Ext_06工资制度试用期历史记录','bdrq','date',0),
+ ('岗位','Ext_06工资制度试用期历史记录','gw','string',0),
+ ('试用期工资','Ext_06工资制度试用期历史记录','syqgz','decimal',0),
+ ('套改年限','Ext_06工资套改信息','tgnx','int',0),
+ ('现任职务任职年限','Ext_06工资套改信息','xrzwnx','int',0),
+ ('低一任职务任职年限','Ext_06工资套改信息','dyrzwnx','int',0),
+ ('工改前高定档次','Ext_06工改前工资信息','gqgddc','int',0),
+ ('工改前地区差','Ext_06工改前工资信息','gqdqc','decimal',0),
+ ('工改前浮动工资执行时间','Ext_06工改前工资信息','gqfdsj','date',0),
+ ('应发数','Ext_06工改前工资信息','yfs','decimal',0),
+ ('职务（等级）','Ext_06工改前工资信息','zwdj','string',0),
+ ('档次','Ext_06工改前工资信息','dc','int',0),
+ ('浮动档次','Ext_06工改前工资信息','fddc','int',0),
+ ('职务（等级）工资额','Ext_06工改前工资信息','zwgze','decimal',0),
+ ('级别','Ext_06工改前工资信息','jb','int',0),
+ ('倒级差','Ext_06工改前工资信息','djc','int',0),
+ ('级别工资额','Ext_06工改前工资信息','jbgze','decimal',0),
+ ('技术等级工资','Ext_06工改前工资信息','jsdjgz','decimal',0),
+ ('基础工资','Ext_06工改前工资信息','jcgz','decimal',0),
+ ('工龄工资','Ext_06工改前工资信息','glgz','decimal',0),
+ ('活工资比例','Ext_06工改前工资信息','hgzbl','int',0),
+ ('活工资额','Ext_06工改前工资信息','hgze','decimal',0),
+ ('基本工资合计','Ext_06工改前工资信息','jbgzhj','decimal',0),
+ ('任职时间','Ext_职务历史记录','rq','date',0),
+ ('任职时间','Ext_行政技术工人技术等级历史记录','rq','date',0);
+
+-- the formula engine's rules: each item sets an employee field to an SQL expression over the coded columns.
+create table rule_item (rule_id text, seq integer, field text, expression text);
 
 -- enums (code tables): key and name; a proxy enum's items also carry the proxy key that selects them.
 create table enum_item (enum_id integer, proxy_key text default '', key text, name text);
@@ -289,3 +438,6 @@ alter table T101 add column emp_id integer;
 alter table TCGZ1 add column emp_id integer;
 alter table T103 add column emp_id integer;
 alter table TCLTGZ1 add column emp_id integer;
+
+-- coded fields and their code tables
+update field_dict set enum_id = 90 where name = '实际职务代码';

@@ -9,6 +9,8 @@ namespace Salary.Common.Context
 		public DB db;
 		/// <summary>The reader of the last ExecuteReader; the caller closes it.</summary>
 		public IDataReader Reader;
+		/// <summary>Who is logged on, as the host sets it.</summary>
+		public object Logon;
 
 		public Context(DB db)
 		{
@@ -53,7 +55,9 @@ namespace Salary.Common.Context
 		/// <summary>A second context on the same connection and transaction, with a reader of its own.</summary>
 		public Context Clone()
 		{
-			return new Context(db);
+			Context c = new Context(db);
+			c.Logon = Logon;
+			return c;
 		}
 
 		public void BeginTrans() { db.Transaction = db.Connection.BeginTransaction(); }

@@ -18,7 +18,7 @@ namespace Salary.DataAccess
 		public static DataTable Of(Context context, string tables)
 		{
 			IDbCommand cmd = context.GetCommand();
-			cmd.CommandText = "select name, table_name, column_name, type, sort from field_dict where table_name in (" + tables + ")";
+			cmd.CommandText = "select name, table_name, column_name, type, sort, enum_id from field_dict where table_name in (" + tables + ")";
 			DataSet ds = new DataSet();
 			context.db.Fill(cmd, ds);
 			DataTable dt = ds.Tables[0];
@@ -123,6 +123,11 @@ namespace Salary.DataAccess
 		{
 			get
 			{
+				if (name.EndsWith("|"))	// the field's definition, not its value
+				{
+					DataRow d = FieldDict.Field(dict, name.TrimEnd('|'), owner);
+					return new Salary.DataConfig.Field.Field(name.TrimEnd('|'), Convert.ToInt32(d["enum_id"]));
+				}
 				DataRow f = FieldDict.Field(dict, name, owner);
 				return FieldDict.Typed(changed.Contains(name) ? changed[name] : row[(string)f["column_name"]], (string)f["type"]);
 			}
@@ -144,15 +149,40 @@ namespace Salary.DataAccess
 
 	public class Department : Record
 	{
-		internal Department(Context context, int deptid, TimeScope ts) : base(context, "'departmentfix','departmentunfix'",
-			string.Format("select * from departmentfix left join departmentunfix on departmentunfix.dept_id=departmentfix.dept_id and {1} where departmentfix.dept_id={0} and {2}",
-				deptid, Valid("departmentunfix", ts, context), Valid("departmentfix", ts, context)), "单位") { }
+		int deptid;
+
+		public Department(int deptid) : base("单位") { this.deptid = deptid; }
+
+		internal Department(Context context, int deptid, TimeScope ts) : this(deptid) { SetEnv(context, ts); }
+
+		/// <summary>Reads the department's rows valid in the time scope; false when there are none.</summary>
+		public bool SetEnv(Context context, TimeScope ts)
+		{
+			this.context = context;
+			dict = FieldDict.Of(context, "'departmentfix','departmentunfix'");
+			return Load(string.Format("select * from departmentfix left join departmentunfix on departmentunfix.dept_id=departmentfix.dept_id and {1} where departmentfix.dept_id={0} and {2}",
+				deptid, Valid("departmentunfix", ts, context), Valid("departmentfix", ts, context)));
+		}
 	}
 
 	public class Section : Record
 	{
-		internal Section(Context context, int secid, TimeScope ts) : base(context, "'Section'",
-			string.Format("select * from [Section] where sec_id={0} and {1}", secid, Valid("[Section]", ts, context)), "科室") { }
+		int deptid, secid;
+
+		public Section(int deptid, int secid) : base("科室")
+		{
+			this.deptid = deptid;
+			this.secid = secid;
+		}
+
+		internal Section(Context context, int deptid, int secid, TimeScope ts) : this(deptid, secid) { SetEnv(context, ts); }
+
+		public bool SetEnv(Context context, TimeScope ts)
+		{
+			this.context = context;
+			dict = FieldDict.Of(context, "'Section'");
+			return Load(string.Format("select * from [Section] where dept_id={0} and sec_id={1} and {2}", deptid, secid, Valid("[Section]", ts, context)));
+		}
 		protected override string IdColumn { get { return "sec_id"; } }
 	}
 
@@ -198,7 +228,7 @@ namespace Salary.DataAccess
 
 		public Department Department { get { return new Department(context, Convert.ToInt32(row["dept_id"]), ts); } }
 
-		public Section Section { get { return new Section(context, Convert.ToInt32(row["sec_id"]), ts); } }
+		public Section Section { get { return new Section(context, Convert.ToInt32(row["dept_id"]), Convert.ToInt32(row["sec_id"]), ts); } }
 
 		/// <summary>The employee's rows of the extended property (table Ext_name), kept while the environment holds.</summary>
 		public ExtProperty GetExtPorperty(string name)

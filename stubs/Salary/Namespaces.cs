@@ -17,7 +17,6 @@ namespace Salary.Common.Data { internal class NamespaceMarker { } }
 namespace Salary.Common.DataSqlHelper.SchemaBuilder { internal class NamespaceMarker { } }
 namespace Salary.Common.Department { internal class NamespaceMarker { } }
 namespace Salary.Common.ExceptionProcess { internal class NamespaceMarker { } }
-namespace Salary.Common.ExecuteInfo { internal class NamespaceMarker { } }
 namespace Salary.Common.Expression { internal class NamespaceMarker { } }
 namespace Salary.Common.Field { internal class NamespaceMarker { } }
 namespace Salary.Common.Filter { internal class NamespaceMarker { } }
@@ -47,7 +46,6 @@ namespace Salary.Common.XmlRegister { internal class NamespaceMarker { } }
 namespace Salary.Data.Access.DataObjectAccess { internal class NamespaceMarker { } }
 namespace Salary.DataAccess.Library { internal class NamespaceMarker { } }
 namespace Salary.DataConfig { internal class NamespaceMarker { } }
-namespace Salary.DataConfig.Field { internal class NamespaceMarker { } }
 namespace Salary.DataConfig.Hobby { internal class NamespaceMarker { } }
 namespace Salary.DataConfig.Proj { internal class NamespaceMarker { } }
 namespace Salary.DataConfig.Report { internal class NamespaceMarker { } }
@@ -77,7 +75,6 @@ namespace Salary.Query { internal class NamespaceMarker { } }
 namespace Salary.Rule { internal class NamespaceMarker { } }
 namespace Salary.Rule.Calculation { internal class NamespaceMarker { } }
 namespace Salary.Rule.Catcher { internal class NamespaceMarker { } }
-namespace Salary.Rule.Common { internal class NamespaceMarker { } }
 namespace Salary.Rule.Filter { internal class NamespaceMarker { } }
 namespace Salary.Rule.FuncExtenders { internal class NamespaceMarker { } }
 namespace Salary.Rule.Hitch { internal class NamespaceMarker { } }
@@ -87,3 +84,4 @@ namespace Salary.Rule.Report { internal class NamespaceMarker { } }
 namespace Salary.Rule.Runtime { internal class NamespaceMarker { } }
 namespace Salary.Rule.Setup { internal class NamespaceMarker { } }
 namespace Salary.Rule.TableQuery { internal class NamespaceMarker { } }
+namespace SystemFramework.Data.Query { internal class NamespaceMarker { } }

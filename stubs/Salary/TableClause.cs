@@ -72,6 +72,11 @@ namespace Salary.Common.DataSqlHelper
 			return null;
 		}
 
+		public string FromTableString(TimeScope ts, Context.Context context)
+		{
+			return FromTableString();
+		}
+
 		/// <summary>Joins each used table by its key to the first used table before it holding that key.</summary>
 		public string BuildRelationSql()
 		{

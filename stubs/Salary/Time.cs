@@ -23,12 +23,15 @@ namespace Salary.Common.Time
 
 		public DateTime FromDate;
 		public DateTime ToDate;
+		/// <summary>The date whose version of the records is read: the working date.</summary>
+		public DateTime ViewPoint;
 
 		public TimeScope(Context.Context context) : this(TimeController.CurrentDate(context), context) { }
 
 		public TimeScope(DateTime date, Context.Context context)
 		{
 			FromDate = ToDate = date;
+			ViewPoint = context == null ? date : TimeController.CurrentDate(context);
 		}
 
 		public TimeScope Clone()
@@ -43,8 +46,7 @@ namespace Salary.Common.Time
 
 		public string TableVersionString(string table, Context.Context context)
 		{
-			string now = context.db.DBString(TimeController.CurrentDate(context));
-			return string.Format("{0}.implement_date<={1} and {0}.disable_date>={1}", table, now);
+			return string.Format("{0}.implement_date<={1} and {0}.disable_date>={1}", table, context.db.DBString(ViewPoint));
 		}
 	}
 }

@@ -5,6 +5,7 @@ using Xunit;
 namespace Special.Lanlefen.Tests
 {
 	/// <summary>The 事业 wage rules on the sample employees (working date 2010-03-01).</summary>
+	[Collection("rule statics")]
 	public class SYRuleTests
 	{
 		static object History(Context context, int emp)

@@ -4,6 +4,7 @@ using Xunit;
 namespace Special.Lanlefen.Tests
 {
 	/// <summary>The 行政 wage rules on the sample employees (working date 2010-03-01).</summary>
+	[Collection("rule statics")]
 	public class XZRuleTests
 	{
 		static object Unfix(Context context, int emp, string col)

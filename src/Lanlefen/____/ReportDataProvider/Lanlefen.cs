@@ -37,6 +37,58 @@ namespace Special.Lanlefen.ReportDataProvider {
 		int newGWYType;
 		DateTime gwyfenleidt;//新分类职务执行的时间
 		#endregion
+
+		public Gongzibiandong(Salary.Common.Context.Context context,int emp_id,DateTime bdrq,DateTime zxrq,string bdyy)
+		{
+			this.bblx = "工资变动";
+
+			this.context = context;
+			this.emp_id = emp_id;
+			this.bdrq = bdrq;
+			this.zxrq = zxrq;
+			this.bdyy = bdyy;
+			this.fields = new NameValueCollection();
+			fields.Add("单位名称","c00");
+			fields.Add("姓名","c01");
+			fields.Add("性别","c02");
+			fields.Add("出生年月","d00");
+			fields.Add("参加工作时间","d01");
+			fields.Add("参加工作前工龄","n00");
+			fields.Add("中断工作年限","n01");
+			fields.Add("学历","c03");
+			fields.Add("不计入工龄的年限","n02");
+			fields.Add("原职务","c04");
+			fields.Add("原职务任职时间","d02");
+			fields.Add("现职务","c05");
+			fields.Add("现职务任职时间","d03");
+			fields.Add("年度考核情况","c06");
+			fields.Add("浮动工资起始时间","d04");
+			fields.Add("浮动转固定时间","d05");
+			fields.Add("变动原因","c07");
+			fields.Add("备用","c08");
+			fields.Add("原警衔","c09");
+			fields.Add("现警衔","c10");
+			fields.Add("警衔变动日期","d06");
+			fields.Add("原职务（岗位）","c11");
+			fields.Add("原是否领导职务","c12");
+			fields.Add("原职务工资额","a00");
+			fields.Add("原级别（薪级）","c13");
+			fields.Add("原档次","c14");
+			fields.Add("原级别工资额","a01");
+			fields.Add("原地区工资补贴","a02");
+			fields.Add("原警衔津贴","a03");
+			fields.Add("现职务（岗位）","c15");
+			fields.Add("现是否领导职务","c16");
+			fields.Add("现职务工资额","a04");
+			fields.Add("现级别（薪级）","c17");
+			fields.Add("现档次","c18");
+			fields.Add("现级别工资额","a05");
+			fields.Add("现地区工资补贴","a06");
+			fields.Add("现警衔津贴","a07");
+			fields.Add("执行时间","d07");
+			fields.Add("序号","n03");
+			fields.Add("任职方案","c19");
+		}
 		//在工资审批表上生成一个人员的工资变动记录
 		internal override void BuildOneData()
 		{
