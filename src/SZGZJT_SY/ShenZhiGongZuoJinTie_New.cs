@@ -69,6 +69,28 @@ namespace Special.Lanlefen
 		private string name;
 		//工资调整对象
 		private ParameterHelper helper;
+		private XmlElement exeInfoContainer;
+
+		/// <summary>
+		/// 构造函数，取得职工及其基本信息
+		/// </summary>
+		public ShenZhiGongZuoJinTie_SY201111(int empid,Salary.Common.Context.Context context,XmlElement exeInfoContainer)
+		{
+			this._Context=context;
+			this.exeInfoContainer=exeInfoContainer;
+			helper=new ParameterHelper();
+			emp=new Salary.DataAccess.Employee(empid);
+			if(!emp.SetEnv(context,new TimeScope(context)))
+				throw new Exception("没有职工"+empid);
+			name=(string)emp["姓名"];
+			CanJiaGongZuoSiJian=(DateTime)emp["参加工作时间"];
+			ZuanZenSiJian=(DateTime)emp["转正时间"];
+			JinRuDanWeiYuanYin=(string)emp["进入单位原因"];
+			SenFen=(string)emp["岗位"];
+			VarsGangWeiGongZiDaiYu=(string)emp["岗位工资待遇"];
+			JunZhuanNianDu=(int)emp["军转年度"];
+			IsJunZhuan=JinRuDanWeiYuanYin=="2";
+		}
 		/// <summary>
 		/// 入口函数，具备定型工资的人员均可进行调整。
 		/// </summary>
@@ -1573,6 +1595,28 @@ namespace Special.Lanlefen
 		}
 
 		/// <summary>
+		/// 取光标所在专业技术职务的任职年限：从其聘任日期到下一个不同职务的聘任日期（没有时到工改当年），
+		/// 扣除其间的中断年限；光标停在该职务的最后一条记录
+		/// </summary>
+		private int GetZyZwNx_2(ExtProperty ZYList,int gzrq,ref DateTime syn,ref DateTime syx)
+		{
+			string zw=(string)ZYList["专业技术职务"];
+			syn=(DateTime)ZYList["聘任日期"];
+			syx=new DateTime(1900,1,1);
+			while(ZYList.Next())
+			{
+				if((string)ZYList["专业技术职务"]!=zw)
+				{
+					syx=(DateTime)ZYList["聘任日期"];
+					break;
+				}
+			}
+			ZYList.Pre();
+			int zzyear=syx==new DateTime(1900,1,1)?(gzrq<2006?gzrq:2006):syx.Year;
+			return zzyear-syn.Year-getRZZDGL(syn.Year,zzyear)-get93RZZDGL(syn.Year,zzyear);
+		}
+
+		/// <summary>
 		/// 判断是否存在相同的职务信息
 		/// </summary>
 		public bool IsInList(ArrayList list,string zw)
@@ -1879,7 +1923,7 @@ namespace Special.Lanlefen
 		{
 			get
 			{
-				return null;
+				return exeInfoContainer;
 			}
 		}
 

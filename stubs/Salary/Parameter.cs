@@ -80,22 +80,27 @@ namespace Salary.Rule.Parameter
 	{
 		/// <summary>
 		/// The last key of the row, among those matching the other keys, whose col is the nearest to amount:
-		/// the smallest not below it (higher) or the largest not above it (lower); null when there is none.
+		/// the smallest above it (higher) or the largest below it (lower), or equal to it when equal counts;
+		/// null when there is none.
 		/// </summary>
-		object Nearest(string[] keys, string col, object amount, bool higher, Context context)
+		object Nearest(string[] keys, string col, object amount, bool higher, bool equal, Context context)
 		{
 			string prefix = string.Join("|", keys, 0, keys.Length - 1) + (keys.Length > 1 ? "|" : "");
 			object key = context.ExecuteScalar(string.Format(
 				"select keys from parameter_value where param_id={0} and bgn_date={1} and col={2} and keys like {3} and value {4} {5} order by value {6} limit 1",
 				Parameter.ID, context.db.DBString(BgnDate), context.db.DBString(col), context.db.DBString(prefix.Replace("%", "") + "%"),
-				higher ? ">=" : "<=", context.db.DBString(Convert.ToDecimal(amount)), higher ? "asc" : "desc"));
+				(higher ? ">" : "<") + (equal ? "=" : ""), context.db.DBString(Convert.ToDecimal(amount)), higher ? "asc" : "desc"));
 			if (key == null) return null;
 			string last = ((string)key).Substring(prefix.Length);
 			return int.TryParse(last, out int n) ? (object)n : last;
 		}
 
-		public object JiuGao(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, true, context); }
-		public object JiuDi(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, false, context); }
+		/// <summary>就高: the nearest step paying more than amount.</summary>
+		public object JiuGao(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, true, false, context); }
+		/// <summary>就低: the nearest step paying less than amount.</summary>
+		public object JiuDi(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, false, false, context); }
+		public object JiuGaoXiangDeng(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, true, true, context); }
+		public object JiuDiXiangDeng(string[] keys, string col, object amount, Context context) { return Nearest(keys, col, amount, false, true, context); }
 	}
 
 	public class ParameterInstanceDataAccess
@@ -148,6 +153,18 @@ namespace Salary.Rule.Parameter
 		{
 			ParameterInstance pi = Instance(id, date, context);
 			return pi == null ? null : pi.JiuDi(keys, col, amount, context);
+		}
+
+		public object JiuGaoXiangDeng(int id, DateTime date, string[] keys, string col, object amount, Context context)
+		{
+			ParameterInstance pi = Instance(id, date, context);
+			return pi == null ? null : pi.JiuGaoXiangDeng(keys, col, amount, context);
+		}
+
+		public object JiuDiXiangDeng(int id, DateTime date, string[] keys, string col, object amount, Context context)
+		{
+			ParameterInstance pi = Instance(id, date, context);
+			return pi == null ? null : pi.JiuDiXiangDeng(keys, col, amount, context);
 		}
 
 		public object GetValueEx(int id, DateTime date, string[] keys, string col, Context context)

@@ -566,6 +566,18 @@ namespace Special.Lanlefen
             spbep.SaveDirect(_Context);
         }
 
+        public PlayerRule()
+        {
+            vars = new HybridDictionary();
+            YDYSJ = new SortedList();
+            BiJiaoList = new ArrayList();
+            BDXXYYList = new ArrayList();
+            DengShangList = new ArrayList();
+            YDYList = new ArrayList();
+            SxqGZList = new ArrayList();
+            intDaoJiCha = new int[16];
+        }
+
         public void Init(Employee _emp, Context context)
         {
             ErrorMessage = "人员信息初始化";
@@ -1512,6 +1524,25 @@ namespace Special.Lanlefen
             {
                 DateTime eveEight = ZuanZenSiJian;
                 AddSJ(eveEight, "04", 0);
+            }
+        }
+        private void SJ05()
+        {
+            ErrorMessage = "生成正常晋升事件";
+            DateTime CurTime = TimeController.CurrentDate(_Context);
+            if (ZuanZenSiJian <= new DateTime(1900, 1, 1) || ZuanZenSiJian > CurTime)
+            {
+                return;
+            }
+            int BeginYear = Is06QianZhuangZheng() ? 2006 : ZuanZenSiJian.Year;
+            ExtProperty khjg = emp.GetExtPorperty("考核结果历史记录");
+            for (int y = BeginYear; y < CurTime.Year; y++)
+            {
+                //上年度考核合格以上，次年1月1日晋升一档
+                if (khjg.Select("khnd=" + y + " and kaohe in ('1','2','3')") > 0)
+                {
+                    AddSJ(new DateTime(y + 1, 1, 1), "05", 1);
+                }
             }
         }
         private void SJ14()
