@@ -14,8 +14,9 @@ namespace Example
 entries:
   distsubsidy <salary> <地区类别>      PublicDefine.ComputeDistSubsidy
   pxbh <emp_id> <n>                   PXBH.SetRYPX: give the employee sort number n in its section
-  caculate <rule> <emp_id>            <rule>.Caculate: XZRule, NewXZRule, SYRule, NewSYRule
-  compare <rule> <emp_id>             <rule>.Compare: NewXZRule, NewSYRule
+  caculate <rule> <emp_id>            <rule>.Caculate: XZRule, NewXZRule, SYRule, NewSYRule, PlayerRule
+  compare <rule> <emp_id>             <rule>.Compare: NewXZRule, NewSYRule, PlayerRule
+  shenzhi <emp_id>                    ShenZhiGongZuoJinTie_SY201111.Execute: the 2011 工作性津贴 years
   form <executor> <etype> <dept_id> <sec_id> <字段=值>...
                                       CheckForm of a form of one row: CreateTX, CreateZZ, Normal (emp_id=<id>)
   match <matcher> <dfc00,efc02,姓名,身份证>...
@@ -111,6 +112,7 @@ entries:
 							"NewXZRule" => NewXZRule.Caculate,
 							"SYRule" => SYRule.Caculate,
 							"NewSYRule" => NewSYRule.Caculate,
+							"PlayerRule" => PlayerRule.Caculate,
 							_ => null
 						};
 						Console.WriteLine(caculate(int.Parse(args[3]), context, container));
@@ -165,8 +167,18 @@ entries:
 							new Salary.DataAccess.RuntimeInfo(context)), args[2]);
 						break;
 					case "compare":
-						Console.WriteLine("[" + (args[2] == "NewSYRule" ? NewSYRule.Compare(int.Parse(args[3]), context, container)
-							: NewXZRule.Compare(int.Parse(args[3]), context, container)) + "]");
+						Func<int, Context, XmlElement, string> compare = args[2] switch
+						{
+							"NewSYRule" => NewSYRule.Compare,
+							"PlayerRule" => PlayerRule.Compare,
+							_ => NewXZRule.Compare
+						};
+						Console.WriteLine("[" + compare(int.Parse(args[3]), context, container) + "]");
+						break;
+					case "shenzhi":
+						string name = "";
+						Console.WriteLine(ShenZhiGongZuoJinTie_SY201111.Execute(int.Parse(args[2]), ref name, context, container) + " " + name);
+						Print(Query(context, "select xh, gwdy, rzsj, rznx, gzxjt, bz from [Ext_2011事业管理津贴套改信息] where emp_id=" + args[2] + " order by sort_index"));
 						break;
 					case "distsubsidy":
 						Console.WriteLine(PublicDefine.ComputeDistSubsidy(decimal.Parse(args[2]), args[3], context));

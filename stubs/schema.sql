@@ -13,7 +13,7 @@ create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00
   efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer, efc01 text, efc14 text, efc16 text, efn13 integer, efn14 integer, efn15 integer, efn16 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 datetime, eud01 datetime, eud02 datetime, eud03 datetime, eud04 datetime, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
-  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text,
+  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text, euc17 text, euc18 text, euc19 text, eun15 integer, eua36 numeric, eua37 numeric, eua38 numeric,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime, dun00 integer, dun01 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
@@ -23,7 +23,7 @@ create table [Ext_职务历史记录] (emp_id integer, sort_index integer, rq da
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_考核结果历史记录] (emp_id integer, sort_index integer, khnd integer, kaohe text, bz text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_奖励历史记录] (emp_id integer, sort_index integer, rq datetime, jldm text,
+create table [Ext_奖励历史记录] (emp_id integer, sort_index integer, rq datetime, jldm text, jssj datetime, gddj text, jlxm text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_特殊工资变动历史记录] (emp_id integer, sort_index integer, rq datetime, bddc integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -47,9 +47,9 @@ create table [Ext_事业身份历史记录] (emp_id integer, sort_index integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_事业专业技术职务历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, zwmc text, zxgzbz text, bdyy text, zjgwdy text, zwdy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_事业行政职务历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, zwmc text, bdyy text, zwxldm text, zwmcdm text, glgwmc text,
+create table [Ext_事业行政职务历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, zwmc text, bdyy text, zwxldm text, zwmcdm text, glgwmc text, zzsj datetime,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_事业技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, jsdjmc text, bdyy text,
+create table [Ext_事业技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, zw text, jsdjmc text, bdyy text, zzsj datetime,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_事业处分历史记录] (emp_id integer, sort_index integer, rq datetime, cflsdm text, cfhzw text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -79,9 +79,33 @@ create table [Ext_06工资制度历史记录] (emp_id integer, sort_index intege
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_06工资制度试用期历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gw text, syqgz numeric,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_06工资套改信息] (emp_id integer, sort_index integer, tgnx integer, xrzwnx integer, dyrzwnx integer,
+create table [Ext_06工资套改信息] (emp_id integer, sort_index integer, tgnx integer, xrzwnx integer, dyrzwnx integer, gw text, gl integer, xl integer, zdgl integer, xrzw text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_06工改前工资信息] (emp_id integer, sort_index integer, gqgddc integer, gqdqc numeric, gqfdsj datetime, yfs numeric, zwdj text, dc integer, fddc integer, zwgze numeric, jb integer, djc integer, jbgze numeric, jsdjgz numeric, jcgz numeric, glgz numeric, hgzbl integer, hgze numeric, jbgzhj numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2011事业管理津贴套改信息] (emp_id integer, sort_index integer, xh integer, gwdy text, rzsj datetime, rznx integer, gzxjt numeric, bz text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2011事业工勤津贴套改信息] (emp_id integer, sort_index integer, xh integer, gwdy text, rzsj datetime, rznx integer, gzxjt numeric, bz text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度事业管理人员工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gwdy text, xj integer, fdxj integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度技术工人工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gw text, gwdy text, xj integer, fdxj integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_运动员比赛成绩历史记录] (emp_id integer, sort_index integer, hdrq datetime, bscc text, bsmc text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_登山运动员比赛成绩历史记录] (emp_id integer, sort_index integer, hdrq datetime, bscc text, bsmc text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_93工改工资信息] (emp_id integer, sort_index integer, gqgz numeric, ckz numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业特殊岗位津贴] (emp_id integer, sort_index integer, jtdm integer, je numeric, czbl integer, dwbl integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度事业运动员工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, bsmc text, bsjb text, yjwjh text, jtdc integer, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度事业登山运动员工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, bsmc text, bsjb text, yjwjh text, jtdc integer, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度历史变动详细信息] (emp_id integer, sort_index integer, xxyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_工资比较] (emp_id integer, sort_index integer, gw text, jbgzje numeric,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0, enum_id integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
@@ -422,7 +446,77 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('活工资额','Ext_06工改前工资信息','hgze','decimal',0),
  ('基本工资合计','Ext_06工改前工资信息','jbgzhj','decimal',0),
  ('任职时间','Ext_职务历史记录','rq','date',0),
- ('任职时间','Ext_行政技术工人技术等级历史记录','rq','date',0);
+ ('任职时间','Ext_行政技术工人技术等级历史记录','rq','date',0),
+ ('岗位终止时间','Ext_事业行政职务历史记录','zzsj','date',0),
+ ('xzzwmc','Ext_事业行政职务历史记录','zwmc','string',0),
+ ('岗位终止时间','Ext_事业技术等级历史记录','zzsj','date',0),
+ ('序号','Ext_2011事业管理津贴套改信息','xh','int',1),
+ ('岗位工资待遇','Ext_2011事业管理津贴套改信息','gwdy','string',0),
+ ('任职时间','Ext_2011事业管理津贴套改信息','rzsj','date',0),
+ ('任职年限','Ext_2011事业管理津贴套改信息','rznx','int',0),
+ ('工作性津贴','Ext_2011事业管理津贴套改信息','gzxjt','decimal',0),
+ ('备注','Ext_2011事业管理津贴套改信息','bz','string',0),
+ ('序号','Ext_2011事业工勤津贴套改信息','xh','int',1),
+ ('岗位工资待遇','Ext_2011事业工勤津贴套改信息','gwdy','string',0),
+ ('任职时间','Ext_2011事业工勤津贴套改信息','rzsj','date',0),
+ ('任职年限','Ext_2011事业工勤津贴套改信息','rznx','int',0),
+ ('工作性津贴','Ext_2011事业工勤津贴套改信息','gzxjt','decimal',0),
+ ('备注','Ext_2011事业工勤津贴套改信息','bz','string',0),
+ ('执行日期','Ext_06工资制度事业管理人员工资历史记录','zxrq','date',1),
+ ('变动日期','Ext_06工资制度事业管理人员工资历史记录','bdrq','date',0),
+ ('岗位工资待遇','Ext_06工资制度事业管理人员工资历史记录','gwdy','string',0),
+ ('薪级','Ext_06工资制度事业管理人员工资历史记录','xj','int',0),
+ ('浮动薪级','Ext_06工资制度事业管理人员工资历史记录','fdxj','int',0),
+ ('执行日期','Ext_06工资制度技术工人工资历史记录','zxrq','date',1),
+ ('变动日期','Ext_06工资制度技术工人工资历史记录','bdrq','date',0),
+ ('岗位','Ext_06工资制度技术工人工资历史记录','gw','string',0),
+ ('岗位工资待遇','Ext_06工资制度技术工人工资历史记录','gwdy','string',0),
+ ('薪级','Ext_06工资制度技术工人工资历史记录','xj','int',0),
+ ('浮动薪级','Ext_06工资制度技术工人工资历史记录','fdxj','int',0),
+ ('运动员比赛级别','employeeunfix','euc17','string',0),
+ ('运动员比赛名次','employeeunfix','euc18','string',0),
+ ('运动员类型','employeeunfix','euc19','string',0),
+ ('成绩倒级差','employeeunfix','eun15','int',0),
+ ('倒级差成绩津贴','employeeunfix','eua36','decimal',0),
+ ('岗位工资','employeeunfix','eua37','decimal',0),
+ ('薪级工资','employeeunfix','eua38','decimal',0),
+ ('获得日期','Ext_运动员比赛成绩历史记录','hdrq','date',1),
+ ('比赛层次','Ext_运动员比赛成绩历史记录','bscc','string',0),
+ ('比赛名次','Ext_运动员比赛成绩历史记录','bsmc','string',0),
+ ('获得日期','Ext_登山运动员比赛成绩历史记录','hdrq','date',1),
+ ('登山比赛层次','Ext_登山运动员比赛成绩历史记录','bscc','string',0),
+ ('登山比赛名次','Ext_登山运动员比赛成绩历史记录','bsmc','string',0),
+ ('93年工改前工资','Ext_93工改工资信息','gqgz','decimal',0),
+ ('93工改前工资额参考值','Ext_93工改工资信息','ckz','decimal',0),
+ ('岗位','Ext_06工资套改信息','gw','string',0),
+ ('工龄','Ext_06工资套改信息','gl','int',0),
+ ('学龄','Ext_06工资套改信息','xl','int',0),
+ ('中断工龄','Ext_06工资套改信息','zdgl','int',0),
+ ('现任职务','Ext_06工资套改信息','xrzw','string',0),
+ ('津贴代码','Ext_事业特殊岗位津贴','jtdm','int',0),
+ ('金额','Ext_事业特殊岗位津贴','je','decimal',0),
+ ('财政比例','Ext_事业特殊岗位津贴','czbl','int',0),
+ ('单位比例','Ext_事业特殊岗位津贴','dwbl','int',0),
+ ('执行日期','Ext_06工资制度事业运动员工资历史记录','zxrq','date',1),
+ ('变动日期','Ext_06工资制度事业运动员工资历史记录','bdrq','date',0),
+ ('执行比赛成绩名次','Ext_06工资制度事业运动员工资历史记录','bsmc','string',0),
+ ('执行比赛成绩级别','Ext_06工资制度事业运动员工资历史记录','bsjb','string',0),
+ ('依据文件号','Ext_06工资制度事业运动员工资历史记录','yjwjh','string',0),
+ ('基础津贴档次','Ext_06工资制度事业运动员工资历史记录','jtdc','int',0),
+ ('变动原因','Ext_06工资制度事业运动员工资历史记录','bdyy','string',0),
+ ('执行日期','Ext_06工资制度事业登山运动员工资历史记录','zxrq','date',1),
+ ('变动日期','Ext_06工资制度事业登山运动员工资历史记录','bdrq','date',0),
+ ('执行登山成绩名次','Ext_06工资制度事业登山运动员工资历史记录','bsmc','string',0),
+ ('执行登山成绩级别','Ext_06工资制度事业登山运动员工资历史记录','bsjb','string',0),
+ ('依据文件号','Ext_06工资制度事业登山运动员工资历史记录','yjwjh','string',0),
+ ('基础津贴档次','Ext_06工资制度事业登山运动员工资历史记录','jtdc','int',0),
+ ('变动原因','Ext_06工资制度事业登山运动员工资历史记录','bdyy','string',0),
+ ('详细原因','Ext_06工资制度历史变动详细信息','xxyy','string',0),
+ ('岗位','Ext_工资比较','gw','string',0),
+ ('基本工资金额','Ext_工资比较','jbgzje','decimal',0),
+ ('执行时间','Ext_奖励历史记录','jssj','date',0),
+ ('高定档级','Ext_奖励历史记录','gddj','string',0),
+ ('奖励项目','Ext_奖励历史记录','jlxm','string',0);
 
 -- the formula engine's rules: each item sets an employee field to an SQL expression over the coded columns.
 create table rule_item (rule_id text, seq integer, field text, expression text);

@@ -54,3 +54,36 @@ namespace Special.Lanlefen.Tests
 		}
 	}
 }
+
+namespace Special.Lanlefen.Tests
+{
+	/// <summary>The 艺术体育 rule and the 2011 工作性津贴 on the sample employees.</summary>
+	[Collection("rule statics")]
+	public class PlayerRuleTests
+	{
+		[Fact]
+		public void PlayerRuleRaisesTheAthleteYearlyAndBuildsItsForms()
+		{
+			Context context = Sample.Open();
+			Assert.True(PlayerRule.Caculate(301, context, null));
+			// 试训 2008, 转正 2009 at 档 2, the 2009 result (03 层次, 2nd) and the 2010 yearly step
+			Assert.Equal("32|0;04|2;30|2;05|3", context.ExecuteScalar("select group_concat(bdyy||'|'||jtdc, ';') from (select * from [Ext_06工资制度事业运动员工资历史记录] where emp_id=301 order by sort_index)"));
+			Assert.Equal(3, context.ExecuteScalar("select eun11 from employeeunfix where emp_id=301"));
+			Assert.Equal("03", context.ExecuteScalar("select euc17 from employeeunfix where emp_id=301"));
+			Assert.Equal("新参加工作人员审批表;转正定级;工资变动;工资变动;工资变动", context.ExecuteScalar("select group_concat(bblx, ';') from (select * from [Ext_06工资审批表数据信息] where emp_id=301 order by sort_index)"));
+			Assert.Equal("", PlayerRule.Compare(301, context, null));
+			// not an athlete: nothing to do
+			Assert.Equal("", PlayerRule.Compare(101, context, null));
+		}
+
+		[Fact]
+		public void ShenZhiListsTheManagersPostYears()
+		{
+			Context context = Sample.Open();
+			string name = "";
+			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));
+			Assert.Equal("孙丽", name);
+			Assert.Equal("0|08|10|300;1|08|8|280;2|09|15|300", context.ExecuteScalar("select group_concat(xh||'|'||gwdy||'|'||rznx||'|'||cast(gzxjt as integer), ';') from (select * from [Ext_2011事业管理津贴套改信息] where emp_id=203 order by sort_index)"));
+		}
+	}
+}
