@@ -12,6 +12,7 @@ namespace Example
 	{
 		const string Usage = @"usage: dotnet run --project example -- <db file> <entry> <args...>
 entries:
+  action <emp_id> <command>           Action.Execute, as the salary system runs a command on an employee
   distsubsidy <salary> <地区类别>      PublicDefine.ComputeDistSubsidy
   pxbh <emp_id> <n>                   PXBH.SetRYPX: give the employee sort number n in its section
   caculate <rule> <emp_id>            <rule>.Caculate: XZRule, NewXZRule, SYRule, NewSYRule, PlayerRule
@@ -33,7 +34,9 @@ entries:
 			if (fresh)
 				foreach (string script in new[] { "ttables.sql", "schema.sql", "sample.sql" })
 					db.NewCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, script))).ExecuteNonQuery();
-			return new Context(db);
+			Context context = new Context(db);
+			context.Logon = "example";
+			return context;
 		}
 
 		/// <summary>The output database of the T tables: created with their tables when it does not exist.</summary>
@@ -105,6 +108,19 @@ entries:
 			{
 				switch (args[1])
 				{
+					case "action":
+						Special.Lanlefen.Action action = new Special.Lanlefen.Action(int.Parse(args[2]), string.Join(" ", args[3..]));
+						action.ExeInfoContainer = container;
+						try
+						{
+							Console.WriteLine(action.Execute(context));
+						}
+						finally
+						{
+							if (action.Message != "") Console.WriteLine("Message: " + action.Message);
+							Console.WriteLine(container.OuterXml);
+						}
+						break;
 					case "caculate":
 						Func<int, Context, XmlElement, bool> caculate = args[2] switch
 						{

@@ -191,3 +191,31 @@ insert into parameter_value (param_id, bgn_date, keys, col, value) values
  (189, '2006-07-01', '02|01', '标准', 310.0), (189, '2006-07-01', '02|02', '标准', 300.0), (189, '2006-07-01', '02|03', '标准', 290.0),
  (189, '2006-07-01', '03|01', '标准', 270.0), (189, '2006-07-01', '03|02', '标准', 260.0), (189, '2006-07-01', '03|03', '标准', 250.0);
 insert into [Ext_运动员比赛成绩历史记录] (emp_id, sort_index, hdrq, bscc, bsmc) values (301, 1, '2009-06-01', '03', '02');
+
+-- The host's rules, checks and batches the commands run (formula engine, validation, ext-property batches).
+insert into rule_item (rule_id, seq, field, expression) values
+ ('9cbc4e79-1586-4f12-bd75-bfe1b18b878b', 1, '职务工资', 'ifnull(eua32, 0)'),
+ ('9cbc4e79-1586-4f12-bd75-bfe1b18b878b', 2, '级别工资', 'ifnull(eua33, 0)'),
+ ('9cbc4e79-1586-4f12-bd75-bfe1b18b878b', 3, '应发合计', 'ifnull(eua00, 0) + ifnull(eua01, 0) + ifnull(eua30, 0)'),
+ ('38c8196c-f1a7-473c-9364-d7a932f233f4', 1, '应发合计', 'ifnull(eua00, 0) + ifnull(eua30, 0)');
+insert into validate_item (validate_name, seq, title, condition, message) values
+ ('基本信息验证', 1, '身份证号码', 'length(ifnull(efc05, '''')) not in (15, 18)', '身份证号码应为15或18位'),
+ ('基本信息验证', 2, '参加工作时间', 'efd01 is null', '缺少参加工作时间');
+insert into ext_batch_item (ext_name, batch_name, seq, field, expression) values
+ ('特殊岗位津贴', '警衔津贴', 1, '津贴项目', '''警衔津贴'''),
+ ('特殊岗位津贴', '警衔津贴', 2, '金额', '(select value from parameter_value where param_id = 113 and col = ''金额'' and keys = euc20)'),
+ ('特殊岗位津贴', '法官审判津贴', 1, '津贴项目', '''法官审判津贴'''),
+ ('特殊岗位津贴', '法官审判津贴', 2, '金额', '(select value from parameter_value where param_id = 108 and col = ''金额'' and keys = euc21)'),
+ ('特殊岗位津贴', '检察官检察津贴', 1, '津贴项目', '''检察官检察津贴'''),
+ ('特殊岗位津贴', '检察官检察津贴', 2, '金额', '(select value from parameter_value where param_id = 109 and col = ''金额'' and keys = euc22)');
+-- 113 警衔津贴, 108 法官审判津贴, 109 检察官检察津贴 by 等级
+insert into parameter_value (param_id, bgn_date, keys, col, value) values
+ (113, '2006-07-01', '07', '金额', 300.0), (113, '2006-07-01', '08', '金额', 280.0),
+ (108, '2006-07-01', '05', '金额', 260.0), (109, '2006-07-01', '05', '金额', 250.0);
+insert into [Ext_警衔历史记录] (emp_id, sort_index, rq, jxdm) values (104, 1, '2009-12-01', '07');
+insert into [Ext_法官等级历史记录] (emp_id, sort_index, rq, djdm) values (102, 1, '2009-06-01', '05');
+insert into [Ext_检察官等级历史记录] (emp_id, sort_index, rq, djdm) values (101, 1, '2009-06-01', '05');
+insert into [Ext_事业活工资变动历史] (emp_id, sort_index, rq, hgzbl) values (201, 1, '2009-01-01', 70);
+insert into enum_item (enum_id, proxy_key, key, name) values (50, '', '07', '一级警员'), (50, '', '08', '二级警员');
+-- 135 2006 管理 薪级 (岗位级别|套改年限|任职年限)
+insert into parameter_value (param_id, bgn_date, keys, col, value) values (135, '2006-07-01', '8|0|3', '薪级', '11'), (135, '2006-07-01', '9|0|10', '薪级', '10');

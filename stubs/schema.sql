@@ -10,10 +10,10 @@ create table departmentfix (dept_id integer, dfc00 text, dept_name text, dept_su
 create table [Section] (sec_id integer, sec_name text, dept_id integer, sec_super integer, sfc00 text, sfc01 text, sfn00 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00 text, efc12 text, efc03 text, efc02 text, efc05 text, efc11 text, efd01 datetime, efd03 datetime, efd05 datetime, efn03 integer, efn04 integer, efn05 integer, efn06 integer, efa00 numeric, emp_name text, etype_id integer,
-  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer, efc01 text, efc14 text, efc16 text, efn13 integer, efn14 integer, efn15 integer, efn16 integer,
+  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer, efc01 text, efc14 text, efc16 text, efn13 integer, efn14 integer, efn15 integer, efn16 integer, efd06 datetime, efd07 datetime, efc17 text,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 datetime, eud01 datetime, eud02 datetime, eud03 datetime, eud04 datetime, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
-  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text, euc17 text, euc18 text, euc19 text, eun15 integer, eua36 numeric, eua37 numeric, eua38 numeric,
+  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text, euc17 text, euc18 text, euc19 text, eun15 integer, eua36 numeric, eua37 numeric, eua38 numeric, euc21 text, euc22 text, euc20 text, eun16 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime, dun00 integer, dun01 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
@@ -33,7 +33,7 @@ create table [Ext_降级处分历史记录] (emp_id integer, sort_index integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_浮动工资历史记录] (emp_id integer, sort_index integer, rq datetime, fdqs datetime, fddc integer, fdzgd integer, zgdsj datetime, synx integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_行政技术工人技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, jsdj text, bdyy text,
+create table [Ext_行政技术工人技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, jsdj text, bdyy text, zzsj datetime,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_军队转业人员职务历史记录] (emp_id integer, sort_index integer, rq datetime, jgdj text, zyjsdj text, wzgbdj text, zydc integer, zwbdyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -106,6 +106,16 @@ create table [Ext_06工资制度事业登山运动员工资历史记录] (emp_id
 create table [Ext_06工资制度历史变动详细信息] (emp_id integer, sort_index integer, xxyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_工资比较] (emp_id integer, sort_index integer, gw text, jbgzje numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_处分历史记录] (emp_id integer, sort_index integer, rq datetime, cfxm text, cflx text, jssj datetime, cfq integer, bz text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业活工资变动历史] (emp_id integer, sort_index integer, rq datetime, hgzbl integer,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_法官等级历史记录] (emp_id integer, sort_index integer, rq datetime, djdm text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_检察官等级历史记录] (emp_id integer, sort_index integer, rq datetime, djdm text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_特殊岗位津贴] (emp_id integer, sort_index integer, jtxm text, je numeric,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0, enum_id integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
@@ -516,10 +526,44 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('基本工资金额','Ext_工资比较','jbgzje','decimal',0),
  ('执行时间','Ext_奖励历史记录','jssj','date',0),
  ('高定档级','Ext_奖励历史记录','gddj','string',0),
- ('奖励项目','Ext_奖励历史记录','jlxm','string',0);
+ ('奖励项目','Ext_奖励历史记录','jlxm','string',0),
+ ('执行时间','employeefix','efd06','date',0),
+ ('终止时间','employeefix','efd07','date',0),
+ ('工资变动备注','employeefix','efc17','string',0),
+ ('法官等级代码','employeeunfix','euc21','string',0),
+ ('检察官等级代码','employeeunfix','euc22','string',0),
+ ('警衔','employeeunfix','euc20','string',0),
+ ('活工资比例','employeeunfix','eun16','int',0),
+ ('职务工资','employeeunfix','eua00','decimal',0),
+ ('级别工资','employeeunfix','eua01','decimal',0),
+ ('应发合计','employeeunfix','eua17','decimal',0),
+ ('执行时间','Ext_行政技术工人技术等级历史记录','rq','date',0),
+ ('终止时间','Ext_行政技术工人技术等级历史记录','zzsj','date',0),
+ ('执行时间','Ext_事业专业技术职务历史记录','rq','date',0),
+ ('处分时间','Ext_处分历史记录','rq','date',1),
+ ('执行时间','Ext_处分历史记录','rq','date',0),
+ ('处分项目','Ext_处分历史记录','cfxm','string',0),
+ ('处分类型','Ext_处分历史记录','cflx','string',0),
+ ('结束时间','Ext_处分历史记录','jssj','date',0),
+ ('终止时间','Ext_处分历史记录','jssj','date',0),
+ ('处分期','Ext_处分历史记录','cfq','int',0),
+ ('备注','Ext_处分历史记录','bz','string',0),
+ ('日期','Ext_事业活工资变动历史','rq','date',1),
+ ('活工资比例','Ext_事业活工资变动历史','hgzbl','int',0),
+ ('日期','Ext_法官等级历史记录','rq','date',1),
+ ('法官等级代码','Ext_法官等级历史记录','djdm','string',0),
+ ('日期','Ext_检察官等级历史记录','rq','date',1),
+ ('检察官等级代码','Ext_检察官等级历史记录','djdm','string',0),
+ ('津贴项目','Ext_特殊岗位津贴','jtxm','string',0),
+ ('金额','Ext_特殊岗位津贴','je','decimal',0);
 
 -- the formula engine's rules: each item sets an employee field to an SQL expression over the coded columns.
 create table rule_item (rule_id text, seq integer, field text, expression text);
+
+-- the validation engine's checks: an SQL condition that holds when the data is wrong, and its message.
+create table validate_item (validate_name text, seq integer, title text, condition text, message text);
+-- batch modifications of extended properties: each item sets a field of the record to an SQL expression.
+create table ext_batch_item (ext_name text, batch_name text, seq integer, field text, expression text);
 
 -- enums (code tables): key and name; a proxy enum's items also carry the proxy key that selects them.
 create table enum_item (enum_id integer, proxy_key text default '', key text, name text);

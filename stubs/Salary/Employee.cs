@@ -416,6 +416,7 @@ namespace Salary.DataAccess
 	{
 		public string Name;
 		public ExtTable(string name, Context context) { Name = name; }
+		public string TableName { get { return Name; } }
 	}
 
 	/// <summary>The extended properties of one employee.</summary>

@@ -9,6 +9,14 @@ namespace Salary.Common.Etype
 		public EtypeData(int id) { ID = id; }
 	}
 
+	public class EtypeCollection
+	{
+		ArrayList etypes = new ArrayList();
+		public void Add(EtypeData etype) { etypes.Add(etype); }
+		public int Count { get { return etypes.Count; } }
+		public EtypeData this[int index] { get { return (EtypeData)etypes[index]; } }
+	}
+
 	/// <summary>A selection of employee types written as "*1", "*2", "*1,2".</summary>
 	public class EtypeSelection
 	{

@@ -58,5 +58,6 @@ namespace Salary.Common.Field
 	public class DataTable
 	{
 		public const string EmployeeFix = "employeefix";
+		public const string _Etype = "etype_id";
 	}
 }

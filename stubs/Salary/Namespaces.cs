@@ -62,14 +62,12 @@ namespace Salary.DataModi.Editor { internal class NamespaceMarker { } }
 namespace Salary.DataModi.EmpConPayModi { internal class NamespaceMarker { } }
 namespace Salary.DataModi.EmployeeModi { internal class NamespaceMarker { } }
 namespace Salary.DataModi.ExpressionModi { internal class NamespaceMarker { } }
-namespace Salary.DataModi.ExtPropertyBatchModi { internal class NamespaceMarker { } }
 namespace Salary.DataModi.Form { internal class NamespaceMarker { } }
 namespace Salary.DataModi.TimeModi { internal class NamespaceMarker { } }
 namespace Salary.DataSql { internal class NamespaceMarker { } }
 namespace Salary.Employee { internal class NamespaceMarker { } }
 namespace Salary.Feedback.DataAccess { internal class NamespaceMarker { } }
 namespace Salary.ListModification { internal class NamespaceMarker { } }
-namespace Salary.Purview { internal class NamespaceMarker { } }
 namespace Salary.Purview.Utility { internal class NamespaceMarker { } }
 namespace Salary.Query { internal class NamespaceMarker { } }
 namespace Salary.Rule { internal class NamespaceMarker { } }

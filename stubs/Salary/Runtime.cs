@@ -1,11 +1,12 @@
 // Stand-in for the salary system's framework: the runtime scope of a run (which employees, at which time) and WHERE building.
 using System.Collections;
+using System.Data;
 using Salary.Common.Time;
 
 namespace Salary.DataAccess
 {
 	/// <summary>The employees a run covers (one employee, a section, departments; none set: everyone) and its time.</summary>
-	public class RuntimeInfo
+	public partial class RuntimeInfo
 	{
 		public int EmpID;
 		public int SecID;
@@ -71,6 +72,26 @@ namespace Salary.Common.DataSqlHelper
 		public string EndString()
 		{
 			return conditions.Count == 0 ? "" : " where " + Conditions;
+		}
+	}
+}
+
+namespace Salary.DataAccess
+{
+	public partial class RuntimeInfo
+	{
+		/// <summary>The employee types the run covers.</summary>
+		public Salary.Common.Etype.EtypeCollection EC;
+
+		/// <summary>The values of a key column (as DataTable._Etype) of the employees in the scope, one array per employee.</summary>
+		public int[][] QuickIDs(string column, Salary.Common.Context.Context context)
+		{
+			ArrayList ids = new ArrayList();
+			IDataReader r = context.Clone().ExecuteReader("select " + column + " from employeefix where "
+				+ (IsNull() ? "1=1" : Clause(context)) + " and " + new TimeScope(context).TableTimeString("employeefix", context));
+			while (r.Read()) ids.Add(new int[] { r.GetInt32(0) });
+			r.Close();
+			return (int[][])ids.ToArray(typeof(int[]));
 		}
 	}
 }
