@@ -133,12 +133,12 @@ namespace Salary.DataAccess
 			}
 			set
 			{
-				FieldDict.Field(dict, name, owner);
+				if (dict != null) FieldDict.Field(dict, name, owner);	// a record not yet read takes any field
 				changed[name] = value;
 			}
 		}
 
-		public int ID { get { return Convert.ToInt32(row[IdColumn]); } }
+		public virtual int ID { get { return Convert.ToInt32(row[IdColumn]); } }
 		protected virtual string IdColumn { get { return "dept_id"; } }
 
 		internal static string Valid(string table, TimeScope ts, Context context)
@@ -152,6 +152,11 @@ namespace Salary.DataAccess
 		int deptid;
 
 		public Department(int deptid) : base("单位") { this.deptid = deptid; }
+
+		public override int ID { get { return deptid; } }
+
+		/// <summary>The department and those above it, itself first.</summary>
+		public int[] IDS { get { return new int[] { deptid }; } }
 
 		internal Department(Context context, int deptid, TimeScope ts) : this(deptid) { SetEnv(context, ts); }
 
@@ -176,6 +181,8 @@ namespace Salary.DataAccess
 		}
 
 		internal Section(Context context, int deptid, int secid, TimeScope ts) : this(deptid, secid) { SetEnv(context, ts); }
+
+		public override int ID { get { return secid; } }
 
 		public bool SetEnv(Context context, TimeScope ts)
 		{
@@ -226,9 +233,17 @@ namespace Salary.DataAccess
 			set { caller = value; }
 		}
 
-		public Department Department { get { return new Department(context, Convert.ToInt32(row["dept_id"]), ts); } }
+		public Department Department
+		{
+			get { return new Department(context, Convert.ToInt32(changed.Contains("单位ID") ? changed["单位ID"] : row["dept_id"]), ts); }
+			set { this["单位ID"] = value.ID; }
+		}
 
-		public Section Section { get { return new Section(context, Convert.ToInt32(row["dept_id"]), Convert.ToInt32(row["sec_id"]), ts); } }
+		public Section Section
+		{
+			get { return new Section(context, Department.ID, Convert.ToInt32(changed.Contains("部门ID") ? changed["部门ID"] : row["sec_id"]), ts); }
+			set { this["部门ID"] = value.ID; }
+		}
 
 		/// <summary>The employee's rows of the extended property (table Ext_name), kept while the environment holds.</summary>
 		public ExtProperty GetExtPorperty(string name)
@@ -411,6 +426,51 @@ namespace Salary.DataAccess
 		}
 	}
 
+	/// <summary>Sets coded fields of the employees that Where selects, in the rows valid in the time scope, within an update.</summary>
+	public class UpdateCommand
+	{
+		ICommandCaller caller;
+		string description;
+		TimeScope ts;
+		Update update;
+		OrderedDictionary sets = new OrderedDictionary();
+		public Salary.Common.Expression.Expression Where;
+
+		public UpdateCommand(ICommandCaller caller, string description, TimeScope ts, Update update)
+		{
+			this.caller = caller;
+			this.description = description;
+			this.ts = ts;
+			this.update = update;
+		}
+
+		public void Set(Salary.Common.Field.DataField field, object value)
+		{
+			sets[field.FieldName] = value;
+		}
+
+		public int Execute()
+		{
+			Context context = update.Context;
+			int n = 0;
+			foreach (string table in new[] { "employeefix", "employeeunfix" })
+			{
+				ArrayList set = new ArrayList();
+				foreach (DictionaryEntry e in sets)
+				{
+					Salary.Common.DataSqlHelper.TableClause tc = new Salary.Common.DataSqlHelper.TableClause();
+					tc.AddTable((string)e.Key);
+					if (tc.FromTableString() == table) set.Add(e.Key + "=" + context.db.DBString(e.Value));
+				}
+				if (set.Count == 0) continue;
+				n += context.ExecuteNonQuery("update " + table + " set " + string.Join(",", (string[])set.ToArray(typeof(string)))
+					+ " where " + Where.Text + " and " + Record.Valid(table, ts, context));
+				FieldDict.Log(caller == null ? null : caller.ExeInfoContainer, description, Where.Text + ": " + string.Join(",", (string[])set.ToArray(typeof(string))));
+			}
+			return n;
+		}
+	}
+
 	/// <summary>An extended property's table, by name (table Ext_name).</summary>
 	public class ExtTable
 	{
@@ -437,6 +497,13 @@ namespace Salary.DataAccess
 		{
 			Context = context;
 			Etypes = etypes;
+		}
+
+		public Update(Context context, EtypeCollection etypes) : this(context, new EtypeData[0])
+		{
+			EtypeData[] list = new EtypeData[etypes.Count];
+			for (int i = 0; i < list.Length; i++) list[i] = etypes[i];
+			Etypes = list;
 		}
 
 		public void BeginUpdate()

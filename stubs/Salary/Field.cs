@@ -20,6 +20,8 @@ namespace Salary.Common.Field
 	{
 		public static readonly DataField EmpID = new DataField("emp_id", "人员");
 		public static readonly DataField DeptID = new DataField("dept_id", "单位");
+		public static readonly DataField SecID = new DataField("sec_id", "部门");
+		public static readonly DataField EtypeID = new DataField("etype_id", "人员类型");
 
 		public string FieldName;
 		public string Title;
