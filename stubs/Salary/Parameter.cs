@@ -137,34 +137,36 @@ namespace Salary.Rule.Parameter
 			return all.Length == 0 ? null : all[0];
 		}
 
-		public object GetValue(int id, DateTime date, string[] keys, string col, Context context)
+		/// <summary>f on the instance valid at date; null when there is none.</summary>
+		static object On(int id, DateTime date, Context context, Func<ParameterInstance, object> f)
 		{
 			ParameterInstance pi = Instance(id, date, context);
-			return pi == null ? null : pi.GetValue(keys, col, context);
+			return pi == null ? null : f(pi);
+		}
+
+		public object GetValue(int id, DateTime date, string[] keys, string col, Context context)
+		{
+			return On(id, date, context, pi => pi.GetValue(keys, col, context));
 		}
 
 		public object JiuGao(int id, DateTime date, string[] keys, string col, object amount, Context context)
 		{
-			ParameterInstance pi = Instance(id, date, context);
-			return pi == null ? null : pi.JiuGao(keys, col, amount, context);
+			return On(id, date, context, pi => pi.JiuGao(keys, col, amount, context));
 		}
 
 		public object JiuDi(int id, DateTime date, string[] keys, string col, object amount, Context context)
 		{
-			ParameterInstance pi = Instance(id, date, context);
-			return pi == null ? null : pi.JiuDi(keys, col, amount, context);
+			return On(id, date, context, pi => pi.JiuDi(keys, col, amount, context));
 		}
 
 		public object JiuGaoXiangDeng(int id, DateTime date, string[] keys, string col, object amount, Context context)
 		{
-			ParameterInstance pi = Instance(id, date, context);
-			return pi == null ? null : pi.JiuGaoXiangDeng(keys, col, amount, context);
+			return On(id, date, context, pi => pi.JiuGaoXiangDeng(keys, col, amount, context));
 		}
 
 		public object JiuDiXiangDeng(int id, DateTime date, string[] keys, string col, object amount, Context context)
 		{
-			ParameterInstance pi = Instance(id, date, context);
-			return pi == null ? null : pi.JiuDiXiangDeng(keys, col, amount, context);
+			return On(id, date, context, pi => pi.JiuDiXiangDeng(keys, col, amount, context));
 		}
 
 		public object GetValueEx(int id, DateTime date, string[] keys, string col, Context context)

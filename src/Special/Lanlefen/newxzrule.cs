@@ -1681,6 +1681,12 @@ namespace Special.Lanlefen
             VarsZhiWuGongZiDaiYu = strOffice;
             varsZiWuGongZiZiXinZiWu = strOffice;
             varsZiWuGongZiZiXinNingDao = VarsNinDao;
+            return TaoGaiWanCheng();
+        }
+        #endregion
+        #region 套改完成
+        private bool TaoGaiWanCheng()
+        {/*套改完成：2006-7-1起执行*/
             VarsDaoJiCa = 0;
             VarsGangZiYouXiaoFou = 1;
             VarsGongZiBIanDongSiJian = SJDate;
@@ -1700,12 +1706,7 @@ namespace Special.Lanlefen
             G0202(strGrade, "", 2006 - ((DateTime)djHistory["日期"]).Year + 1, 0);
             VarsZhiWuGongZiDaiYu = strGrade;
             VarsJiBie = 0;
-            VarsDaoJiCa = 0;
-            VarsGangZiYouXiaoFou = 1;
-            VarsGongZiBIanDongSiJian = SJDate;
-            VarsGongZiBiaoZunZiXinSiJian = SJDate;
-            VarsGongZiBianDongYuanyin = "15";
-            return true;
+            return TaoGaiWanCheng();
         }
         #endregion
         #region F0101C_2
@@ -1714,12 +1715,7 @@ namespace Special.Lanlefen
             G0202("01", "", 0, 0);
             VarsZhiWuGongZiDaiYu = "";
             VarsJiBie = 0;
-            VarsDaoJiCa = 0;
-            VarsGangZiYouXiaoFou = 1;
-            VarsGongZiBIanDongSiJian = SJDate;
-            VarsGongZiBiaoZunZiXinSiJian = SJDate;
-            VarsGongZiBianDongYuanyin = "15";
-            return true;
+            return TaoGaiWanCheng();
         }
         #endregion
         #region F0101C_1
