@@ -13,7 +13,7 @@ create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00
   efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer, efc01 text, efc14 text, efc16 text, efn13 integer, efn14 integer, efn15 integer, efn16 integer, efd06 datetime, efd07 datetime, efc17 text,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 datetime, eud01 datetime, eud02 datetime, eud03 datetime, eud04 datetime, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
-  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text, euc17 text, euc18 text, euc19 text, eun15 integer, eua36 numeric, eua37 numeric, eua38 numeric, euc21 text, euc22 text, euc20 text, eun16 integer,
+  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text, euc17 text, euc18 text, euc19 text, eun15 integer, eua36 numeric, eua37 numeric, eua38 numeric, euc21 text, euc22 text, euc20 text, eun16 integer, eun17 integer, euc23 text, euc24 text, euc25 text, euc26 text, euc27 text, euc28 text, eua39 numeric, eun18 integer, eua40 numeric, eua41 numeric, eun19 integer, eua42 numeric, eua43 numeric, eua44 numeric, eua45 numeric, eua46 numeric, eua47 numeric, eun20 integer, eua48 numeric, eua49 numeric, eua50 numeric, eua51 numeric, eua52 numeric, eua53 numeric, eua54 numeric, eua55 numeric,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime, dun00 integer, dun01 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
@@ -107,7 +107,7 @@ create table [Ext_06工资制度历史变动详细信息] (emp_id integer, sort_
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_工资比较] (emp_id integer, sort_index integer, gw text, jbgzje numeric,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_处分历史记录] (emp_id integer, sort_index integer, rq datetime, cfxm text, cflx text, jssj datetime, cfq integer, bz text,
+create table [Ext_处分历史记录] (emp_id integer, sort_index integer, rq datetime, cfxm text, cflx text, jssj datetime, cfq integer, bz text, cfhzj text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_事业活工资变动历史] (emp_id integer, sort_index integer, rq datetime, hgzbl integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -116,6 +116,8 @@ create table [Ext_法官等级历史记录] (emp_id integer, sort_index integer,
 create table [Ext_检察官等级历史记录] (emp_id integer, sort_index integer, rq datetime, djdm text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_特殊岗位津贴] (emp_id integer, sort_index integer, jtxm text, je numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_处罚历史记录] (emp_id integer, sort_index integer, zxrq datetime, cfxm text, jssj datetime,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0, enum_id integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
@@ -555,7 +557,39 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('日期','Ext_检察官等级历史记录','rq','date',1),
  ('检察官等级代码','Ext_检察官等级历史记录','djdm','string',0),
  ('津贴项目','Ext_特殊岗位津贴','jtxm','string',0),
- ('金额','Ext_特殊岗位津贴','je','decimal',0);
+ ('金额','Ext_特殊岗位津贴','je','decimal',0),
+ ('出生年月日','employeefix','efd00','date',0),
+ ('连续工龄','employeeunfix','eun17','int',0),
+ ('离退休时职级','employeeunfix','euc23','string',0),
+ ('离退休时待遇','employeeunfix','euc24','string',0),
+ ('离退休时待遇名称','employeeunfix','euc25','string',0),
+ ('离退休类别名称','employeeunfix','euc26','string',0),
+ ('离退休前岗位','employeeunfix','euc27','string',0),
+ ('享受离退休待遇的职级','employeeunfix','euc28','string',0),
+ ('警衔津贴','employeeunfix','eua39','decimal',0),
+ ('工龄工资','employeeunfix','eun18','int',0),
+ ('固定工资','employeeunfix','eua40','decimal',0),
+ ('活工资','employeeunfix','eua41','decimal',0),
+ ('计发比例','employeeunfix','eun19','int',0),
+ ('基本离退休费','employeeunfix','eua42','decimal',0),
+ ('比例离退休费','employeeunfix','eua43','decimal',0),
+ ('物价生活补贴','employeeunfix','eua44','decimal',0),
+ ('交通费','employeeunfix','eua45','decimal',0),
+ ('护理费','employeeunfix','eua46','decimal',0),
+ ('其他','employeeunfix','eua47','decimal',0),
+ ('生活补贴月数','employeeunfix','eun20','int',0),
+ ('教龄津贴','employeeunfix','eua48','decimal',0),
+ ('护龄津贴','employeeunfix','eua49','decimal',0),
+ ('原物价生活补贴','employeeunfix','eua50','decimal',0),
+ ('原职务岗位津贴','employeeunfix','eua51','decimal',0),
+ ('原交通费','employeeunfix','eua52','decimal',0),
+ ('原护理费','employeeunfix','eua53','decimal',0),
+ ('处分处罚扣减离退休费','employeeunfix','eua54','decimal',0),
+ ('累增基本离退休费','employeeunfix','eua55','decimal',0),
+ ('执行时间','Ext_处罚历史记录','zxrq','date',1),
+ ('处罚项目','Ext_处罚历史记录','cfxm','string',0),
+ ('结束时间','Ext_处罚历史记录','jssj','date',0),
+ ('处分后职级','Ext_处分历史记录','cfhzj','string',0);
 
 -- the formula engine's rules: each item sets an employee field to an SQL expression over the coded columns.
 create table rule_item (rule_id text, seq integer, field text, expression text);

@@ -105,7 +105,7 @@ namespace Fetch.DatabaseAccess
 			table.PrimaryKey = cols;
 		}
 
-		/// <summary>Writes the added, changed and deleted rows to their table (the DataTable's name), keyed by its primary key or emp_id.</summary>
+		/// <summary>Writes the added, changed and deleted rows to their table (the DataTable's name), found by the primary key or else by all their original values.</summary>
 		public void Update(IDbConnection con, DataRow[] rows)
 		{
 			if (con.State != ConnectionState.Open) con.Open();
@@ -113,9 +113,14 @@ namespace Fetch.DatabaseAccess
 			{
 				DataTable t = row.Table;
 				string where = "";
-				DataColumn[] keys = t.PrimaryKey.Length > 0 ? t.PrimaryKey : new[] { t.Columns["emp_id"] };
+				DataColumn[] keys = new DataColumn[t.Columns.Count];
+				t.Columns.CopyTo(keys, 0);
+				if (t.PrimaryKey.Length > 0) keys = t.PrimaryKey;
 				foreach (DataColumn k in keys)
-					where += (where == "" ? "" : " and ") + "[" + k.ColumnName + "]=" + DBString(row.RowState == DataRowState.Deleted ? row[k, DataRowVersion.Original] : row[k]);
+				{
+					object v = row.HasVersion(DataRowVersion.Original) ? row[k, DataRowVersion.Original] : row[k];
+					where += (where == "" ? "" : " and ") + "[" + k.ColumnName + "]" + (v is DBNull ? " is null" : "=" + DBString(v));
+				}
 				string sql = null;
 				if (row.RowState == DataRowState.Added)
 				{

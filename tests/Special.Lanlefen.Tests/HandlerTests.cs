@@ -29,7 +29,7 @@ namespace Special.Lanlefen.Tests
 			FormExecutor form = Executor("CreateZZ", context, 1, "身份证号码=350821199001010013", "人员编号=", "排序编号=2", "身份=1",
 				"参加工作时间=2010-01-01", "进入单位时间=2010-01-01", "进入单位原因=1", "姓名=钱程");
 			Assert.True(form.CheckForm());
-			Assert.Equal("00005", context.ExecuteScalar("select efc02 from employeefix where emp_name='钱程'"));
+			Assert.Equal("00091", context.ExecuteScalar("select efc02 from employeefix where emp_name='钱程'"));	// after the department's last, 00090
 			Assert.Equal("01100002", context.ExecuteScalar("select efc11 from employeefix where emp_name='钱程'"));
 			Assert.Equal("01100003", context.ExecuteScalar("select euc11 from employeeunfix where emp_id=102"));
 		}

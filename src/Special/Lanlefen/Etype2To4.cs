@@ -60,11 +60,11 @@ namespace Special.Lanlefen
 			ht.Add("地区差",0);
 			ht.Add("教龄津贴",0M);
 			ht.Add("护龄津贴",0M);
-			ht.Add("生活物价性补贴",0);
-			ht.Add("职务岗位津贴",0);
-			ht.Add("交通费",0);
-			ht.Add("护理费",0);
-			ht.Add("其它费",0);		
+			ht.Add("生活物价性补贴",0M);
+			ht.Add("职务岗位津贴",0M);
+			ht.Add("交通费",0M);
+			ht.Add("护理费",0M);
+			ht.Add("其它费",0M);		
 			ht.Add("计发比例",0);		
 			ht.Add("固定工资",0);
 			ht.Add("定级工资",0);	

@@ -29,6 +29,26 @@ namespace Special.Lanlefen
 		int sjIndex;
 		DateTime SJDate;
 		DateTime GongGaiSJ;
+		public ChuFenChuFaTo3(Employee e,Context context)
+		{
+			e.SetEnv(context,new TimeScope(context));
+			emp=e;
+			this.context=context;
+			helper=new ParameterHelper();
+			Is3=emp.Etype.ID==3;
+			sjList=new SortedList();
+			sjIndex=-1;
+			GongGaiSJ=new DateTime(2006,7,1);
+			VarsXiangShouLXTDaiYuZhiJi=(string)emp["享受离退休待遇的职级"];
+			ht=new Hashtable();
+			ht["离退休前岗位"]=emp["离退休前岗位"];
+			ht["基本离退休费"]=emp["基本离退休费"];
+			ht["离退休时职级"]=emp["离退休时职级"];
+			ht["职务工资"]=emp["职务工资"];
+			ht["级别工资"]=emp["级别工资"];
+			ht["计发比例"]=emp["计发比例"];
+			ht["累增基本离退休费"]=emp["累增基本离退休费"];
+		}
 		public void Execute()
 		{
 			if(Is3 == false)

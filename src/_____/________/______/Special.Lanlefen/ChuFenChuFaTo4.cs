@@ -46,6 +46,28 @@ namespace Special.Lanlefen
 		private int sjIndex; 
 		private DateTime SJDate;//事件发生时的时间
 		private DateTime GongGaiSJ;//工改时间
+		public ChuFenChuFaTo4(Employee e, Context context)
+		{
+			e.SetEnv(context, new TimeScope(context));
+			emp = e;
+			this.context = context;
+			helper = new ParameterHelper();
+			Is4 = emp.Etype.ID == 4;
+			sjList = new SortedList();
+			sjIndex = -1;
+			GongGaiSJ = new DateTime(2006, 7, 1);
+			VarsXiangShouLXTDaiYuZhiJi = (string)emp["享受离退休待遇的职级"];
+			LTXGW = (string)emp["离退休前岗位"];
+			ht = new Hashtable();
+			ht["离退休前岗位"] = LTXGW;
+			ht["基本离退休费"] = emp["基本离退休费"];
+			ht["离退休时职级"] = emp["离退休时职级"];
+			ht["享受离退休待遇的职级"] = VarsXiangShouLXTDaiYuZhiJi;
+			ht["岗位工资"] = emp["岗位工资"];
+			ht["薪级工资"] = emp["薪级工资"];
+			ht["计发比例"] = emp["计发比例"];
+			ht["累增基本离退休费"] = emp["累增基本离退休费"];
+		}
 		private void AddSJ(SortedList sl, DateTime date, string SJCode)
 		{
 			string s = DateFormat.Format(date, "yyyyMMdd");

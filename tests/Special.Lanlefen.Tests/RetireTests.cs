@@ -1,0 +1,64 @@
+using System;
+using Salary.Common.Context;
+using Salary.DataAccess;
+using Xunit;
+
+namespace Special.Lanlefen.Tests
+{
+	/// <summary>Retirement conversions, punishments of retirees, and the repair of incomplete history rows.</summary>
+	[Collection("rule statics")]
+	public class RetireTests
+	{
+		[Fact]
+		public void Etype1To3RetiresACivilServant()
+		{
+			Context context = Sample.Open();
+			XZRule.Caculate(101, context, null);
+			Etype1To3 retire = new Etype1To3(new Employee(101), "退休", new DateTime(2010, 3, 1), context);
+			Assert.Equal("", retire.TuiXiu(1));
+			retire.Calculate();
+			retire.EmpUpdate();
+			Assert.Equal(3, context.ExecuteScalar("select etype_id from employeefix where emp_id=101"));
+			Assert.Equal(999, context.ExecuteScalar("select sec_id from employeefix where emp_id=101"));
+			Assert.Equal(retire.GetItem("基本离退休费"), context.ExecuteScalar("select eua42 from employeeunfix where emp_id=101"));
+			Assert.Equal(retire.GetItem("计发比例"), context.ExecuteScalar("select eun19 from employeeunfix where emp_id=101"));
+		}
+
+		[Fact]
+		public void Etype2To4RetiresAnInstitutionsEmployee()
+		{
+			Context context = Sample.Open();
+			SYRule.Caculate(201, context, null);
+			Etype2To4 retire = new Etype2To4(new Employee(201), "退休", new DateTime(2010, 3, 1), context);
+			Assert.Equal("", retire.TuiXiu(1));
+			retire.Calculate();
+			retire.EmpUpdate();
+			Assert.Equal(4, context.ExecuteScalar("select etype_id from employeefix where emp_id=201"));
+			Assert.Equal("助理", context.ExecuteScalar("select euc25 from employeeunfix where emp_id=201"));
+			Assert.Equal(retire.GetItem("基本离退休费"), context.ExecuteScalar("select eua42 from employeeunfix where emp_id=201"));
+		}
+
+		[Fact]
+		public void PunishmentsReduceTheRetirementPay()
+		{
+			Context context = Sample.Open();
+			new ChuFenChuFaTo3(new Employee(401), context).Execute();
+			Assert.Equal(30m, context.ExecuteScalar("select eua54 from employeeunfix where emp_id=401"));	// 记过: 2%
+			new ChuFenChuFaTo4(new Employee(402), context).Execute();
+			Assert.Equal(350m, context.ExecuteScalar("select eua54 from employeeunfix where emp_id=402"));	// 开除留用: 25%
+			// a serving employee is not a retiree
+			new ChuFenChuFaTo3(new Employee(104), context).Execute();
+			Assert.Equal(DBNull.Value, context.ExecuteScalar("select eua54 from employeeunfix where emp_id=104"));
+		}
+
+		[Fact]
+		public void TempBugFillsTheGapsOfAKeysOnlyRow()
+		{
+			Context context = Sample.Open();
+			new TempBug(context).Execute();
+			Assert.Equal(0, Convert.ToInt32(context.ExecuteScalar("select count(*) from employeefix where emp_name is null")));
+			Assert.Equal(new DateTime(2005, 7, 31), context.ExecuteScalar("select end_date from employeefix where emp_id=102 and bgn_date='2004-08-01'"));
+			Assert.Equal(2, Convert.ToInt32(context.ExecuteScalar("select count(*) from employeefix where emp_id=102 and emp_name='李娜'")));
+		}
+	}
+}
