@@ -161,32 +161,6 @@ namespace Fetch.DatabaseAccess
 			Update(con, table.Select(null, null, DataViewRowState.Added | DataViewRowState.ModifiedCurrent | DataViewRowState.Deleted));
 		}
 
-		public void Update(IDbConnection con, DataTable table, IDbTransaction transaction)
-		{
-			Update(con, table);
-		}
-
-		/// <summary>Adds to ds the table's columns as the command reads them, and its key emp_id when it has one.</summary>
-		public void FillSchema(IDbCommand cmd, SchemaType type, DataSet ds, string table)
-		{
-			string text = cmd.CommandText;
-			cmd.CommandText = "select * from [" + table + "] where 0";
-			Fill(cmd, ds, table, true);
-			cmd.CommandText = text;
-		}
-
-		/// <summary>DELETE of the rows of table that join from on where and meet condition.</summary>
-		public string DeleteStatment(string table, string from, string where, string condition)
-		{
-			return "delete from " + table + " where exists (select 1 from " + from + " where " + where + " and " + condition + ")";
-		}
-
-		/// <summary>UPDATE of table setting set from the rows of from that join on where.</summary>
-		public string UpdateStatement(string table, string from, string where, string set)
-		{
-			return "update " + table + " set " + set + " from " + from + " where " + where;
-		}
-
 		internal void Prepare(IDbCommand cmd)
 		{
 			if (cmd.Connection == null) cmd.Connection = Connection;

@@ -499,13 +499,6 @@ namespace Salary.DataAccess
 			Etypes = etypes;
 		}
 
-		public Update(Context context, EtypeCollection etypes) : this(context, new EtypeData[0])
-		{
-			EtypeData[] list = new EtypeData[etypes.Count];
-			for (int i = 0; i < list.Length; i++) list[i] = etypes[i];
-			Etypes = list;
-		}
-
 		public void BeginUpdate()
 		{
 			began = Context.db.Transaction == null;

@@ -13,8 +13,6 @@ namespace Salary.Common.Etype
 	{
 		ArrayList etypes = new ArrayList();
 		public void Add(EtypeData etype) { etypes.Add(etype); }
-		public int Count { get { return etypes.Count; } }
-		public EtypeData this[int index] { get { return (EtypeData)etypes[index]; } }
 	}
 
 	/// <summary>A selection of employee types written as "*1", "*2", "*1,2".</summary>
