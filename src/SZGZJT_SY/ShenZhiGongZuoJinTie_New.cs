@@ -80,8 +80,7 @@ namespace Special.Lanlefen
 			this.exeInfoContainer=exeInfoContainer;
 			helper=new ParameterHelper();
 			emp=new Salary.DataAccess.Employee(empid);
-			if(!emp.SetEnv(context,new TimeScope(context)))
-				throw new Exception("没有职工"+empid);
+			emp.SetEnv(context,new TimeScope(context));
 			name=(string)emp["姓名"];
 			CanJiaGongZuoSiJian=(DateTime)emp["参加工作时间"];
 			ZuanZenSiJian=(DateTime)emp["转正时间"];
