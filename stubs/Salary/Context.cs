@@ -18,7 +18,6 @@ namespace Salary.Common.Context
 		}
 
 		public IDbConnection Connection { get { return db.Connection; } }
-		public IDbTransaction Transaction { get { return db.Transaction; } }
 
 		public IDbCommand GetCommand()
 		{

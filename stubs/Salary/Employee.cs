@@ -486,17 +486,15 @@ namespace Salary.DataAccess
 		public ExtProperties(int empid, Context context) { EmpID = empid; }
 	}
 
-	/// <summary>A batch of employee updates of some employee types, in one transaction.</summary>
+	/// <summary>A batch of employee updates (of some employee types), in one transaction.</summary>
 	public class Update
 	{
 		public Context Context;
-		public EtypeData[] Etypes;
 		bool began;
 
 		public Update(Context context, EtypeData[] etypes)
 		{
 			Context = context;
-			Etypes = etypes;
 		}
 
 		public void BeginUpdate()
