@@ -100,13 +100,6 @@ namespace Salary.DataAccess
 			this.owner = owner;
 		}
 
-		internal Record(Context context, string tables, string sql, string owner) : this(owner)
-		{
-			this.context = context;
-			dict = FieldDict.Of(context, tables);
-			Load(sql);
-		}
-
 		internal bool Load(string sql)
 		{
 			row.Clear();
@@ -138,9 +131,6 @@ namespace Salary.DataAccess
 			}
 		}
 
-		public virtual int ID { get { return Convert.ToInt32(row[IdColumn]); } }
-		protected virtual string IdColumn { get { return "dept_id"; } }
-
 		internal static string Valid(string table, TimeScope ts, Context context)
 		{
 			return ts.TableTimeString(table, context) + " and " + ts.TableVersionString(table, context);
@@ -153,7 +143,7 @@ namespace Salary.DataAccess
 
 		public Department(int deptid) : base("单位") { this.deptid = deptid; }
 
-		public override int ID { get { return deptid; } }
+		public int ID { get { return deptid; } }
 
 		/// <summary>The department and those above it, itself first.</summary>
 		public int[] IDS { get { return new int[] { deptid }; } }
@@ -182,7 +172,7 @@ namespace Salary.DataAccess
 
 		internal Section(Context context, int deptid, int secid, TimeScope ts) : this(deptid, secid) { SetEnv(context, ts); }
 
-		public override int ID { get { return secid; } }
+		public int ID { get { return secid; } }
 
 		public bool SetEnv(Context context, TimeScope ts)
 		{
@@ -190,7 +180,6 @@ namespace Salary.DataAccess
 			dict = FieldDict.Of(context, "'Section'");
 			return Load(string.Format("select * from [Section] where dept_id={0} and sec_id={1} and {2}", deptid, secid, Valid("[Section]", ts, context)));
 		}
-		protected override string IdColumn { get { return "sec_id"; } }
 	}
 
 	public class Employee : Record
