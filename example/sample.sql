@@ -43,6 +43,9 @@ update employeefix set efd00 = '1970-11-11' where emp_id = 201;
 update employeeunfix set eua34 = 0, eua06 = 0, eua07 = 0, eua08 = 0, eua09 = 0, eua27 = 0, euc13 = '09', eun06 = 0;
 update employeeunfix set eua30 = 40.0 where emp_id = 104;
 update employeeunfix set euc12 = '08' where emp_id = 203;
+update employeeunfix set euc05 = 22, eun21 = 5, eun22 = 0 where emp_id = 101;
+update employeeunfix set eun11 = 10 where emp_id = 203;
+update employeefix set efc18 = '1', efc19 = '1' where etype_id = 2;
 
 -- history records (学历 09 大专, 10 本科; 职务待遇 10 办事员, 09 科员; 考核 1 优秀, 2 称职)
 insert into [Ext_学历历史记录] (emp_id, sort_index, rq, xl, bjrgl) values
@@ -232,12 +235,14 @@ insert into employeeunfix (emp_id, euc27, euc23, euc28, eua42, eua55, eun19, eua
 insert into [Ext_处分历史记录] (emp_id, sort_index, rq, cfxm) values (401, 1, '2009-06-01', '04');
 insert into [Ext_事业处分历史记录] (emp_id, sort_index, rq, cflsdm) values (402, 1, '2009-06-01', '07');
 
--- retiring: 99 基础工资额 by 批准离退时间, 45 级别工资标准 by 级别, 100/103 补贴 by 职务, 104 生活补贴月数 by 参加工作时间;
+-- retiring: 99 基础工资额 by 批准离退时间, 45 级别工资标准 by 级别, 100/103 补贴 by 职务, 104 生活补贴月数 by 参加工作时间,
+-- 126/127 2006 管理人员 岗位工资 by 岗位级别 and 薪级工资 by 薪级;
 -- 16 离退休时待遇, 47/36 离退休类别 (行政/事业), 60 离退休时待遇 by 身份
 insert into parameter_value (param_id, bgn_date, keys, col, value) values
  (99, '1993-10-01', '20100301', '基础工资额', 90.0), (45, '1993-10-01', '11', '级别工资标准', 96.0), (45, '1993-10-01', '12', '级别工资标准', 88.0),
  (100, '1993-10-01', '09', '金额', 50.0), (103, '1993-10-01', '09', '金额', 30.0),
- (104, '1993-10-01', '19850701', '月数', 3), (104, '1993-10-01', '19920901', '月数', 3);
+ (104, '1993-10-01', '19850701', '月数', 3), (104, '1993-10-01', '19920901', '月数', 3),
+ (126, '2006-07-01', '8', '金额', 680.0), (127, '2006-07-01', '10', '金额', 197.0), (127, '2006-07-01', '11', '金额', 215.0);
 insert into enum_item (enum_id, proxy_key, key, name) values
  (16, '', '09', '科员'), (47, '', '01', '退休'), (36, '', '01', '退休'), (60, '2', '04', '助理'), (60, '1', '09', '科员');
 

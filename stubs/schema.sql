@@ -10,10 +10,10 @@ create table departmentfix (dept_id integer, dfc00 text, dept_name text, dept_su
 create table [Section] (sec_id integer, sec_name text, dept_id integer, sec_super integer, sfc00 text, sfc01 text, sfn00 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeefix (emp_id integer, dept_id integer, sec_id integer, efc00 text, efc12 text, efc03 text, efc02 text, efc05 text, efc11 text, efd01 datetime, efd03 datetime, efd05 datetime, efn03 integer, efn04 integer, efn05 integer, efn06 integer, efa00 numeric, emp_name text, etype_id integer,
-  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer, efc01 text, efc14 text, efc16 text, efn13 integer, efn14 integer, efn15 integer, efn16 integer, efd06 datetime, efd07 datetime, efc17 text,
+  efa01 numeric, efc04 text, efc07 text, efc08 text, efc09 text, efc15 text, efd00 datetime, efd02 datetime, efn00 integer, efn01 integer, efn02 integer, efc13 text, efn07 integer, efn08 integer, efn09 integer, efn10 integer, efn11 integer, efn12 integer, efc01 text, efc14 text, efc16 text, efn13 integer, efn14 integer, efn15 integer, efn16 integer, efd06 datetime, efd07 datetime, efc17 text, efc18 text, efc19 text,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table employeeunfix (emp_id integer, euc11 text, euc00 text, euc01 text, euc02 text, euc03 text, euc04 text, euc05 integer, euc06 text, euc07 text, euc08 text, euc09 text, eun00 integer, eun02 integer, eun03 integer, eun04 integer, eun05 integer, eun06 integer, eun07 integer, eun08 integer, eun09 integer, eud00 datetime, eud01 datetime, eud02 datetime, eud03 datetime, eud04 datetime, eua30 numeric, eua31 numeric, eua32 numeric, eua33 numeric,
-  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text, euc17 text, euc18 text, euc19 text, eun15 integer, eua36 numeric, eua37 numeric, eua38 numeric, euc21 text, euc22 text, euc20 text, eun16 integer, eun17 integer, euc23 text, euc24 text, euc25 text, euc26 text, euc27 text, euc28 text, eua39 numeric, eun18 integer, eua40 numeric, eua41 numeric, eun19 integer, eua42 numeric, eua43 numeric, eua44 numeric, eua45 numeric, eua46 numeric, eua47 numeric, eun20 integer, eua48 numeric, eua49 numeric, eua50 numeric, eua51 numeric, eua52 numeric, eua53 numeric, eua54 numeric, eua55 numeric,
+  eua00 numeric, eua01 numeric, eua02 numeric, eua03 numeric, eua04 numeric, eua05 numeric, eua06 numeric, eua07 numeric, eua08 numeric, eua09 numeric, eua10 numeric, eua11 numeric, eua12 numeric, eua13 numeric, eua14 numeric, eua15 numeric, eua17 numeric, eua18 numeric, eua19 numeric, eua20 numeric, eua21 numeric, eua22 numeric, eua23 numeric, eua26 numeric, eua27 numeric, eua34 numeric, eua35 numeric, euc10 text, euc12 text, eun10 integer, eun11 integer, euc13 text, euc14 text, euc15 text, eun12 integer, eun13 integer, euc16 text, euc17 text, euc18 text, euc19 text, eun15 integer, eua36 numeric, eua37 numeric, eua38 numeric, euc21 text, euc22 text, euc20 text, eun16 integer, eun17 integer, euc23 text, euc24 text, euc25 text, euc26 text, euc27 text, euc28 text, eua39 numeric, eun18 integer, eua40 numeric, eua41 numeric, eun19 integer, eua42 numeric, eua43 numeric, eua44 numeric, eua45 numeric, eua46 numeric, eua47 numeric, eun20 integer, eua48 numeric, eua49 numeric, eua50 numeric, eua51 numeric, eua52 numeric, eua53 numeric, eua54 numeric, eua55 numeric, eun21 integer, eun22 integer, eun23 integer, eun24 integer, eua56 numeric, eua57 numeric, eua58 numeric, eua59 numeric, eua60 numeric, eua61 numeric, eua62 numeric, eua63 numeric, eun25 integer, euc29 text,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 datetime, dun00 integer, dun01 integer,
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
@@ -118,6 +118,10 @@ create table [Ext_检察官等级历史记录] (emp_id integer, sort_index integ
 create table [Ext_特殊岗位津贴] (emp_id integer, sort_index integer, jtxm text, je numeric,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_处罚历史记录] (emp_id integer, sort_index integer, zxrq datetime, cfxm text, jssj datetime,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_历次增加离退休费] (emp_id integer, sort_index integer, zjdm text, je numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_事业离退休历次增加费用] (emp_id integer, sort_index integer, wjlx text, wjmc text, wjsxh integer, je numeric, zjrq datetime, zxrq datetime,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0, enum_id integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
@@ -589,7 +593,31 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('执行时间','Ext_处罚历史记录','zxrq','date',1),
  ('处罚项目','Ext_处罚历史记录','cfxm','string',0),
  ('结束时间','Ext_处罚历史记录','jssj','date',0),
- ('处分后职级','Ext_处分历史记录','cfhzj','string',0);
+ ('处分后职级','Ext_处分历史记录','cfhzj','string',0),
+ ('级别工资档次','employeeunfix','eun21','int',0),
+ ('浮动工资档次','employeeunfix','eun22','int',0),
+ ('离退休前级别','employeeunfix','eun23','int',0),
+ ('离退休前档次','employeeunfix','eun24','int',0),
+ ('工资保障额','employeeunfix','eua56','decimal',0),
+ ('基础工资','employeeunfix','eua57','decimal',0),
+ ('按比例计发离退休费','employeeunfix','eua58','decimal',0),
+ ('其他工资','employeeunfix','eua59','decimal',0),
+ ('省退休生活补贴','employeeunfix','eua60','decimal',0),
+ ('教护龄津贴','employeeunfix','eua61','decimal',0),
+ ('其他保留工资','employeeunfix','eua62','decimal',0),
+ ('活工资保留','employeeunfix','eua63','decimal',0),
+ ('特殊贡献等加发比例','employeeunfix','eun25','int',0),
+ ('离退休前社保身份','employeeunfix','euc29','string',0),
+ ('是否财政供养','employeefix','efc18','string',0),
+ ('社保身份','employeefix','efc19','string',0),
+ ('增加离退休费代码','Ext_历次增加离退休费','zjdm','string',0),
+ ('增加离退休费','Ext_历次增加离退休费','je','decimal',0),
+ ('文件类型','Ext_事业离退休历次增加费用','wjlx','string',0),
+ ('文件名称','Ext_事业离退休历次增加费用','wjmc','string',0),
+ ('文件顺序号','Ext_事业离退休历次增加费用','wjsxh','int',0),
+ ('金额','Ext_事业离退休历次增加费用','je','decimal',0),
+ ('增加日期','Ext_事业离退休历次增加费用','zjrq','date',0),
+ ('执行日期','Ext_事业离退休历次增加费用','zxrq','date',0);
 
 -- the formula engine's rules: each item sets an employee field to an SQL expression over the coded columns.
 create table rule_item (rule_id text, seq integer, field text, expression text);

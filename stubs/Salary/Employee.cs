@@ -486,6 +486,11 @@ namespace Salary.DataAccess
 			Context = context;
 		}
 
+		public Update(Context context, EtypeCollection etypes)
+		{
+			Context = context;
+		}
+
 		public void BeginUpdate()
 		{
 			began = Context.db.Transaction == null;

@@ -9,6 +9,7 @@ namespace Fetch.DatabaseAccess.Impl { internal class NamespaceMarker { } }
 namespace Fetch.DatabaseAccess.SQL { internal class NamespaceMarker { } }
 namespace Fetch.Utility { internal class NamespaceMarker { } }
 namespace QuerySchema { internal class NamespaceMarker { } }
+namespace Salary.BizRule { internal class NamespaceMarker { } }
 namespace Salary.Common.Collection { internal class NamespaceMarker { } }
 namespace Salary.Common.CorpPerson { internal class NamespaceMarker { } }
 namespace Salary.Common.CtrlUtil.Grid { internal class NamespaceMarker { } }

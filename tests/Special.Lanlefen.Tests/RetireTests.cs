@@ -39,6 +39,35 @@ namespace Special.Lanlefen.Tests
 		}
 
 		[Fact]
+		public void NewEtype1To3RetiresA2006CivilServant()
+		{
+			Context context = Sample.Open();
+			NewEtype1To3 retire = new NewEtype1To3(new Employee(101), "退休", new DateTime(2010, 3, 1), context);
+			Assert.Equal("", retire.TuiXiu(1, "09"));
+			retire.Calculate();
+			retire.EmpUpdate();
+			Assert.Equal(3, context.ExecuteScalar("select etype_id from employeefix where emp_id=101"));
+			Assert.Equal(1098.2m, context.ExecuteScalar("select eua42 from employeeunfix where emp_id=101"));	// (430+688+38)*(80+15)%
+			Assert.Equal(95, context.ExecuteScalar("select eun19 from employeeunfix where emp_id=101"));
+			Assert.Equal(57.8m, context.ExecuteScalar("select eua60 from employeeunfix where emp_id=101"));	// 省退休补助费 5%
+			Assert.Equal(1, Convert.ToInt32(context.ExecuteScalar("select count(*) from [Ext_历次增加离退休费] where emp_id=101 and zjdm='11'")));
+		}
+
+		[Fact]
+		public void NewEtype2To4RetiresA2006Manager()
+		{
+			Context context = Sample.Open();
+			NewEtype2To4 retire = new NewEtype2To4(new Employee(203), "退休", new DateTime(2010, 3, 1), context);
+			Assert.Equal("", retire.TuiXiu("1"));
+			retire.Calculate();
+			retire.EmpUpdate();
+			Assert.Equal(4, context.ExecuteScalar("select etype_id from employeefix where emp_id=203"));
+			Assert.Equal(760.75m, context.ExecuteScalar("select eua42 from employeeunfix where emp_id=203"));	// (680+197+18)*(70+15)%
+			Assert.Equal(15, context.ExecuteScalar("select eun25 from employeeunfix where emp_id=203"));
+			Assert.Equal(1, Convert.ToInt32(context.ExecuteScalar("select count(*) from [Ext_事业离退休历次增加费用] where emp_id=203 and wjlx='11'")));
+		}
+
+		[Fact]
 		public void PunishmentsReduceTheRetirementPay()
 		{
 			Context context = Sample.Open();

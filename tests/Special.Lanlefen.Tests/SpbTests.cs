@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Data;
 using Salary.Common.Context;
+using Salary.DataAccess;
 using Special.Lanlefen.ReportDataProvider;
 using Xunit;
 
@@ -84,6 +85,24 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("5", r["c13"]);
 			Assert.Equal(430m, r["a08"]);
 			Assert.Equal(688m, r["a09"]);
+		}
+
+		[Fact]
+		public void LituixiuShowsTheRetirementReckoning()
+		{
+			Context context = Sample.Open();
+			NewEtype1To3 retire = new NewEtype1To3(new Employee(101), "退休", new DateTime(2010, 3, 1), context);
+			retire.TuiXiu(1, "09");
+			retire.Calculate();
+			Lituixiu spb = new Lituixiu(context, 101, new DateTime(2010, 3, 1), new DateTime(2010, 3, 1), "退休");
+			spb.SetManager(retire);
+			spb.BuildData();
+			DataRow r = Row(context, 101);
+			Assert.Equal("离退休审批表", r["bblx"]);
+			Assert.Equal("大专", r["c05"]);
+			Assert.Equal(430m, r["a00"]);
+			Assert.Equal(726m, r["a01"]);	// 688 and one step more, 38
+			Assert.Equal(1098.2m, r["a11"]);
 		}
 
 		[Fact]

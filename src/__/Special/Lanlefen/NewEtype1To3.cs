@@ -42,6 +42,41 @@ namespace Special.Lanlefen
 
 		private static int TXSecid = 999;
 
+		public NewEtype1To3(Employee e,string RetireType,DateTime LTXdate,Context context)
+		{
+			e.SetEnv(context,new TimeScope(context));
+			emp=e;
+			this.rtype=RetireType;
+			this.context=context;
+			this.helper=new ParameterHelper();
+			this.GongZiBiaoZhunZXSJ=TimeController.CurrentDate(context);
+			this.ht=new Hashtable();
+			this.LTXdate=LTXdate;
+
+			ht.Add("连续工龄",emp["工龄"]);
+			ht.Add("离退休时职级",emp["职务工资待遇"]);
+			ht.Add("批准离退时间",LTXdate);
+			ht.Add("部门ID",TXSecid);
+			ht.Add("地区差",emp["地区差"]);
+			ht.Add("特殊岗位加发比例",0);
+			ht.Add("省退休补助费比例",0);
+			ht.Add("基本工资",(decimal)0);
+			ht.Add("基础工资",(decimal)0);
+			ht.Add("职务工资",(decimal)0);
+			ht.Add("增加一档级别工资",(decimal)0);
+			ht.Add("级别工资附加额",(decimal)0);
+			ht.Add("警衔津贴",(decimal)0);
+			ht.Add("活工资",(decimal)0);
+			ht.Add("工改保留部分",(decimal)0);
+			ht.Add("生活物价性补贴",(decimal)0);
+			ht.Add("原职务岗位性补贴",(decimal)0);
+			ht.Add("交通费",(decimal)0);
+			ht.Add("护理费",(decimal)0);
+			ht.Add("其它费",(decimal)0);
+			ht.Add("省退休补助费",(decimal)0);
+			ht.Add("教护龄津贴",(decimal)0);
+		}
+
 
 		public object GetItem(string name)
 		{

@@ -36,6 +36,43 @@ namespace Special.Lanlefen
 		private bool succeed;
 
 		private int SYDWLX;
+
+		public NewEtype2To4(Employee e, string RetireType, DateTime LTXdate, Context context)
+		{
+			e.SetEnv(context, new TimeScope(context));
+			emp = e;
+			rtype = RetireType;
+			this.context = context;
+			helper = new ParameterHelper();
+			GongZiBiaoZhunZXSJ = TimeController.CurrentDate(context);
+			ht = new Hashtable();
+			this.LTXdate = LTXdate;
+			ht.Add("人员编号", emp["人员编号"]);
+			ht.Add("部门ID", TXSecid);
+			ht.Add("姓名", emp["姓名"]);
+			ht.Add("身份证号码", emp["身份证号码"]);
+			ht.Add("出生日期", emp["出生日期"]);
+			ht.Add("参加工作时间", emp["参加工作时间"]);
+			ht.Add("连续工龄", emp["工龄"]);
+			ht.Add("批准离退时间", LTXdate);
+			ht.Add("离退休时职级", emp["岗位工资待遇"]);
+			ht.Add("享受离退休待遇的职级", emp["岗位工资待遇"]);
+			ht.Add("离退休前薪级", emp["薪级"]);
+			ht.Add("离退休类别", EnumDataAccess.GetEnumByID(36, context).GetByName(RetireType));
+			ht.Add("是否财政供养", emp["是否财政供养"]);
+			ht.Add("社保身份", emp["社保身份"]);
+			ht.Add("特殊贡献加发比例", 0);
+			ht.Add("省退休补助费比例", 0);
+			ht.Add("职务工资", (decimal)0);
+			ht.Add("警衔津贴", (decimal)0);
+			ht.Add("交通费", (decimal)0);
+			ht.Add("教护龄津贴", (decimal)0);
+			ht.Add("生活补贴月数", (decimal)0);
+			ht.Add("生活补贴金额", (decimal)0);
+			ht.Add("其他保留工资", (decimal)0);
+			ht.Add("活工资保留额", (decimal)0);
+			ht.Add("工改保留部分", (decimal)0);
+		}
 		public decimal Jxgz
 		{
 			get
