@@ -68,6 +68,21 @@ namespace Special.Lanlefen.Tests
 		}
 
 		[Fact]
+		public void The2006ConversionsRefuseWhatTheRulesForbid()
+		{
+			Context context = Sample.Open();
+			NewEtype1To3 civil = new NewEtype1To3(new Employee(101), "退休", new DateTime(2010, 3, 1), context);
+			Assert.Equal("离休人员应在1949年10月1日前参加工作", civil.LiXiu("09"));
+			Assert.Equal("公务员不允许退职", civil.TuiZhi("09"));
+			civil.EmpUpdate();
+			Assert.Equal(1, context.ExecuteScalar("select etype_id from employeefix where emp_id=101"));
+			NewEtype2To4 institution = new NewEtype2To4(new Employee(201), "退休", new DateTime(2010, 3, 1), context);
+			Assert.Equal("该人员未曾核定工资，请重新核定该人员工资后再操作在职转离退休。", institution.TuiXiu("1"));
+			institution.EmpUpdate();
+			Assert.Equal(2, context.ExecuteScalar("select etype_id from employeefix where emp_id=201"));
+		}
+
+		[Fact]
 		public void PunishmentsReduceTheRetirementPay()
 		{
 			Context context = Sample.Open();
