@@ -22,8 +22,6 @@ namespace Fetch.DatabaseAccess
 			Register(Connection);
 		}
 
-		public DB(string file) : this("sql", file) { }
-
 		static DateTime ToDate(object o)
 		{
 			return o is DateTime d ? d : DateTime.Parse(Convert.ToString(o, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);

@@ -145,7 +145,7 @@ namespace Salary.DataAccess
 
 		public int ID { get { return deptid; } }
 
-		/// <summary>The department and those above it, itself first.</summary>
+		/// <summary>The department itself: the one id its callers take (IDS[0]); those above it are not read.</summary>
 		public int[] IDS { get { return new int[] { deptid }; } }
 
 		internal Department(Context context, int deptid, TimeScope ts) : this(deptid) { SetEnv(context, ts); }
@@ -276,7 +276,7 @@ namespace Salary.DataAccess
 		int empid;
 		string name, table, sortCol = "_seq";
 		DataTable dict, rows = new DataTable();
-		DataRow[] sel = new DataRow[0];
+		DataRow[] sel = new DataRow[0], made = new DataRow[0];
 		int pos = -1, seq;
 		XmlElement exeInfo;
 
@@ -314,7 +314,7 @@ namespace Salary.DataAccess
 		/// <summary>Keeps the rows matching filter (a DataTable expression on the columns), in order; returns their count.</summary>
 		public int Select(string filter)
 		{
-			sel = rows.Select(filter, sortCol == "_seq" ? "_seq" : sortCol + ",_seq");
+			made = sel = rows.Select(filter, sortCol == "_seq" ? "_seq" : sortCol + ",_seq");
 			pos = -1;
 			return sel.Length;
 		}
@@ -328,9 +328,9 @@ namespace Salary.DataAccess
 		{
 			get
 			{
-				if (pos < 0 || pos >= sel.Length)
+				if (Math.Max(pos, 0) >= sel.Length)	// before the first row, the first row is current
 					throw new Salary.SystemFramework.ApplicationException(name + "没有当前记录");
-				return sel[pos];
+				return sel[Math.Max(pos, 0)];
 			}
 		}
 
@@ -342,12 +342,12 @@ namespace Salary.DataAccess
 			set { Current[Column(field)] = FieldDict.Stored(value); }
 		}
 
-		/// <summary>Deletes the current row (-1) or the row at that index of the selection (none past its end); the cursor stays where the row was.</summary>
+		/// <summary>Deletes the current row (-1) or the row at that index of the selection as Select made it (none past its end, none deleted before); the cursor stays where the row was.</summary>
 		public void Delete(int index)
 		{
-			if (index >= sel.Length) return;
-			DataRow row = index < 0 ? Current : sel[index];
+			DataRow row = index < 0 ? Current : index < made.Length ? made[index] : null;
 			int at = Array.IndexOf(sel, row);
+			if (at < 0) return;
 			ArrayList rest = new ArrayList(sel);
 			rest.RemoveAt(at);
 			sel = (DataRow[])rest.ToArray(typeof(DataRow));
@@ -385,7 +385,7 @@ namespace Salary.DataAccess
 		public void AcceptListDictionaryArray(ListDictionary[] lds, Context context)
 		{
 			rows.Clear();
-			sel = new DataRow[0];
+			made = sel = new DataRow[0];
 			foreach (ListDictionary ld in lds) Add(ld);
 		}
 

@@ -53,7 +53,6 @@ namespace Salary.DataModi.Form
 	public abstract class FormExecutor
 	{
 		protected Form _Form;
-		protected RuntimeInfo _Info;
 		protected TimeScope _WorkingDate;
 		protected Context _context;
 		public string[] ErrorMessages = new string[0];
@@ -61,7 +60,6 @@ namespace Salary.DataModi.Form
 		protected FormExecutor(Form form, RuntimeInfo info, TimeScope workingDate, Context context)
 		{
 			_Form = form;
-			_Info = info;
 			_WorkingDate = workingDate;
 			_context = context;
 		}
@@ -107,12 +105,6 @@ namespace Salary.DataModi.Form
 
 		protected virtual bool CheckData(DataSet ds)
 		{
-			foreach (DataRow row in ds.Tables[0].Rows)
-				if (row["dept_id"] is DBNull)
-				{
-					ErrorMessages = new string[] { "必须提供单位" };
-					return false;
-				}
 			return true;
 		}
 

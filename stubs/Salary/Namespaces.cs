@@ -17,8 +17,6 @@ namespace Salary.Common.Data { internal class NamespaceMarker { } }
 namespace Salary.Common.DataSqlHelper.SchemaBuilder { internal class NamespaceMarker { } }
 namespace Salary.Common.Department { internal class NamespaceMarker { } }
 namespace Salary.Common.ExceptionProcess { internal class NamespaceMarker { } }
-namespace Salary.Common.Expression { internal class NamespaceMarker { } }
-namespace Salary.Common.Field { internal class NamespaceMarker { } }
 namespace Salary.Common.Filter { internal class NamespaceMarker { } }
 namespace Salary.Common.Format { internal class NamespaceMarker { } }
 namespace Salary.Common.History { internal class NamespaceMarker { } }
@@ -62,15 +60,11 @@ namespace Salary.DataModi.Editor { internal class NamespaceMarker { } }
 namespace Salary.DataModi.EmpConPayModi { internal class NamespaceMarker { } }
 namespace Salary.DataModi.EmployeeModi { internal class NamespaceMarker { } }
 namespace Salary.DataModi.ExpressionModi { internal class NamespaceMarker { } }
-namespace Salary.DataModi.Form { internal class NamespaceMarker { } }
 namespace Salary.DataModi.TimeModi { internal class NamespaceMarker { } }
 namespace Salary.DataSql { internal class NamespaceMarker { } }
 namespace Salary.Employee { internal class NamespaceMarker { } }
-namespace Salary.Feedback.DataAccess { internal class NamespaceMarker { } }
 namespace Salary.ListModification { internal class NamespaceMarker { } }
 namespace Salary.Purview.Utility { internal class NamespaceMarker { } }
-namespace Salary.Query { internal class NamespaceMarker { } }
-namespace Salary.Rule { internal class NamespaceMarker { } }
 namespace Salary.Rule.Calculation { internal class NamespaceMarker { } }
 namespace Salary.Rule.Catcher { internal class NamespaceMarker { } }
 namespace Salary.Rule.Filter { internal class NamespaceMarker { } }

@@ -22,18 +22,10 @@ namespace Salary.Rule.Parameter
 	public class Parameter
 	{
 		public int ID;
-		public string[] Columns = new string[0];
 		public Parameter(int id) { ID = id; }
 
-		/// <summary>Reads the names of the parameter's value columns.</summary>
-		public void LoadDetail(Context context)
-		{
-			ArrayList cols = new ArrayList();
-			IDataReader r = context.Clone().ExecuteReader("select distinct col from parameter_value where param_id=" + ID);
-			while (r.Read()) cols.Add(r.GetString(0));
-			r.Close();
-			Columns = (string[])cols.ToArray(typeof(string));
-		}
+		/// <summary>Loads the parameter's detail, of which the plug-in reads nothing.</summary>
+		public void LoadDetail(Context context) { }
 	}
 
 	public class ParameterDataAccess

@@ -120,8 +120,10 @@ namespace Special.Lanlefen.Tests
 		public void EducationChangeRecomputes()
 		{
 			Context context = Sample.Open();
-			Assert.True(Run(context, 104, "06学历变动"));
-			Assert.Equal(2, Value(context, "select eun08 from employeeunfix where emp_id=104"));
+			context.ExecuteNonQuery("insert into [Ext_学历历史记录] (emp_id,sort_index,rq,xl,bjrgl) values (203,2,'2007-07-01','15',0)");
+			Assert.True(Run(context, 203, "06学历变动"));
+			// 本科 (15) raises the first 行政 post row (09) to 08, dated with the 学历
+			Assert.Equal("2007-07-01|08|01", Value(context, "select substr(rq,1,10)||'|'||zw||'|'||zwxldm from [Ext_事业行政职务历史记录] where emp_id=203 and bdyy='06'"));
 		}
 
 		[Fact]

@@ -82,6 +82,7 @@ namespace Special.Lanlefen.Tests
 			Context context = Sample.Open();
 			string name = "";
 			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));
+			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));	// a second run replaces the rows
 			Assert.Equal("孙丽", name);
 			Assert.Equal("0|08|10|300;1|08|8|280;2|09|15|300", context.ExecuteScalar("select group_concat(xh||'|'||gwdy||'|'||rznx||'|'||cast(gzxjt as integer), ';') from (select * from [Ext_2011事业管理津贴套改信息] where emp_id=203 order by sort_index)"));
 		}
