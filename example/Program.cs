@@ -24,7 +24,14 @@ entries:
                                       Match of imported employees: EmployeeMatch, EmployeeMatchForNew:<dept_id>
   tcompare <etype>                    T_Compare.Execute: the T table against the system's data
   tmaker <output file>                TMaker.Run: writes the T tables to the output database
-  newtmaker <output file> [xml]       NewTMaker.Run with the T-table layout (TTables.xml)";
+  newtmaker <output file> [xml]       NewTMaker.Run with the T-table layout (TTables.xml)
+  retire <class> <emp_id> <离休|退休|退职> <批准离退时间> [arguments of LiXiu/TuiXiu/TuiZhi...]
+                                      the retirement of Etype1To3, Etype2To4, NewEtype1To3 or NewEtype2To4
+  punish <ChuFenChuFaTo3|ChuFenChuFaTo4> <emp_id>
+                                      Execute: a retiree's 处分 and 处罚 reduce the pension
+  tempbug                             TempBug.Execute: repairs employeefix rows that hold only keys
+  empdel <emp_id> <变动日期> <执行日期> <变动原因>
+                                      EmpDel.BuildData: the 减员信息表";
 
 		/// <summary>Opens the database file, creating it from schema.sql and sample.sql when it does not exist.</summary>
 		public static Context Open(string file)
@@ -62,7 +69,7 @@ entries:
 			{
 				string name = v.Substring(0, v.IndexOf('=')), value = v.Substring(v.IndexOf('=') + 1);
 				string column = name == "emp_id" ? name : form.Items[Array.FindIndex(form.Items, i => i.ColumnField.Title == name)].ColumnField.FieldName;
-				if (value != "") row[column] = Convert.ChangeType(value, form.Rows.Columns[column].DataType);
+				if (value != "" || form.Rows.Columns[column].DataType == typeof(string)) row[column] = Convert.ChangeType(value, form.Rows.Columns[column].DataType);
 			}
 			form.Rows.Rows.Add(row);
 			return form;
@@ -195,6 +202,43 @@ entries:
 						string name = "";
 						Console.WriteLine(ShenZhiGongZuoJinTie_SY201111.Execute(int.Parse(args[2]), ref name, context, container) + " " + name);
 						Print(Query(context, "select xh, gwdy, rzsj, rznx, gzxjt, bz from [Ext_2011事业管理津贴套改信息] where emp_id=" + args[2] + " order by sort_index"));
+						break;
+					case "retire":
+						Salary.DataAccess.Employee retiree = new Salary.DataAccess.Employee(int.Parse(args[3]));
+						DateTime approved = DateTime.Parse(args[5]);
+						object retire = args[2] switch
+						{
+							"Etype1To3" => new Etype1To3(retiree, args[4], approved, context),
+							"Etype2To4" => new Etype2To4(retiree, args[4], approved, context),
+							"NewEtype1To3" => new NewEtype1To3(retiree, args[4], approved, context),
+							_ => new NewEtype2To4(retiree, args[4], approved, context)
+						};
+						System.Reflection.MethodInfo kind = retire.GetType().GetMethod(args[4] == "离休" ? "LiXiu" : args[4] == "退职" ? "TuiZhi" : "TuiXiu");
+						string refused = (string)kind.Invoke(retire, Array.ConvertAll(kind.GetParameters(), p => Convert.ChangeType(args[6 + p.Position], p.ParameterType)));
+						if (refused != "") { Console.WriteLine("refused: " + refused); break; }
+						((dynamic)retire).Calculate();
+						if (retire is NewEtype1To3 || retire is NewEtype2To4)
+						{
+							Special.Lanlefen.ReportDataProvider.Lituixiu spb = new Special.Lanlefen.ReportDataProvider.Lituixiu(context, retiree.EmpID, approved, approved, args[4]);
+							spb.SetManager((dynamic)retire);
+							spb.BuildData();
+						}
+						((dynamic)retire).EmpUpdate();
+						Print(Query(context, "select etype_id 人员类型, sec_id 科室, eua42 基本离退休费, eun19 计发比例, eua40 固定工资, eua41 活工资, eua60 省退休生活补贴, eun25 特殊贡献等加发比例 from employeefix join employeeunfix using (emp_id) where emp_id=" + args[3] + " and employeefix.end_date='9999-12-31' and employeeunfix.end_date='9999-12-31'"));
+						break;
+					case "punish":
+						Salary.DataAccess.Employee punished = new Salary.DataAccess.Employee(int.Parse(args[3]));
+						if (args[2] == "ChuFenChuFaTo4") new ChuFenChuFaTo4(punished, context).Execute();
+						else new ChuFenChuFaTo3(punished, context).Execute();
+						Print(Query(context, "select euc28 享受离退休待遇的职级, eua54 处分处罚扣减离退休费 from employeeunfix where emp_id=" + args[3] + " and end_date='9999-12-31'"));
+						break;
+					case "tempbug":
+						new TempBug(context).Execute();
+						Console.WriteLine("employeefix rows with no name: " + context.ExecuteScalar("select count(*) from employeefix where emp_name is null"));
+						break;
+					case "empdel":
+						new Special.Lanlefen.ReportDataProvider.EmpDel(context, int.Parse(args[2]), DateTime.Parse(args[3]), DateTime.Parse(args[4]), args[5]).BuildData();
+						Print(Query(context, "select * from [Ext_06工资审批表数据信息] where emp_id=" + args[2] + " order by sort_index"));
 						break;
 					case "distsubsidy":
 						Console.WriteLine(PublicDefine.ComputeDistSubsidy(decimal.Parse(args[2]), args[3], context));

@@ -108,7 +108,7 @@ namespace Special.Lanlefen
 			if(st=="1")
 			{
 				ht["基础工资"]=(decimal)GetParam(99,Salary.Common.Time.TimeController.CurrentDate(context),"基础工资额",context,LTXdate.ToString("yyyyMMdd"));
-				ht["职务工资"]=(decimal)GetParam(1,Salary.Common.Time.TimeController.CurrentDate(context),"职务工资",context,(string)emp["职务工资待遇"],(string)emp["职务工资档次"]);
+				ht["职务工资"]=(decimal)GetParam(1,Salary.Common.Time.TimeController.CurrentDate(context),"职务工资",context,(string)emp["职务工资待遇"],emp["职务工资档次"].ToString());
 				ht["级别工资"]=(decimal)GetParam(2,Salary.Common.Time.TimeController.CurrentDate(context),"级别工资",context,emp["级别"].ToString(),emp["倒级差"].ToString());
 				if((int)emp["级别"]==(int)GetParam(90,Salary.Common.Time.TimeController.CurrentDate(context),"最高级别",context,(string)emp["职务工资待遇"]))
 				{
