@@ -19,7 +19,7 @@ create table departmentunfix (dept_id integer, duc00 text, duc01 text, dud00 dat
   bgn_date datetime, implement_date datetime, end_date datetime default '9999-12-31', disable_date datetime default '9999-12-31');
 create table [Ext_学历历史记录] (emp_id integer, sort_index integer, rq datetime, xl text, bjrgl integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwdy text, zwmc text, bdyy text, sfld integer, bz text,
+create table [Ext_职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwdy text, zwmc text, bdyy text, sfld integer, bz text, zzsj datetime,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_考核结果历史记录] (emp_id integer, sort_index integer, khnd integer, kaohe text, bz text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -33,7 +33,7 @@ create table [Ext_降级处分历史记录] (emp_id integer, sort_index integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_浮动工资历史记录] (emp_id integer, sort_index integer, rq datetime, fdqs datetime, fddc integer, fdzgd integer, zgdsj datetime, synx integer,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_行政技术工人技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, jsdj text, bdyy text, zzsj datetime,
+create table [Ext_行政技术工人技术等级历史记录] (emp_id integer, sort_index integer, rq datetime, jsdj text, bdyy text, zzsj datetime, sfld integer, zwmc text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_军队转业人员职务历史记录] (emp_id integer, sort_index integer, rq datetime, jgdj text, zyjsdj text, wzgbdj text, zydc integer, zwbdyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -87,9 +87,9 @@ create table [Ext_2011事业管理津贴套改信息] (emp_id integer, sort_inde
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_2011事业工勤津贴套改信息] (emp_id integer, sort_index integer, xh integer, gwdy text, rzsj datetime, rznx integer, gzxjt numeric, bz text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_06工资制度事业管理人员工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gwdy text, xj integer, fdxj integer,
+create table [Ext_06工资制度事业管理人员工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gwdy text, xj integer, fdxj integer, bdyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
-create table [Ext_06工资制度技术工人工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gw text, gwdy text, xj integer, fdxj integer,
+create table [Ext_06工资制度技术工人工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, bdrq datetime, gw text, gwdy text, xj integer, fdxj integer, bdyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_运动员比赛成绩历史记录] (emp_id integer, sort_index integer, hdrq datetime, bscc text, bsmc text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
@@ -122,6 +122,60 @@ create table [Ext_处罚历史记录] (emp_id integer, sort_index integer, zxrq 
 create table [Ext_历次增加离退休费] (emp_id integer, sort_index integer, zjdm text, je numeric,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table [Ext_事业离退休历次增加费用] (emp_id integer, sort_index integer, wjlx text, wjmc text, wjsxh integer, je numeric, zjrq datetime, zxrq datetime,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06事业岗位变动历史记录] (emp_id integer, sort_index integer, rq datetime, gw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06交通部专业技术船员岗位历史记录] (emp_id integer, sort_index integer, zxrq datetime, gw text, cblx text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06交通部普通船员和潜水员岗位历史记录] (emp_id integer, sort_index integer, zxrq datetime, gw text, cblx text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06农业局专业技术船员岗位历史记录] (emp_id integer, sort_index integer, zxrq datetime, gw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06农业部普通船员岗位历史记录] (emp_id integer, sort_index integer, zxrq datetime, gw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工改前事业工资制度信息] (emp_id integer, sort_index integer, gw text, gddc integer, dqc numeric, gqfdsj datetime, yfgz numeric, zwdy text, zwdc integer, fddc integer, zwgz numeric, jb integer, djc integer, jbgz numeric, glgz numeric, hgzbl integer, hgze numeric, jbengz numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工改前登山运动员工资制度信息] (emp_id integer, sort_index integer, gddc integer, dqc numeric, yfgz numeric, bscc text, bsmc text, cjjt numeric, jcjtdc integer, jcjt numeric, hgzbl integer, jbengz numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工改前运动员工资制度信息] (emp_id integer, sort_index integer, gddc integer, dqc numeric, yfgz numeric, bscc text, bsmc text, cjjt numeric, jcjtdc integer, jcjt numeric, hgzbl integer, jbengz numeric,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度专业技术人员工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, gw text, xj integer, fdxj integer, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06工资制度事业普通工人工资历史记录] (emp_id integer, sort_index integer, zxrq datetime, xj integer, fdxj integer, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06海洋局新专业技术船员岗位历史记录] (emp_id integer, sort_index integer, zxrq datetime, gw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_06海洋局普通船员和潜水员岗位历史记录] (emp_id integer, sort_index integer, zxrq datetime, gw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2010警员职务记录] (emp_id integer, sort_index integer, rq datetime, jyzw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017公安执法勤务警员职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017公安警务技术职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017员额内检察官职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zwdj text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017员额内法官职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zwdj text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017检察官助理职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zwdj text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017检察院书记员职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zwdj text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017法官助理职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zwdj text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2017法院书记员职务历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zwdj text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2019专业技术类职级历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2019综合管理类职级历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_2019行政执法类职级历史记录] (emp_id integer, sort_index integer, rq datetime, zwmc text, zw text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_佛山机关在职实际职务] (emp_id integer, sort_index integer, rq datetime, sjzw text, sfld integer, zwmc text, zzsj datetime, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_佛山机关工人实际职务] (emp_id integer, sort_index integer, rq datetime, sjzw text, sfld integer, zwmc text, zzsj datetime, bdyy text,
+  implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
+create table [Ext_佛山离退休实际职务] (emp_id integer, sort_index integer, rq datetime, sjzw text, sfld integer, zwmc text, zzsj datetime, bdyy text,
   implement_date datetime default '1900-01-01', disable_date datetime default '9999-12-31');
 create table field_dict (name text, table_name text, column_name text, type text, sort integer default 0, enum_id integer default 0);
 insert into field_dict (name, table_name, column_name, type, sort) values
@@ -618,6 +672,129 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('金额','Ext_事业离退休历次增加费用','je','decimal',0),
  ('增加日期','Ext_事业离退休历次增加费用','zjrq','date',0),
  ('执行日期','Ext_事业离退休历次增加费用','zxrq','date',0);
+insert into field_dict (name, table_name, column_name, type, sort) values
+ ('日期','Ext_06事业岗位变动历史记录','rq','date',1),
+ ('岗位','Ext_06事业岗位变动历史记录','gw','string',0),
+ ('执行日期','Ext_06交通部专业技术船员岗位历史记录','zxrq','date',1),
+ ('岗位','Ext_06交通部专业技术船员岗位历史记录','gw','string',0),
+ ('船舶类型','Ext_06交通部专业技术船员岗位历史记录','cblx','string',0),
+ ('执行日期','Ext_06交通部普通船员和潜水员岗位历史记录','zxrq','date',1),
+ ('岗位','Ext_06交通部普通船员和潜水员岗位历史记录','gw','string',0),
+ ('船舶类型','Ext_06交通部普通船员和潜水员岗位历史记录','cblx','string',0),
+ ('执行日期','Ext_06农业局专业技术船员岗位历史记录','zxrq','date',1),
+ ('岗位','Ext_06农业局专业技术船员岗位历史记录','gw','string',0),
+ ('执行日期','Ext_06农业部普通船员岗位历史记录','zxrq','date',1),
+ ('岗位','Ext_06农业部普通船员岗位历史记录','gw','string',0),
+ ('06年六月岗位','Ext_06工改前事业工资制度信息','gw','string',0),
+ ('06年6月高定档次','Ext_06工改前事业工资制度信息','gddc','int',0),
+ ('06年6月地区差','Ext_06工改前事业工资制度信息','dqc','decimal',0),
+ ('工改前浮动工资执行时间','Ext_06工改前事业工资制度信息','gqfdsj','date',0),
+ ('06年6月应发工资','Ext_06工改前事业工资制度信息','yfgz','decimal',0),
+ ('06年6月职务工资待遇','Ext_06工改前事业工资制度信息','zwdy','string',0),
+ ('06年6月职务工资档次','Ext_06工改前事业工资制度信息','zwdc','int',0),
+ ('06年6月浮动档次','Ext_06工改前事业工资制度信息','fddc','int',0),
+ ('06年6月职务工资','Ext_06工改前事业工资制度信息','zwgz','decimal',0),
+ ('06年6月级别','Ext_06工改前事业工资制度信息','jb','int',0),
+ ('06年6月倒级差','Ext_06工改前事业工资制度信息','djc','int',0),
+ ('06年6月级别工资','Ext_06工改前事业工资制度信息','jbgz','decimal',0),
+ ('06年6月工龄工资','Ext_06工改前事业工资制度信息','glgz','decimal',0),
+ ('活工资比例','Ext_06工改前事业工资制度信息','hgzbl','int',0),
+ ('06年6月活工资额','Ext_06工改前事业工资制度信息','hgze','decimal',0),
+ ('06年6月基本工资','Ext_06工改前事业工资制度信息','jbengz','decimal',0),
+ ('06年6月高定档次','Ext_06工改前登山运动员工资制度信息','gddc','int',0),
+ ('06年6月地区差','Ext_06工改前登山运动员工资制度信息','dqc','decimal',0),
+ ('06年6月应发工资','Ext_06工改前登山运动员工资制度信息','yfgz','decimal',0),
+ ('06年6月成绩的登山层次','Ext_06工改前登山运动员工资制度信息','bscc','string',0),
+ ('06年6月成绩的登山名次','Ext_06工改前登山运动员工资制度信息','bsmc','string',0),
+ ('06年6月成绩津贴','Ext_06工改前登山运动员工资制度信息','cjjt','decimal',0),
+ ('06年6月基础津贴档次','Ext_06工改前登山运动员工资制度信息','jcjtdc','int',0),
+ ('06年6月基础津贴','Ext_06工改前登山运动员工资制度信息','jcjt','decimal',0),
+ ('活工资比例','Ext_06工改前登山运动员工资制度信息','hgzbl','int',0),
+ ('06年6月基本工资','Ext_06工改前登山运动员工资制度信息','jbengz','decimal',0),
+ ('06年6月高定档次','Ext_06工改前运动员工资制度信息','gddc','int',0),
+ ('06年6月地区差','Ext_06工改前运动员工资制度信息','dqc','decimal',0),
+ ('06年6月应发工资','Ext_06工改前运动员工资制度信息','yfgz','decimal',0),
+ ('06年6月成绩的比赛层次','Ext_06工改前运动员工资制度信息','bscc','string',0),
+ ('06年6月成绩的比赛名次','Ext_06工改前运动员工资制度信息','bsmc','string',0),
+ ('06年6月成绩津贴','Ext_06工改前运动员工资制度信息','cjjt','decimal',0),
+ ('06年6月基础津贴档次','Ext_06工改前运动员工资制度信息','jcjtdc','int',0),
+ ('06年6月基础津贴','Ext_06工改前运动员工资制度信息','jcjt','decimal',0),
+ ('活工资比例','Ext_06工改前运动员工资制度信息','hgzbl','int',0),
+ ('06年6月基本工资','Ext_06工改前运动员工资制度信息','jbengz','decimal',0),
+ ('执行日期','Ext_06工资制度专业技术人员工资历史记录','zxrq','date',1),
+ ('岗位','Ext_06工资制度专业技术人员工资历史记录','gw','string',0),
+ ('薪级','Ext_06工资制度专业技术人员工资历史记录','xj','int',0),
+ ('浮动薪级','Ext_06工资制度专业技术人员工资历史记录','fdxj','int',0),
+ ('变动原因','Ext_06工资制度专业技术人员工资历史记录','bdyy','string',0),
+ ('执行日期','Ext_06工资制度事业普通工人工资历史记录','zxrq','date',1),
+ ('薪级','Ext_06工资制度事业普通工人工资历史记录','xj','int',0),
+ ('浮动薪级','Ext_06工资制度事业普通工人工资历史记录','fdxj','int',0),
+ ('变动原因','Ext_06工资制度事业普通工人工资历史记录','bdyy','string',0),
+ ('执行日期','Ext_06海洋局新专业技术船员岗位历史记录','zxrq','date',1),
+ ('岗位','Ext_06海洋局新专业技术船员岗位历史记录','gw','string',0),
+ ('执行日期','Ext_06海洋局普通船员和潜水员岗位历史记录','zxrq','date',1),
+ ('岗位','Ext_06海洋局普通船员和潜水员岗位历史记录','gw','string',0),
+ ('执行时间','Ext_2010警员职务记录','rq','date',1),
+ ('警员职务','Ext_2010警员职务记录','jyzw','string',0),
+ ('任职时间','Ext_2017公安执法勤务警员职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017公安执法勤务警员职务历史记录','zwmc','string',0),
+ ('职务','Ext_2017公安执法勤务警员职务历史记录','zw','string',0),
+ ('任职时间','Ext_2017公安警务技术职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017公安警务技术职务历史记录','zwmc','string',0),
+ ('职务','Ext_2017公安警务技术职务历史记录','zw','string',0),
+ ('任职时间','Ext_2017员额内检察官职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017员额内检察官职务历史记录','zwmc','string',0),
+ ('职务等级','Ext_2017员额内检察官职务历史记录','zwdj','string',0),
+ ('任职时间','Ext_2017员额内法官职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017员额内法官职务历史记录','zwmc','string',0),
+ ('职务等级','Ext_2017员额内法官职务历史记录','zwdj','string',0),
+ ('任职时间','Ext_2017检察官助理职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017检察官助理职务历史记录','zwmc','string',0),
+ ('职务等级','Ext_2017检察官助理职务历史记录','zwdj','string',0),
+ ('任职时间','Ext_2017检察院书记员职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017检察院书记员职务历史记录','zwmc','string',0),
+ ('职务等级','Ext_2017检察院书记员职务历史记录','zwdj','string',0),
+ ('任职时间','Ext_2017法官助理职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017法官助理职务历史记录','zwmc','string',0),
+ ('职务等级','Ext_2017法官助理职务历史记录','zwdj','string',0),
+ ('任职时间','Ext_2017法院书记员职务历史记录','rq','date',1),
+ ('职务名称','Ext_2017法院书记员职务历史记录','zwmc','string',0),
+ ('职务等级','Ext_2017法院书记员职务历史记录','zwdj','string',0),
+ ('任职时间','Ext_2019专业技术类职级历史记录','rq','date',1),
+ ('职务名称','Ext_2019专业技术类职级历史记录','zwmc','string',0),
+ ('职务','Ext_2019专业技术类职级历史记录','zw','string',0),
+ ('任职时间','Ext_2019综合管理类职级历史记录','rq','date',1),
+ ('职务名称','Ext_2019综合管理类职级历史记录','zwmc','string',0),
+ ('职务','Ext_2019综合管理类职级历史记录','zw','string',0),
+ ('任职时间','Ext_2019行政执法类职级历史记录','rq','date',1),
+ ('职务名称','Ext_2019行政执法类职级历史记录','zwmc','string',0),
+ ('职务','Ext_2019行政执法类职级历史记录','zw','string',0),
+ ('任职时间','Ext_佛山机关在职实际职务','rq','date',1),
+ ('实际职务','Ext_佛山机关在职实际职务','sjzw','string',0),
+ ('是否领导','Ext_佛山机关在职实际职务','sfld','int',0),
+ ('职务名称','Ext_佛山机关在职实际职务','zwmc','string',0),
+ ('终止时间','Ext_佛山机关在职实际职务','zzsj','date',0),
+ ('变动原因','Ext_佛山机关在职实际职务','bdyy','string',0),
+ ('任职时间','Ext_佛山机关工人实际职务','rq','date',1),
+ ('实际职务','Ext_佛山机关工人实际职务','sjzw','string',0),
+ ('是否领导','Ext_佛山机关工人实际职务','sfld','int',0),
+ ('职务名称','Ext_佛山机关工人实际职务','zwmc','string',0),
+ ('终止时间','Ext_佛山机关工人实际职务','zzsj','date',0),
+ ('变动原因','Ext_佛山机关工人实际职务','bdyy','string',0),
+ ('任职时间','Ext_佛山离退休实际职务','rq','date',1),
+ ('实际职务','Ext_佛山离退休实际职务','sjzw','string',0),
+ ('是否领导','Ext_佛山离退休实际职务','sfld','int',0),
+ ('职务名称','Ext_佛山离退休实际职务','zwmc','string',0),
+ ('终止时间','Ext_佛山离退休实际职务','zzsj','date',0),
+ ('变动原因','Ext_佛山离退休实际职务','bdyy','string',0),
+ ('职务工资待遇','Ext_06工资制度事业管理人员工资历史记录','gwdy','string',0),
+ ('变动原因','Ext_06工资制度事业管理人员工资历史记录','bdyy','string',0),
+ ('变动原因','Ext_06工资制度技术工人工资历史记录','bdyy','string',0),
+ ('终止时间','Ext_职务历史记录','zzsj','date',0),
+ ('职务待遇','Ext_行政技术工人技术等级历史记录','jsdj','string',0),
+ ('是否领导职务','Ext_行政技术工人技术等级历史记录','sfld','int',0),
+ ('职务名称','Ext_行政技术工人技术等级历史记录','zwmc','string',0),
+ ('专业技术职务','Ext_事业技术等级历史记录','zw','string',0);
 
 -- the formula engine's rules: each item sets an employee field to an SQL expression over the coded columns.
 create table rule_item (rule_id text, seq integer, field text, expression text);

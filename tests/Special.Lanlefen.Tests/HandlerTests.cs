@@ -140,7 +140,7 @@ namespace Special.Lanlefen.Tests
 			Example.Host.Output(output);
 			new TMaker(output, context).Run();
 			Assert.Equal(4, Rows(output, "T101"));
-			Assert.Equal(4, Rows(output, "TCGZ1"));
+			Assert.Equal(5, Rows(output, "TCGZ1"));
 			Example.Host.Output(output2);
 			NewTMaker maker = new NewTMaker(Path.Combine(AppContext.BaseDirectory, "TTables.xml"), output2, context, new RuntimeInfo(context));
 			maker.BackgroundTaskID = Guid.NewGuid();

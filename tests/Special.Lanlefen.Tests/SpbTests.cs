@@ -88,6 +88,18 @@ namespace Special.Lanlefen.Tests
 		}
 
 		[Fact]
+		public void TaogaiShowsAManagersReformFromTheInstitutionsStandards()
+		{
+			Context context = Sample.Open();
+			new Taogai(context, 203, new DateTime(2006, 7, 1), new DateTime(2006, 7, 1), "15").BuildData();
+			DataRow r = Row(context, 203);
+			Assert.Equal("八级职员", r["c10"]);	// 管理 岗位 08 at 薪级 10 (岗位 1 since 1995)
+			Assert.Equal("10", r["c12"]);
+			Assert.Equal(680m, r["a08"]);	// 126: 岗位工资 of 8
+			Assert.Equal(197m, r["a09"]);	// 127: 薪级工资 of 10
+		}
+
+		[Fact]
 		public void LituixiuShowsTheRetirementReckoning()
 		{
 			Context context = Sample.Open();
