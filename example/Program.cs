@@ -154,7 +154,7 @@ entries:
 						bool passed = executor.CheckForm();
 						Console.WriteLine(passed ? "passed" : "refused: " + string.Join("; ", executor.ErrorMessages));
 						if (passed)
-							Print(Query(context, "select emp_id, emp_name, efc02, efc11, efc05 from employeefix where sec_id=" + args[5] + " order by efc11"));
+							Print(Query(context, "select emp_id, emp_name, efc02, efc11, efc05 from employeefix where sec_id=" + args[5] + " and end_date='9999-12-31' order by efc11"));
 						break;
 					case "match":
 						Salary.Feedback.DataAccess.IObjectMatch matcher = args[2].StartsWith("EmployeeMatchForNew:")

@@ -30,8 +30,16 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal(2, Value(context, "select eun08 from employeeunfix where emp_id=104"));
 			Assert.True(Run(context, 301, "06核定工资"));	// 艺术体育: PlayerRule
 			Assert.Equal(3, Value(context, "select eun11 from employeeunfix where emp_id=301"));
+		}
+
+		[Fact]
+		public void OldRegularisationRecordsTheGradedPost()
+		{
+			Context context = Sample.Open();
+			// 不称职 every year: no step after 转正定级, so 工资变动原因 stays 08
+			context.ExecuteNonQuery("update [Ext_考核结果历史记录] set kaohe='6' where emp_id=102; delete from [Ext_职务历史记录] where emp_id=102");
 			Assert.True(Run(context, 102, "转正"));
-			Assert.Equal("01", Value(context, "select euc03 from employeeunfix where emp_id=102"));
+			Assert.Equal("09|1", Value(context, "select zwdy||'|'||bdyy from [Ext_职务历史记录] where emp_id=102 and rq='2005-08-01'"));
 		}
 
 		[Fact]
@@ -87,6 +95,18 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("04", Value(context, "select cfxm from [Ext_处分历史记录] where emp_id=104"));
 			Assert.Equal("4", Value(context, "select bdyy from [Ext_职务历史记录] where emp_id=104 and rq='2010-01-01'"));
 			Assert.Equal(DBNull.Value, Value(context, "select efd06 from employeefix where emp_id=104"));
+		}
+
+		[Fact]
+		public void AnInstitutionsPunishmentNeedsAnEndAfterItsStart()
+		{
+			Context context = Sample.Open();
+			context.ExecuteNonQuery("update employeefix set efd06='2010-01-01', efd07='2009-12-01' where emp_id=203");
+			Assert.Equal("处分终止时间不能早于执行时间", Assert.Throws<Exception>(() => Run(context, 203, "06降职处分")).Message);
+			context.ExecuteNonQuery("update employeefix set efd07='2011-12-31' where emp_id=203");
+			Assert.True(Run(context, 203, "06降职处分"));
+			Assert.Equal(23, Value(context, "select cfq from [Ext_处分历史记录] where emp_id=203"));	// 2010-01 to 2011-12
+			Assert.Equal("04", Value(context, "select bdyy from [Ext_事业行政职务历史记录] where emp_id=203 and rq='2010-01-01'"));
 		}
 
 		[Fact]

@@ -35,6 +35,16 @@ namespace Special.Lanlefen.Tests
 		}
 
 		[Fact]
+		public void RetireeFormAddsTheRetiree()
+		{
+			Context context = Sample.Open();
+			FormExecutor form = Executor("CreateTX", context, 3, "身份证号码=350821195001010015", "人员编号=", "排序编号=", "离退休类别=01",
+				"批准离退时间=2009-12-01", "姓名=钱老");
+			Assert.True(form.CheckForm());
+			Assert.Equal("00091|3", context.ExecuteScalar("select efc02||'|'||etype_id from employeefix where emp_name='钱老'"));
+		}
+
+		[Fact]
 		public void FormsRefuseMissingFieldsAndTakenIdentityNumbers()
 		{
 			Context context = Sample.Open();
@@ -102,6 +112,16 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal(102, result.Tables["matchtmp"].Rows[0]["emp_id_match"]);
 			Assert.Equal(1, result.Tables["Dept"].Rows[0]["dept_id_match"]);
 			Assert.Equal(1, result.Tables["Sec"].Rows[0]["sec_id_match"]);
+		}
+
+		[Fact]
+		public void SelfMatchPairsEachRowWithItself()
+		{
+			Context context = Sample.Open();
+			DataSet result = new EmployeeMatch().SelfMatch(context, Imported("001,00001,张伟,35082119650512001X"), Depts(), Secs());
+			Assert.Equal(1, result.Tables["Emp"].Rows[0]["emp_id_match"]);
+			Assert.Equal(1, result.Tables["Sec"].Rows[0]["sec_id_match"]);
+			Assert.Empty(new EmployeeMatchForNew(2).SelfMatch(context, Imported(), Depts(), Secs()).Tables);
 		}
 
 		[Fact]

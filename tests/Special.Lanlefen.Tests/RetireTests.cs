@@ -20,8 +20,10 @@ namespace Special.Lanlefen.Tests
 			retire.EmpUpdate();
 			Assert.Equal(3, context.ExecuteScalar("select etype_id from employeefix where emp_id=101"));
 			Assert.Equal(999, context.ExecuteScalar("select sec_id from employeefix where emp_id=101"));
-			Assert.Equal(retire.GetItem("基本离退休费"), context.ExecuteScalar("select eua42 from employeeunfix where emp_id=101"));
-			Assert.Equal(retire.GetItem("计发比例"), context.ExecuteScalar("select eun19 from employeeunfix where emp_id=101"));
+			// 工龄 23: 75+8, and 15 for 退休类型 1: 98%; 127 (职务 09|4) + 88 (级别 12) + (96-88)*3/5 (附加, 称职 since 2008)
+			// = 219.8 at 98%, then 90 基础工资 + 23 工龄工资 + 22.5 地区差
+			Assert.Equal(350.9m, context.ExecuteScalar("select eua42 from employeeunfix where emp_id=101"));
+			Assert.Equal(98, context.ExecuteScalar("select eun19 from employeeunfix where emp_id=101"));
 		}
 
 		[Fact]
@@ -29,13 +31,14 @@ namespace Special.Lanlefen.Tests
 		{
 			Context context = Sample.Open();
 			SYRule.Caculate(201, context, null);
+			new Action(201, "计算工资").Execute(context);	// the host's formula: 职务工资 250 of 04|10
 			Etype2To4 retire = new Etype2To4(new Employee(201), "退休", new DateTime(2010, 3, 1), context);
 			Assert.Equal("", retire.TuiXiu(1));
 			retire.Calculate();
 			retire.EmpUpdate();
 			Assert.Equal(4, context.ExecuteScalar("select etype_id from employeefix where emp_id=201"));
 			Assert.Equal("助理", context.ExecuteScalar("select euc25 from employeeunfix where emp_id=201"));
-			Assert.Equal(retire.GetItem("基本离退休费"), context.ExecuteScalar("select eua42 from employeeunfix where emp_id=201"));
+			Assert.Equal(235m, context.ExecuteScalar("select eua42 from employeeunfix where emp_id=201"));	// 250 * (74% for 工龄 19, +15) + 12.5 地区差
 		}
 
 		[Fact]

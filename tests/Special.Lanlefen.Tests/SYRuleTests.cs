@@ -46,8 +46,8 @@ namespace Special.Lanlefen.Tests
 			Context context = Sample.Open();
 			Assert.True(NewSYRule.Caculate(202, context, null));
 			Assert.Equal("5", NewSYRule.XJ);
-			Assert.Equal(12m, NewSYRule.XinCanJiaDiQiCha);
-			Assert.Equal(15m, NewSYRule.ZZDiQuCha);
+			new ReportDataProvider.Zhuanzheng(context, 202, new DateTime(2005, 8, 1), new DateTime(2005, 8, 1), "04").BuildData();
+			Assert.Equal(12m, context.ExecuteScalar("select a02 from [Ext_06工资审批表数据信息] where emp_id=202"));	// 111: 试用期地区差 of 10|2
 			Assert.Equal("陈静“薪级”不匹配，上报为0，系统核算为14。", NewSYRule.Compare(201, context, null));
 			context.ExecuteNonQuery("update employeeunfix set eun11=14 where emp_id=201");
 			Assert.Equal("", NewSYRule.Compare(201, context, null));

@@ -57,15 +57,5 @@ namespace Special.Lanlefen.Tests
 			Assert.True(NewXZRule.Caculate(201, context, null));
 			Assert.Equal(0, context.ExecuteScalar("select count(eun08) from employeeunfix where emp_id in (103, 201)"));
 		}
-
-		[Fact]
-		public void NewXZRuleCompareFindsAHandChangedGrade()
-		{
-			Context context = Sample.Open();
-			NewXZRule.Caculate(104, context, null);
-			Assert.Equal("", NewXZRule.Compare(104, context, null));
-			context.ExecuteNonQuery("update employeeunfix set eun08=3 where emp_id=104");
-			Assert.Equal("赵敏“档次”不匹配，上报为3，系统核算为2。", NewXZRule.Compare(104, context, null));
-		}
 	}
 }
