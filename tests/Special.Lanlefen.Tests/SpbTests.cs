@@ -35,6 +35,14 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("24", r["c13"]);
 			Assert.Equal(459m, r["a04"]);
 			Assert.Equal(40m, r["a02"]);	// no 新参加 地区差 computed: the employee's own
+
+			// an athlete: the 试用期 wages of his record before the 转正, 成绩 02|01 (189) and 基础津贴档次 3 (188)
+			context.ExecuteNonQuery("insert into [Ext_06工资制度事业运动员工资历史记录] (emp_id, sort_index, zxrq, bdrq, bsmc, bsjb, jtdc, bdyy) values (301, 1, '2008-03-01', '2008-03-01', '01', '02', 3, '32')");
+			new Zhuanzheng(context, 301, new DateTime(2009, 3, 1), new DateTime(2009, 3, 1), "08").BuildData();
+			r = Row(context, 301);
+			Assert.Equal("普工", r["c08"]);
+			Assert.Equal(310m, r["a00"]);
+			Assert.Equal(360m, r["a01"]);
 		}
 
 		[Fact]

@@ -133,7 +133,7 @@ namespace Special.Lanlefen.ReportDataProvider
 				tc.AddTable(tbtmp);
 
 				if(execcondition=="")
-					whereclause+=tbtmp +") ";
+					whereclause+="("+tbtmp +") ";
 				else
 					whereclause+="("+tbtmp+" and "+execcondition+" ) ";
 
@@ -236,7 +236,7 @@ namespace Special.Lanlefen.ReportDataProvider
                     tc_old.AddTable(tbtmp_old);
 
                     if (timelimit_tablescondition_old == "")
-                        whereclause_old += tbtmp_old + ") ";
+                        whereclause_old += "(" + tbtmp_old + ") ";
                     else
                         whereclause_old += "(" + tbtmp_old + " and " + timelimit_tablescondition_old + " ) ";
 
@@ -275,7 +275,7 @@ namespace Special.Lanlefen.ReportDataProvider
                     }
 
                     sql_old = tmpsql_old + tablename_old + whereclause_old;
-                    sql_old = tc.AttechFieldPrefix(sql_old);
+                    sql_old = tc_old.AttechFieldPrefix(sql_old);
 
                     sql = "select distinct * from (" + sql + ") as p,(" + sql_old + ") as q where p.emp_id = q.emp_id";
                     //此处等于inner join，也可以考虑left join

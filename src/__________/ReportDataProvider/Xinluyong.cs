@@ -550,9 +550,9 @@ namespace Special.Lanlefen.ReportDataProvider
 						{
 							ld[fields.GetKey(26)] = flg["职务工资"];
 							ld[fields.GetKey(29)] = flg["级别工资"];
+							ld[fields.GetKey(27)] = flg["级别"];
+							ld[fields.GetKey(28)] = flg["级别工资档次"];
 						}
-						ld[fields.GetKey(27)] = flg["级别"];
-						ld[fields.GetKey(28)] = flg["级别工资档次"];
 					}
 					if (etype == 2) //事业新参加按照执行工资表中的
 					{

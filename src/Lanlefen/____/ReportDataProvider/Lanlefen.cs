@@ -1024,7 +1024,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 							if(jyzw_old != "")
 							{
 								decimal[] p3values = NewJingYuancalcGZ(this.context, tmpdt, emp, tmptype,tmpgw,jyzw_old,tmpjrzw,tmpglev,tmpgldep,tmpdd,tmpxjdd,false);
-								if((p3values[0]+pvalues[1])>(pvalues[0]+pvalues[1]))
+								if((p3values[0]+p3values[1])>(pvalues[0]+pvalues[1]))
 								{
 									pvalues=p3values;
 								}

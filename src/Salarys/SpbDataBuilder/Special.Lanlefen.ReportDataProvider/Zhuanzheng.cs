@@ -389,17 +389,18 @@ namespace Special.Lanlefen.ReportDataProvider
                                 dang = "0" + dang;
                             }
                             decimal gwgz = (decimal)p.GetValueEx(189, TimeController.CurrentDate(context), new string[] { grade, range }, "标准", context);
+                            decimal jcgz = 0;
                             if (dang != "00")
                             {
-                                decimal jcgz = (decimal)p.GetValueEx(188, TimeController.CurrentDate(context), new string[] { dang }, "标准", context);
+                                jcgz = (decimal)p.GetValueEx(188, TimeController.CurrentDate(context), new string[] { dang }, "标准", context);
                             }
                             DateTime zjs = (DateTime)sbyd["执行日期"];
                             string ycml = sbyd["执行比赛成绩名次"].ToString();
                             string scms = EnumDataAccess.GetEnumByID(127, context).GetByKey((string)sbyd["执行比赛成绩级别"]);
                             int newsqdc = (int)sbyd["基础津贴档次"];
                             reportInfo[(object)fields.GetKey(16)] = "普工";  // 到岗位名称
-                            reportInfo[(object)fields.GetKey(18)] = 0;
-                            reportInfo[(object)fields.GetKey(21)] = 0;
+                            reportInfo[(object)fields.GetKey(18)] = gwgz;
+                            reportInfo[(object)fields.GetKey(21)] = jcgz;
                         }
                         if (sbyd.Select("bdrq=" + context.db.DBString(bdrq)) > 0 && sbyd.Last())
                         {
@@ -652,7 +653,7 @@ namespace Special.Lanlefen.ReportDataProvider
                                         reportInfo[(object)fields.GetKey(19)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
                                     }
                                     reportInfo[(object)fields.GetKey(20)] = 0;
-                                    decimal[] gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, (string)gz["职务工资待遇"], "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
+                                    decimal[] gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, (string)gz["岗位工资待遇"], "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
                                     reportInfo[(object)fields.GetKey(18)] = gzes[0];
                                     reportInfo[(object)fields.GetKey(21)] = gzes[1];
                                 }

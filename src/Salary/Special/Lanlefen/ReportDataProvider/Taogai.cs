@@ -303,7 +303,7 @@ namespace Special.Lanlefen.ReportDataProvider
 									data[fields.GetKey(19)] = "普工";
 								// 档次
 								string ddongzhuang = p5["06年6月职务工资档次"].ToString();
-                                if ((int)p5["06年6月浮动档次"] != 0 && p5["06年6月浮动档次"].ToString() != "")
+                                if (p5["06年6月浮动档次"].ToString() != "" && (int)p5["06年6月浮动档次"] != 0)
 								{
 									ddongzhuang = ddongzhuang+"浮"+p5["06年6月浮动档次"].ToString();
 								}
@@ -366,9 +366,9 @@ namespace Special.Lanlefen.ReportDataProvider
 							{
 								data[fields.GetKey(31)] = p6["职务工资"];
 								data[fields.GetKey(34)] = p6["级别工资"];
+								data[fields.GetKey(32)] = p6["级别"];
+								data[fields.GetKey(33)] = p6["级别工资档次"];
 							}
-							data[fields.GetKey(32)] = p6["级别"];
-							data[fields.GetKey(33)] = p6["级别工资档次"];
 						}
 						if(etype == 2 && bdyy == "14")
 						{
@@ -433,7 +433,7 @@ namespace Special.Lanlefen.ReportDataProvider
 										{
 											Wgz = (decimal)helper.GetValueEx(115,bdrq,new string[]{p6["级别"].ToString(),"1"},"级别工资",context);
 											Hgz = (decimal)helper.GetValueEx(115,bdrq,new string[]{p6["级别"].ToString(),"2"},"级别工资",context);
-											Djcz= ((int)dd + (int)ffdd)*(Hgz-Wgz);
+											Djcz= ((int)dd + (ffdd != null && ffdd != DBNull.Value ? (int)ffdd : 0))*(Hgz-Wgz);
 										}
 										data[fields.GetKey(31)] = helper.GetValueEx(114,bdrq,new string[]{((string)p6["职务工资待遇"]),p6["是否领导"].ToString()},"职务工资",context);
 										data[fields.GetKey(34)] = (decimal)helper.GetValueEx(115,bdrq,new string[]{p6["级别"].ToString(),upgrde.ToString()},"级别工资",context)+Djcz;
@@ -453,7 +453,7 @@ namespace Special.Lanlefen.ReportDataProvider
 										{
 											Wgz = (decimal)helper.GetValueEx(117,bdrq,new string[]{p6["级别"].ToString(),"1"},"级别工资",context);
 											Hgz = (decimal)helper.GetValueEx(117,bdrq,new string[]{p6["级别"].ToString(),"2"},"级别工资",context);
-											Djcz= ((int)dd + (int)ffdd)*(Hgz-Wgz);
+											Djcz= ((int)dd + (ffdd != null && ffdd != DBNull.Value ? (int)ffdd : 0))*(Hgz-Wgz);
 										}
 
 										data[fields.GetKey(31)] = helper.GetValueEx(118,bdrq,new string[]{((string)p6["职务工资待遇"]),p6["是否领导"].ToString()},"职务工资",context);
