@@ -14,7 +14,11 @@ namespace Special.Lanlefen.Tests
 	{
 		static FormExecutor Executor(string kind, Context context, int etype, params string[] values)
 		{
-			Form form = Example.Host.Form(context, etype, 1, 1, values);
+			return Executor(kind, context, Example.Host.Form(context, etype, 1, 1, values));
+		}
+
+		static FormExecutor Executor(string kind, Context context, Form form)
+		{
 			RuntimeInfo info = new RuntimeInfo(context);
 			TimeScope date = new TimeScope(context);
 			if (kind == "CreateTX") return new LanlefenCreateTXEmployeeForm(form, info, date, context);
@@ -58,12 +62,56 @@ namespace Special.Lanlefen.Tests
 			form = Executor("Normal", context, 1, "emp_id=103", "身份证号码=350821198506060054", "身份=1");
 			Assert.False(form.CheckForm());
 			Assert.Equal(new[] { "必须提供不重复的身份证号码，350821198506060054已存在" }, form.ErrorMessages);
+			// 参加工作时间 left empty
+			form = Executor("CreateZZ", context, 1, "身份证号码=350821199001010013", "人员编号=", "排序编号=", "身份=1",
+				"参加工作时间=", "进入单位时间=2010-01-01", "进入单位原因=1", "姓名=钱程");
+			Assert.False(form.CheckForm());
+			Assert.Equal(new[] { "增加人员必须提供参加工作时间" }, form.ErrorMessages);
 			form = Executor("Normal", context, 1, "emp_id=103", "人员编号=00009");
 			Assert.False(form.CheckForm());
 			Assert.Equal(new[] { "人员编号不可以修改" }, form.ErrorMessages);
 			form = Executor("Normal", context, 1, "emp_id=103", "身份证号码=350821198709090034", "身份=1", "排序编号=01100001");
 			Assert.True(form.CheckForm());
 			Assert.Equal("01100001", context.ExecuteScalar("select efc11 from employeefix where emp_id=103"));
+		}
+
+		/// <summary>One form of the rows of several one-row forms of the same fields.</summary>
+		static Form Batch(params Form[] forms)
+		{
+			for (int i = 1; i < forms.Length; i++) forms[0].Rows.ImportRow(forms[i].Rows.Rows[0]);
+			return forms[0];
+		}
+
+		[Fact]
+		public void CreateFormsTakeBatchesOfSeveralDepartments()
+		{
+			Context context = Sample.Open();
+			string[] zz = { "人员编号=", "身份=1", "参加工作时间=2010-01-01", "进入单位时间=2010-01-01", "进入单位原因=1" };
+			Form form = Batch(Example.Host.Form(context, 1, 1, 1, [.. zz, "身份证号码=350821199001010013", "排序编号=", "姓名=钱程"]),
+				Example.Host.Form(context, 1, 3, 3, [.. zz, "身份证号码=350821199102020026", "排序编号=二", "姓名=钱多"]));
+			form.Rows.Rows[0]["efc11"] = DBNull.Value;
+			Assert.True(Executor("CreateZZ", context, form).CheckForm());
+			// each after the last number of its own department (00090, 00002, then 00091 and 00090); no sort number, or one without digits: last in the section
+			Assert.Equal("00091|01100005", context.ExecuteScalar("select efc02||'|'||efc11 from employeefix where emp_name='钱程'"));
+			Assert.Equal("00003|03100001", context.ExecuteScalar("select efc02||'|'||efc11 from employeefix where emp_name='钱多'"));
+			string[] tx = { "人员编号=", "离退休类别=01", "批准离退时间=2009-12-01" };
+			form = Batch(Example.Host.Form(context, 3, 1, 999, [.. tx, "身份证号码=35082119480808001X", "排序编号=", "姓名=钱老"]),
+				Example.Host.Form(context, 3, 2, 999, [.. tx, "身份证号码=350821194707070023", "排序编号=x", "姓名=钱少"]));
+			form.Rows.Rows[0]["efc11"] = DBNull.Value;
+			Assert.True(Executor("CreateTX", context, form).CheckForm());
+			Assert.Equal("00092|99000002", context.ExecuteScalar("select efc02||'|'||efc11 from employeefix where emp_name='钱老'"));
+			Assert.Equal("00091|99000001", context.ExecuteScalar("select efc02||'|'||efc11 from employeefix where emp_name='钱少'"));
+			// one number twice in a batch, in its 18- and 15-digit forms
+			form = Batch(Example.Host.Form(context, 1, 1, 1, [.. zz, "身份证号码=350821199203030012", "排序编号=", "姓名=甲"]),
+				Example.Host.Form(context, 1, 1, 1, [.. zz, "身份证号码=350821920303001", "排序编号=", "姓名=乙"]));
+			FormExecutor executor = Executor("CreateZZ", context, form);
+			Assert.False(executor.CheckForm());
+			Assert.Equal(new[] { "增加人员必须提供不重复的身份证号码，350821920303001已存在" }, executor.ErrorMessages);
+			form = Batch(Example.Host.Form(context, 3, 1, 999, [.. tx, "身份证号码=350821199203030012", "排序编号=", "姓名=甲"]),
+				Example.Host.Form(context, 3, 1, 999, [.. tx, "身份证号码=350821199203030012", "排序编号=", "姓名=乙"]));
+			executor = Executor("CreateTX", context, form);
+			Assert.False(executor.CheckForm());
+			Assert.Equal(new[] { "增加人员必须提供不重复的身份证号码，350821199203030012已存在" }, executor.ErrorMessages);
 		}
 
 		static DataTable Imported(params string[] rows)
@@ -112,6 +160,14 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal(102, result.Tables["matchtmp"].Rows[0]["emp_id_match"]);
 			Assert.Equal(1, result.Tables["Dept"].Rows[0]["dept_id_match"]);
 			Assert.Equal(1, result.Tables["Sec"].Rows[0]["sec_id_match"]);
+			// 陈静's number is stored in its 15-digit form; the salary side's 县财政局 has another id, 5
+			DataTable depts = Depts(), secs = Secs();
+			depts.Rows[0]["dept_id"] = 5;
+			secs.Rows[0]["dept_id"] = 5;
+			result = new EmployeeMatch().Match(context, Imported("002,00001,陈静,350821197011110043"), depts, secs);
+			Assert.Equal("匹配", result.Tables["Emp"].Rows.Find(1)["checked"]);
+			Assert.Equal(201, result.Tables["Emp"].Rows.Find(1)["emp_id_match"]);
+			Assert.Equal(new object[] { 5, 1, 1, 1 }, result.Tables["Sec"].Rows[0].ItemArray);
 		}
 
 		[Fact]

@@ -111,6 +111,7 @@ namespace Special.Lanlefen
 			tc.AddTable(_Form.Items[rybhIndex].ColumnField);
 			tc.AddTable(_Form.Items[pxbhIndex].ColumnField);
 			px=new int[ds.Tables[0].Rows.Count];
+			ListDictionary sfzs=new ListDictionary();
 			for(int i=0;i<ds.Tables[0].Rows.Count;i++)
 			{
 				//----------------------------增加判断--------------------
@@ -118,6 +119,12 @@ namespace Special.Lanlefen
 				if(o is System.DBNull || o==null)
 				{
 					this.ErrorMessages=new string[]{"增加人员必须提供进入单位时间"};
+					return false;
+				}
+				o=ds.Tables[0].Rows[i][cjgzIndex];
+				if(o is System.DBNull || o==null)
+				{
+					this.ErrorMessages=new string[]{"增加人员必须提供参加工作时间"};
 					return false;
 				}
 				o=ds.Tables[0].Rows[i][jrdwyyIndex];
@@ -149,16 +156,17 @@ namespace Special.Lanlefen
 				if(tc.BuildRelationSql()!="")
 					n4+=" and "+tc.BuildRelationSql();
 				n4=tc.AttechFieldPrefix(n4);
-				if(_context.ExecuteScalar(n4)!=null){
+				if(_context.ExecuteScalar(n4)!=null || sfzs.Contains(n1)){
 					this.ErrorMessages=new string[]{"增加人员必须提供不重复的身份证号码，"+
 							sfz+"已存在"};
 					return false;
 				}
+				sfzs[n1]=sfz;
 				//-------------------------------------------------
 				string tmp="00000";
-				if(!ld.Contains("rybh:dept_id="+(int)ds.Tables[0].Rows[0]["dept_id"]))
+				if(!ld.Contains("rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]))
 				{
-					n3="Select max("+_Form.Items[rybhIndex].ColumnField.FieldName+") from "+tc.FromTableString()+" where dept_id = "+(int)ds.Tables[0].Rows[0]["dept_id"];
+					n3="Select max("+_Form.Items[rybhIndex].ColumnField.FieldName+") from "+tc.FromTableString()+" where dept_id = "+(int)ds.Tables[0].Rows[i]["dept_id"];
 					n4=n3+" and "+tc.BuildTimeSql(_WorkingDate,_context)+" and "+tc.BuildVersionSql(_WorkingDate,_context);
 					if(tc.BuildRelationSql()!="")
 						n4+=" and "+tc.BuildRelationSql();
@@ -169,10 +177,10 @@ namespace Special.Lanlefen
 				}
 				else
 				{
-					tmp=(string)ld["rybh:dept_id="+(int)ds.Tables[0].Rows[0]["dept_id"]];
+					tmp=(string)ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]];
 				}
 				tmp=(int.Parse(tmp)+1).ToString().PadLeft(5,'0');
-				ld["rybh:dept_id="+(int)ds.Tables[0].Rows[0]["dept_id"]]=tmp;
+				ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]]=tmp;
 				ds.Tables[0].Rows[i][rybhIndex]=tmp;
 				
 				o=ds.Tables[0].Rows[i][sfIndex];
@@ -215,12 +223,12 @@ namespace Special.Lanlefen
 					for(int i=0;i<ds.Tables[0].Rows.Count;i++)
 					{
 						int empID=(int)ds.Tables[0].Rows[i]["emp_id"];
-						string ssx=(string)ds.Tables[0].Rows[i][pxbhIndex];
+						string ssx=Convert.ToString(ds.Tables[0].Rows[i][pxbhIndex]);
 						if(ssx=="")
 							ssx="9999";
 						if(ssx.Length>5)
 							ssx=ssx.Substring(ssx.Length-5);
-						pxbh.SetRYPX(empID,Int32.Parse(ssx));
+						pxbh.SetRYPX(empID,PowerTools.IsInteger(ssx)?Int32.Parse(ssx):9999);
 					}
 					pxbh.SetPXBH();
 				}

@@ -63,6 +63,7 @@ namespace Special.Lanlefen
 
 			tc.AddTable(_Form.Items[pxbhIndex].ColumnField);
 			px=new int[ds.Tables[0].Rows.Count];
+			ListDictionary sfzs=new ListDictionary();
 
 			for(int i=0;i<ds.Tables[0].Rows.Count;i++)
 			{
@@ -94,12 +95,13 @@ namespace Special.Lanlefen
 					sql += " and " + tc.BuildRelationSql();
 				sql=tc.AttechFieldPrefix(sql);
 
-				if(_context.ExecuteScalar(sql)!=null) {ErrorMessages = new string[]{"增加人员必须提供不重复的身份证号码，"+sfz+"已存在"};return false;}
+				if(_context.ExecuteScalar(sql)!=null || sfzs.Contains(sfz1)) {ErrorMessages = new string[]{"增加人员必须提供不重复的身份证号码，"+sfz+"已存在"};return false;}
+				sfzs[sfz1]=sfz;
 
 				string rybh="00000";
-                if(!ld.Contains("rybh:dept_id="+(int)ds.Tables[0].Rows[0]["dept_id"]))
+                if(!ld.Contains("rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]))
                 {
-                    sql="Select max("+ _Form.Items[rybhIndex].ColumnField.FieldName+") from "+tc.FromTableString()+" where dept_id = "+(int)ds.Tables[0].Rows[0]["dept_id"]
+                    sql="Select max("+ _Form.Items[rybhIndex].ColumnField.FieldName+") from "+tc.FromTableString()+" where dept_id = "+(int)ds.Tables[0].Rows[i]["dept_id"]
 					+" and " + tc.BuildTimeSql(_WorkingDate,_context)
 					+ " and " + tc.BuildVersionSql(_WorkingDate, _context);
 				    if(tc.BuildRelationSql() != "")
@@ -109,10 +111,10 @@ namespace Special.Lanlefen
 				    object l=_context.ExecuteScalar(sql);
 				    if(l!=null && !(l is DBNull))   rybh=l.ToString();
                 }
-                else rybh=(string)ld["rybh:dept_id="+(int)ds.Tables[0].Rows[0]["dept_id"]];
+                else rybh=(string)ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]];
            
 				rybh=(int.Parse(rybh)+1).ToString().PadLeft(5,'0');
-                ld["rybh:dept_id="+(int)ds.Tables[0].Rows[0]["dept_id"]]=rybh;
+                ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]]=rybh;
 
 
 				ds.Tables[0].Rows[i][rybhIndex]=rybh;
@@ -133,11 +135,11 @@ namespace Special.Lanlefen
 					{
 						int empID = (int)ds.Tables[0].Rows[i]["emp_id"];
                    
-						string bianhao = (string)ds.Tables[0].Rows[i][pxbhIndex];
+						string bianhao = Convert.ToString(ds.Tables[0].Rows[i][pxbhIndex]);
 						if ( bianhao=="") bianhao="9999";
 						if(bianhao.Length>5)
 							bianhao=bianhao.Substring(bianhao.Length-5);
-						bh.SetRYPX(empID, int.Parse(bianhao));
+						bh.SetRYPX(empID, PowerTools.IsInteger(bianhao) ? int.Parse(bianhao) : 9999);
 					}
 
 

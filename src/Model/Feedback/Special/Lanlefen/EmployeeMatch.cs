@@ -223,9 +223,9 @@ namespace Special.Lanlefen
 				ss1+=matchCols[1]+"='"+FilterText(row[matchCols[1]])+"' and ";
 				ss1+=namestring2(matchCols[2],(string)row[matchCols[2]])+" and ";
 				string ss3=ss1;
-				ss3+=matchCols[3]+"='"+FilterText(sfz18to15((string)row[matchCols[3]]))+"'";
+				ss3+=matchCols[3]+" in ('"+FilterText(sfz18to15((string)row[matchCols[3]]))+"','"+FilterText(row[matchCols[3]])+"')";
 				string ss4=ss1;
-				ss4+=matchCols[3]+"<>'"+FilterText(sfz18to15((string)row[matchCols[3]]))+"'";
+				ss4+=matchCols[3]+"<>'"+FilterText(sfz18to15((string)row[matchCols[3]]))+"' and "+matchCols[3]+"<>'"+FilterText(row[matchCols[3]])+"'";
 
 				//Level 0
 				if(matchOneFromCur(WorkTable_now,fieldWide,ss0,dtResult,
@@ -242,7 +242,7 @@ namespace Special.Lanlefen
 					matchtmp,matchCols[0]+"='"+FilterText(row[matchCols[0]])+"' and "+
 					matchCols[1]+"='"+FilterText(row[matchCols[1]])+"' and "+
 					namestring1(matchCols[2],(string)row[matchCols[2]])+" and "+
-					matchCols[3]+"='"+FilterText(sfz18to15((string)row[matchCols[3]]))+"'",infos[2]))
+					matchCols[3]+" in ('"+FilterText(sfz18to15((string)row[matchCols[3]]))+"','"+FilterText(row[matchCols[3]])+"')",infos[2]))
 					continue;
 
 				//level 3
@@ -250,7 +250,7 @@ namespace Special.Lanlefen
 					matchtmp,matchCols[0]+"='"+FilterText(row[matchCols[0]])+"' and "+
 					matchCols[1]+"<>'"+FilterText(row[matchCols[1]])+"' and "+
 					namestring2(matchCols[2],(string)row[matchCols[2]])+" and "+
-					matchCols[3]+"='"+FilterText(sfz18to15((string)row[matchCols[3]]))+"'",infos[3]))
+					matchCols[3]+" in ('"+FilterText(sfz18to15((string)row[matchCols[3]]))+"','"+FilterText(row[matchCols[3]])+"')",infos[3]))
 					continue;
 
 				//level 4
@@ -258,7 +258,7 @@ namespace Special.Lanlefen
 					matchtmp,matchCols[0]+"='"+FilterText(row[matchCols[0]])+"' and "+
 					matchCols[1]+"<>'"+FilterText(row[matchCols[1]])+"' and "+
 					namestring2(matchCols[2],(string)row[matchCols[2]])+" and "+
-					matchCols[3]+"<>'"+FilterText(sfz18to15((string)row[matchCols[3]]))+"'",infos[4]))
+					matchCols[3]+"<>'"+FilterText(sfz18to15((string)row[matchCols[3]]))+"' and "+matchCols[3]+"<>'"+FilterText(row[matchCols[3]])+"'",infos[4]))
 					continue;
 
 				//level 5
@@ -266,7 +266,7 @@ namespace Special.Lanlefen
 					matchtmp,matchCols[0]+"='"+FilterText(row[matchCols[0]])+"' and "+
 					matchCols[1]+"<>'"+FilterText(row[matchCols[1]])+"' and "+
 					namestring1(matchCols[2],(string)row[matchCols[2]])+" and "+
-					matchCols[3]+"='"+FilterText(sfz18to15((string)row[matchCols[3]]))+"'",infos[5]))
+					matchCols[3]+" in ('"+FilterText(sfz18to15((string)row[matchCols[3]]))+"','"+FilterText(row[matchCols[3]])+"')",infos[5]))
 					continue;
 
 				//level 6
@@ -274,7 +274,7 @@ namespace Special.Lanlefen
 					matchtmp,matchCols[0]+"<>'"+FilterText(row[matchCols[0]])+"' and "+
 					matchCols[1]+"<>'"+FilterText(row[matchCols[1]])+"' and "+
 					namestring2(matchCols[2],(string)row[matchCols[2]])+" and "+
-					matchCols[3]+"='"+FilterText(sfz18to15((string)row[matchCols[3]]))+"'",infos[6]))
+					matchCols[3]+" in ('"+FilterText(sfz18to15((string)row[matchCols[3]]))+"','"+FilterText(row[matchCols[3]])+"')",infos[6]))
 					continue;
 
 				//历史查询
@@ -376,7 +376,7 @@ namespace Special.Lanlefen
 					continue;
 				}
 				int hrdeptid=(int)matchRow[0]["dept_id_match"];
-				string sql1=string.Format(sqldept,workdeptid,worksecid);
+				string sql1=string.Format(sqldept,hrdeptid,worksecid);
 				//是否匹配取决于能否查到,比较时点只存在于匹配结果中
 				context.ExecuteReader(sql1);
 				if(context.Reader.Read()==true)
@@ -467,7 +467,7 @@ namespace Special.Lanlefen
 		}
 		private string sfz18to15(string sfz)
 		{
-			if(sfz.Length==118)
+			if(sfz.Length==18)
 				return sfz.Substring(0,6)+sfz.Substring(8,9);
 			return sfz;
 		}
