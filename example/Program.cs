@@ -138,6 +138,7 @@ entries:
 							"PlayerRule" => PlayerRule.Caculate,
 							_ => null
 						};
+						if (caculate == null) { Console.WriteLine(Usage); return 1; }
 						Console.WriteLine(caculate(int.Parse(args[3]), context, container));
 						Console.WriteLine(container.OuterXml);
 						break;

@@ -51,6 +51,9 @@ namespace Special.Lanlefen.Tests
 			context.ExecuteNonQuery("update employeeunfix set eun08=3 where emp_id=104");
 			Exception e = Assert.Throws<Salary.SystemFramework.ApplicationException>(() => Run(context, 104, "06检查核定结果"));
 			Assert.Equal("赵敏“档次”不匹配，上报为3，系统核算为2。", e.Message);
+			// 事业: NewSYRule's text is thrown too
+			e = Assert.Throws<Salary.SystemFramework.ApplicationException>(() => Run(context, 201, "06检查核定结果"));
+			Assert.Equal("陈静“薪级”不匹配，上报为0，系统核算为14。", e.Message);
 		}
 
 		[Fact]
@@ -95,6 +98,9 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("04", Value(context, "select cfxm from [Ext_处分历史记录] where emp_id=104"));
 			Assert.Equal("4", Value(context, "select bdyy from [Ext_职务历史记录] where emp_id=104 and rq='2010-01-01'"));
 			Assert.Equal(DBNull.Value, Value(context, "select efd06 from employeefix where emp_id=104"));
+			// a retiree, neither 行政 nor 事业: nothing to do
+			context.ExecuteNonQuery("update employeefix set efd06='2010-01-01' where emp_id=401");
+			Assert.True(Run(context, 401, "06降级处分"));
 		}
 
 		[Fact]
@@ -106,7 +112,7 @@ namespace Special.Lanlefen.Tests
 			context.ExecuteNonQuery("update employeefix set efd07='2011-12-31' where emp_id=203");
 			Assert.True(Run(context, 203, "06降职处分"));
 			Assert.Equal(23, Value(context, "select cfq from [Ext_处分历史记录] where emp_id=203"));	// 2010-01 to 2011-12
-			Assert.Equal("04", Value(context, "select bdyy from [Ext_事业行政职务历史记录] where emp_id=203 and rq='2010-01-01'"));
+			Assert.Equal("04|08", Value(context, "select bdyy||'|'||zwmcdm from [Ext_事业行政职务历史记录] where emp_id=203 and rq='2010-01-01'"));
 		}
 
 		[Fact]
@@ -120,7 +126,7 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal(70, Value(context, "select eun16 from employeeunfix where emp_id=201"));
 			context.ExecuteNonQuery("update employeefix set efd06='2010-01-01' where emp_id=203");
 			Assert.True(Run(context, 203, "06事业岗位改变"));
-			Assert.Equal("07", Value(context, "select bdyy from [Ext_事业行政职务历史记录] where emp_id=203 and rq='2010-01-01'"));
+			Assert.Equal("07|08", Value(context, "select bdyy||'|'||zwmcdm from [Ext_事业行政职务历史记录] where emp_id=203 and rq='2010-01-01'"));
 			Assert.Equal("11", NewSYRule.XJ);
 		}
 

@@ -113,9 +113,9 @@ namespace Special.Lanlefen
 					int sectyid =(int)emp.Section["部门事业标准类型"];
 					//如果是艺术体育单位调用按照新岗位计算
 					if(sectyid==8||sectyid==9)
-						PlayerRule.Compare(emp_id ,context ,exeInfoContainer); 
+						msg =PlayerRule.Compare(emp_id ,context ,exeInfoContainer); 
 					else
-						NewSYRule.Compare(emp_id,context,exeInfoContainer);
+						msg =NewSYRule.Compare(emp_id,context,exeInfoContainer);
 				}
 
 				if(msg!="")
@@ -413,7 +413,7 @@ namespace Special.Lanlefen
 							ld["岗位工资待遇"] = emp["岗位工资待遇"];
 							ld["职务名称"] = emp["职务名称"];
 							ld["职务系列代码"] = "01";
-							ld["职务名称代码"] = ld["职务工资待遇"];
+							ld["职务名称代码"] = ld["岗位工资待遇"];
 							extProperty.AcceptSingleListDictionary(ld,context);
 							extProperty.SaveDirect(context);
 						}
@@ -451,6 +451,8 @@ namespace Special.Lanlefen
 					}
 					NewSYRule.Caculate(emp_id,context,exeInfoContainer);
 				}
+				if(empUpdate==null)
+					return true;
 				empUpdate.BeginUpdate();
 				emp.BeginUpdate();
 				emp["执行时间"]= null;
@@ -630,7 +632,7 @@ namespace Special.Lanlefen
 						ld["岗位工资待遇"] = emp["岗位工资待遇"];	
 						ld["管理岗位名称"] = emp["职务名称"];
 						ld["职务系列代码"] = "01";
-						ld["职务名称代码"] = ld["职务工资待遇"];
+						ld["职务名称代码"] = ld["岗位工资待遇"];
 					
 						extProperty.AcceptSingleListDictionary(ld,context);
 							

@@ -54,7 +54,7 @@ namespace Special.Lanlefen
 				o_sf = "0";
 				if (etype_id == 1 || etype_id == 2)
 				{
-					o_sf = context.Reader.GetString(3);
+					o_sf = context.Reader.IsDBNull(3) ? null : context.Reader.GetString(3);
 					if (o_sf == null || o_sf.Trim() == "")
 						o_sf = "0";					
 				}

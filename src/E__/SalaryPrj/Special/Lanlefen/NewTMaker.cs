@@ -37,10 +37,10 @@ namespace Special.Lanlefen
             {
                 Query q = new Query();
                 Salary.Query.DataAccess.XmlQueryDataAccess.GetQuery(q, xml.LastChild.ChildNodes[i], context);
-                BackgroundTaskContainer.SetPercent(BackgroundTaskID, (i - 1) * 100 / xml.LastChild.ChildNodes.Count);
+                BackgroundTaskContainer.SetPercent(BackgroundTaskID, i * 100 / xml.LastChild.ChildNodes.Count);
                 BackgroundTaskContainer.SetMessage(BackgroundTaskID, "开始构造" + tTableName);
                 Build(q, context);
-                BackgroundTaskContainer.SetPercent(BackgroundTaskID, (i) * 100 / xml.LastChild.ChildNodes.Count);
+                BackgroundTaskContainer.SetPercent(BackgroundTaskID, (i + 1) * 100 / xml.LastChild.ChildNodes.Count);
                 BackgroundTaskContainer.SetMessage(BackgroundTaskID, "构造完成" + tTableName);
             }
         }

@@ -212,11 +212,19 @@ namespace Special.Lanlefen
 					ExtProperty ex01 = new ExtProperty(ep1,extTable,context);
 
 					//再拷贝记录
-					ex01.AcceptListDictionaryArray((ListDictionary[])al2.ToArray(typeof(ListDictionary)),context);
+					if (source[1]=="C"){
+						ex01.AcceptListDictionaryArray((ListDictionary[])al2.ToArray(typeof(ListDictionary)),context);
+					}
+					else{
+						for (int k=0;k<al2.Count;k++)
+							ex01.AcceptSingleListDictionaryIfNotExist((ListDictionary)al2[k],context);
+					}
 
 					ex01.SaveDirect(context);		
 				}
 			}
+
+			srcConn.Close();
 		}
 
 		private void Main(Context context)
@@ -642,8 +650,8 @@ namespace Special.Lanlefen
 			"浮动工资历史记录,A115,A11501,A11502",
 			"特殊岗位津,A116,A11601,A11602",
 			"特殊工资变动历史记录,A121,A12101,A12103",
-			"一年优晋升历史记录,A125,A,12501,A12502",
-			"降级处分历史记录A126,A12601,A12602",
+			"一年优晋升历史记录,A125,A12501,A12502",
+			"降级处分历史记录,A126,A12601,A12602",
 			"工改前职务历史记录,A213,A21301,A21302",
 			"军队转业人员职务历史记录,A214,A21401,A21405",
 			"调进人员行政职务历史记录,A216,A21601,A21604",
@@ -741,7 +749,7 @@ namespace Special.Lanlefen
 				+ "\t\t\t\t\t\t\t\t ,eua23=A50130\r\n"
 				+ "\t\t\t\t\t\t\t\t ,eua14=A50131\r\n"
 				+ "\t\t\t\t\t\t\t\t ,eua11=A50132\r\n"
-				+ "\t\t\t\t\t\t\t\t |A501|emp_id=convert (int,A50101)+{0}"
+				+ "\t\t\t\t\t\t\t\t |A501|emp_id=convert (int,A50101)+{{0}}"
 		};
 	}
 }
