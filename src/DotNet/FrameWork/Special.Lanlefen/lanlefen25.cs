@@ -177,7 +177,8 @@ namespace Special.Lanlefen
             if (extChufen.Select("rq>='" + DateFormat.Format(tljsj, "yyyy-MM-dd") + "' and rq<='" +
                 TimeController.CurrentDate(context) + "'") > 0)
 			{
-                extChufen.Select("rq>='" + DateFormat.Format(tljsj, "yyyy-MM-dd") + "'");
+                extChufen.Select("rq>='" + DateFormat.Format(tljsj, "yyyy-MM-dd") + "' and rq<='" +
+                TimeController.CurrentDate(context) + "'");
 				extChufen.Last();
 				string cfxm = (string)extChufen["处分项目"];
 				DateTime cfsj = (DateTime)extChufen["处分时间"];
@@ -213,7 +214,7 @@ namespace Special.Lanlefen
 			if(extChufa.Select("zxrq>='" + DateFormat.Format(tljsj,"yyyy-MM-dd") +
 				"' and zxrq<='" + tsysj + "'") > 0)
 			{
-                extChufa.Select("zxrq>='" + DateFormat.Format(tljsj, "yyyy-MM-dd") + "'");
+                extChufa.Select("zxrq>='" + DateFormat.Format(tljsj, "yyyy-MM-dd") + "' and zxrq<='" + tsysj + "'");
 				extChufa.Last();
 				string cfxm = (string)extChufa["处罚项目"];
 				DateTime cfsj = (DateTime)extChufa["执行时间"];

@@ -61,7 +61,7 @@ namespace Special.Lanlefen
 			ht = new Hashtable();
 			ht["离退休前岗位"] = LTXGW;
 			ht["基本离退休费"] = emp["基本离退休费"];
-			ht["离退休时职级"] = emp["离退休时职级"];
+			ht["离退休时职级"] = (string)emp["离退休时职级"] == "" ? VarsXiangShouLXTDaiYuZhiJi : emp["离退休时职级"];
 			ht["享受离退休待遇的职级"] = VarsXiangShouLXTDaiYuZhiJi;
 			ht["岗位工资"] = emp["岗位工资"];
 			ht["薪级工资"] = emp["薪级工资"];
@@ -163,7 +163,7 @@ namespace Special.Lanlefen
 			if (exp.Select("rq>='"+DateFormat.Format(Date,"yyyy-MM-dd")+"' and rq<='"+TimeController.CurrentDate(context)+"'") > 0)
 			{
 
-				exp.Select("rq>='"+DateFormat.Format(Date,"yyyy-MM-dd")+"'");
+				exp.Select("rq>='"+DateFormat.Format(Date,"yyyy-MM-dd")+"' and rq<='"+TimeController.CurrentDate(context)+"'");
 
 				exp.Last();
 				string chufenxiangmu = (string)exp["处分项目"];
@@ -211,7 +211,7 @@ namespace Special.Lanlefen
 			//处罚任务
 			if (exp1.Select("zxrq>='"+DateFormat.Format(Date,"yyyy-MM-dd")+"' and zxrq<='"+TimeController.CurrentDate(context)+"'") > 0)
 			{
-				exp1.Select("zxrq>='"+DateFormat.Format(Date,"yyyy-MM-dd")+"'");
+				exp1.Select("zxrq>='"+DateFormat.Format(Date,"yyyy-MM-dd")+"' and zxrq<='"+TimeController.CurrentDate(context)+"'");
 				exp1.Last();
 				string chufachuangxiang = (string)exp1["处罚项目"];
 				DateTime zhixing = (DateTime)exp1["执行时间"];

@@ -175,7 +175,7 @@ namespace Special.Lanlefen
 			if(wgl>=15&&wgl<=19)n=70+(wgl-15);
 			if(wgl>=20)
 			{
-				n=75+(wgl-15);
+				n=75+(wgl-20);
 				n=n>95?95:n;
 			}
 			switch(TuixiuType)

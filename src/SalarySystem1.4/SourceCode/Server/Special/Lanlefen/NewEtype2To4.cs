@@ -47,6 +47,9 @@ namespace Special.Lanlefen
 			GongZiBiaoZhunZXSJ = TimeController.CurrentDate(context);
 			ht = new Hashtable();
 			this.LTXdate = LTXdate;
+			SYDWLX = (int)emp.Section["部门事业标准类型"];//此单位特殊的处理方式
+			if (SYDWLX == 0)
+				SYDWLX = (int)emp.Department["事业标准类型"];//按照部门的基础类型
 			ht.Add("人员编号", emp["人员编号"]);
 			ht.Add("部门ID", TXSecid);
 			ht.Add("姓名", emp["姓名"]);
@@ -123,7 +126,7 @@ namespace Special.Lanlefen
 		}
 		public string LiXiu()
 		{
-			succeed = true;
+			succeed = false;
 			return "非公务员不允许离休";
 		}
 
@@ -241,7 +244,8 @@ namespace Special.Lanlefen
 			{
 				
 				GongZiJinE((string)emp["岗位"],ref zhigw,ref xinjqian,intLtx,(int)emp["薪级"] + 1);
-				GongZiJinE((string)emp["岗位"],ref zhigw,ref xinj,intLtx,(int)emp["薪级"]);							
+				if (!GongZiJinE((string)emp["岗位"],ref zhigw,ref xinj,intLtx,(int)emp["薪级"]))
+					return "取不到该人员的岗位工资或薪级工资标准，请检查数据!";
 			}
 
 			bool IsZQ = false;
@@ -537,7 +541,8 @@ namespace Special.Lanlefen
 	
 
 			GongZiJinE((string)emp["岗位"],ref zhigw,ref xinjqian,intLtx,(int)emp["薪级"]+1);
-			GongZiJinE((string)emp["岗位"],ref zhigw,ref xinj,intLtx,(int)emp["薪级"]);							
+			if (!GongZiJinE((string)emp["岗位"],ref zhigw,ref xinj,intLtx,(int)emp["薪级"]))
+				return "取不到该人员的岗位工资或薪级工资标准，请检查数据!";
 
 
 			bool IsZQ = false;
