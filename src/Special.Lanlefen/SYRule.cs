@@ -611,6 +611,7 @@ namespace Special.Lanlefen
                     else
                         dec = curGongZi;
 
+            if (dec == 0)//未按参加工作时间提高的，按学历取一般标准
             switch (strXueLi)
             {
                 case "15":

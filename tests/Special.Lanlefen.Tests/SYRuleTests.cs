@@ -14,6 +14,12 @@ namespace Special.Lanlefen.Tests
 				+ emp + " order by sort_index)");
 		}
 
+		static object History(Context context, string table, int emp)
+		{
+			return context.ExecuteScalar("select group_concat(bdrq||'|'||bdyy||'|'||zwdy||'|'||dc, ';') from (select * from [Ext_" + table + "] where emp_id="
+				+ emp + " order by sort_index)");
+		}
+
 		[Fact]
 		public void SYRuleRecomputesFrom1993ReformThroughAssessments()
 		{
@@ -25,6 +31,10 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal(10, context.ExecuteScalar("select eun00 from employeeunfix where emp_id=201"));
 			Assert.Equal(12.5m, context.ExecuteScalar("select eua30 from employeeunfix where emp_id=201"));
 			Assert.Equal(82m, context.ExecuteScalar("select efa00 from employeefix where emp_id=201"));
+			// a 浮动工资 from 2000-02-29 turns fixed after 5 合格 years: on 2005-02-28
+			context.ExecuteNonQuery("insert into [Ext_浮动工资历史记录] (emp_id, sort_index, rq, fdqs, fddc, fdzgd) values (201, 1, '2000-02-29', '2000-02-29', 1, 5), (201, 2, '2005-02-28', '2005-02-28', 1, 5)");
+			Assert.True(SYRule.Caculate(201, context, null));
+			Assert.Contains(";2003-10-01|05|7;2005-02-28|11|8;2005-10-01|05|9;", (string)History(context, 201));
 		}
 
 		[Fact]
@@ -38,6 +48,69 @@ namespace Special.Lanlefen.Tests
 			// a 行政 employee is not a 事业 one
 			Assert.True(SYRule.Caculate(101, context, null));
 			Assert.Equal(0, Convert.ToInt32(context.ExecuteScalar("select count(*) from [Ext_事业专业人员工资历史记录] where emp_id=101")));
+			// 降职 from 04 to 05 in 2009: 档次 4 less one of 04 (180), 就低 in 05
+			context.ExecuteNonQuery("insert into [Ext_事业专业技术职务历史记录] (emp_id, sort_index, rq, zw, zwmc, bdyy) values (202, 2, '2009-06-01', '05', '教员', '04');"
+				+ "insert into [Ext_事业处分历史记录] (emp_id, sort_index, rq, cflsdm) values (202, 1, '2009-06-01', '04')");
+			Assert.True(SYRule.Caculate(202, context, null));
+			Assert.Equal("2005-08-01|04|04|2;2006-10-01|05|04|3;2008-10-01|05|04|4;2009-06-01|18|05|4", History(context, "事业专业人员工资历史记录", 202));
+		}
+
+		[Fact]
+		public void SYRuleReformsA1985StarterFromHisEarliestTitles()
+		{
+			Context context = Sample.Open();
+			// 201 since 1985 (基本工资 82 of 本科, raised to 97 for 1983-1988), 05 from 1986, 04 from 1990, 03 from 1992
+			context.ExecuteNonQuery("update employeefix set efd01='1985-09-01' where emp_id=201; delete from [Ext_事业专业技术职务历史记录] where emp_id=201;"
+				+ "insert into [Ext_事业专业技术职务历史记录] (emp_id, sort_index, rq, zw, zwmc) values (201, 1, '1986-09-01', '05', '教员'), (201, 2, '1988-09-01', '05', '教员'),"
+				+ " (201, 3, '1990-09-01', '04', '讲师'), (201, 4, '1992-09-01', '03', '副教授');"
+				+ "insert into parameter_value (param_id, bgn_date, keys, col, value) values (11, '1993-10-01', '10|7', '金额', 82.0),"
+				+ " (86, '1993-10-01', '03|10|3', '档次', 1), (86, '1993-10-01', '04|10|5', '档次', 1), (86, '1993-10-01', '05|10|7', '档次', 3), (86, '1993-10-01', '05|10|9', '档次', 6),"
+				+ " (23, '1993-10-01', '03|1', '金额', 175.0), (23, '1993-10-01', '03|2', '金额', 185.0), (23, '1993-10-01', '03|3', '金额', 195.0), (23, '1993-10-01', '03|4', '金额', 205.0)");
+			Assert.True(SYRule.Caculate(201, context, null));
+			Assert.Equal(97m, context.ExecuteScalar("select efa00 from employeefix where emp_id=201"));
+			// 05 held 9 years (since 1986): its 档次 6 (190) is the highest, 就高 in 03
+			Assert.StartsWith("1993-10-01|01|03|3;", (string)History(context, "事业专业人员工资历史记录", 201));
+		}
+
+		[Fact]
+		public void SYRuleGradesWorkersAndLowersAPunishedOne()
+		{
+			Context context = Sample.Open();
+			// 201 as a 技术工人 since 1964 (31 years at the 1993 reform, 30 in his trade): simulated 03 before it
+			context.ExecuteNonQuery("update [Ext_事业身份历史记录] set sf='3' where emp_id=201; update employeefix set efd01='1964-09-01', efn11=30 where emp_id=201;"
+				+ "insert into parameter_value (param_id, bgn_date, keys, col, value) values (11, '1993-10-01', '16|3', '金额', 100.0), (112, '1993-10-01', '03|31', '档次', 3),"
+				+ " (39, '1993-10-01', '03|1', '金额', 200.0), (39, '1993-10-01', '03|2', '金额', 215.0), (39, '1993-10-01', '03|3', '金额', 230.0)");
+			Assert.True(SYRule.Caculate(201, context, null));
+			Assert.StartsWith("1993-10-01|01|03|3;1995-10-01|05|03|4;", (string)History(context, "事业技术工人工资历史记录", 201));
+
+			// 202 as a 技术工人 (04 中级工), 开除留用 in 2009 and lowered to 05 初级工: 档次 4 less three of 04 (100), 就低 in 05
+			context = Sample.Open();
+			context.ExecuteNonQuery("update [Ext_事业身份历史记录] set sf='3' where emp_id=202;"
+				+ "insert into [Ext_事业技术等级历史记录] (emp_id, sort_index, rq, zw, jsdjmc, bdyy) values (202, 1, '2005-08-01', '04', '中级工', '00'), (202, 2, '2009-06-01', '05', '初级工', '05');"
+				+ "insert into [Ext_事业处分历史记录] (emp_id, sort_index, rq, cflsdm) values (202, 1, '2009-06-01', '05');"
+				+ "insert into parameter_value (param_id, bgn_date, keys, col, value) values (82, '1993-10-01', '10', '岗位工资档次', 3), (82, '1993-10-01', '10', '技术等级', '04'),"
+				+ " (82, '1993-10-01', '10', '地区差', 10.0), (39, '1993-10-01', '04|1', '金额', 100.0), (39, '1993-10-01', '04|2', '金额', 110.0), (39, '1993-10-01', '04|3', '金额', 120.0),"
+				+ " (39, '1993-10-01', '04|4', '金额', 130.0), (39, '1993-10-01', '05|1', '金额', 90.0), (39, '1993-10-01', '05|2', '金额', 98.0), (39, '1993-10-01', '05|3', '金额', 106.0)");
+			Assert.True(SYRule.Caculate(202, context, null));
+			Assert.Equal("2005-08-01|04|04|3;2008-10-01|05|04|4;2009-06-01|19|05|2", History(context, "事业技术工人工资历史记录", 202));
+		}
+
+		[Fact]
+		public void SYRuleGradesAnArmyTransfereeByHisTitleOnEntering()
+		{
+			Context context = Sample.Open();
+			// 202 from the army (since 2002, 专业技术等级 21) entering in 2004 as 04, an 05 of 2003 before it
+			context.ExecuteNonQuery("update employeefix set efc12='2', efd01='2002-08-01' where emp_id=202; update [Ext_学历历史记录] set rq='2002-07-01' where emp_id=202;"
+				+ "update [Ext_事业专业技术职务历史记录] set rq='2004-08-01' where emp_id=202;"
+				+ "insert into [Ext_事业专业技术职务历史记录] (emp_id, sort_index, rq, zw, zwmc, bdyy) values (202, 0, '2003-01-01', '05', '技术员', '00');"
+				+ "insert into [Ext_考核结果历史记录] (emp_id, sort_index, khnd, kaohe) values (202, 0, 2004, '2');"
+				+ "insert into [Ext_军队转业人员职务历史记录] (emp_id, sort_index, rq, jgdj, zyjsdj, wzgbdj, zydc) values (202, 1, '2000-01-01', '', '21', '', 3);"
+				+ "insert into parameter_value (param_id, bgn_date, keys, col, value) values (97, '1993-10-01', '21', '地方职务', '09'), (46, '1993-10-01', '21|3', '金额', 120.0),"
+				+ " (1, '1993-10-01', '04|1', '职务工资', 100.0), (1, '1993-10-01', '04|2', '职务工资', 110.0), (44, '1993-10-01', '09|3', '级别', 13),"
+				+ " (94, '1993-10-01', '10', '工资级别', 14), (94, '1993-10-01', '10', '基础工资', 40.0)");
+			Assert.True(SYRule.Caculate(202, context, null));
+			// (级别工资 88 + 职务工资 110 + 基础工资 40 + 工龄 3) * 0.7 = 168.7, 就高 in 04
+			Assert.StartsWith("2004-08-01|02|04|2;", (string)History(context, "事业专业人员工资历史记录", 202));
 		}
 
 		[Fact]

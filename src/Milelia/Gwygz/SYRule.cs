@@ -199,7 +199,7 @@ namespace Special.Lanlefen
                     taoGaiDangCi = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinE1 - new decimal(1), _Context);
                     decimal BaoChou = new decimal(0);
                     objGongZi = ((DataObject)emp)["93工改前工资额"];
-                    if (!issf && (objGongZi != null) && ((decimal)objGongZi == 0))
+                    if (!issf && (objGongZi == null || (decimal)objGongZi == 0))
                     {
                         BaoChou = SearchBCBZ1(strShenFen, CanJiaGongZuoSiJian, CanJiaGongZuoXueLi, zw1);
                         BaoChou = ReConfirm(CanJiaGongZuoXueLi, CanJiaGongZuoSiJian, BaoChou);
@@ -506,7 +506,7 @@ namespace Special.Lanlefen
                             if (hisextCurZYZW2.Select("rq<'" + DateFormat.Format(tmpsj, "yyyy-MM-dd") + "' and zw='" +
                                 tmpjs2 + "'") > 0)
                             {
-                                hisextCurZYZW2.Last();
+                                hisextCurZYZW2.First();
                                 tmpsj2 = (DateTime)hisextCurZYZW2["日期"];
                             }
                             else
@@ -570,7 +570,7 @@ namespace Special.Lanlefen
 
                     BaoChou = new decimal(0);
                     objGongZi = ((DataObject)emp)["93工改前工资额"];
-                    if (!issf && objGongZi != null && ((decimal)objGongZi == 0))
+                    if (!issf && (objGongZi == null || (decimal)objGongZi == 0))
                     {
                         BaoChou = SearchBCBZ1(strShenFen, CanJiaGongZuoSiJian, CanJiaGongZuoXueLi, zw1);
                         BaoChou = ReConfirm(CanJiaGongZuoXueLi, CanJiaGongZuoSiJian, BaoChou);//特殊条件确定金额
@@ -801,7 +801,7 @@ namespace Special.Lanlefen
                         #endregion
                     }
                     if (strFenLei == "02" && tmpjs == "02" && (intNianXian1 >= 23 && intNianXian1 <= 27) && BaoChouDC1 == 122 && return_html == 2) return_html = 3;// 处理漏判断副主任护士职务工资档次
-                    if (tmpjs == "05" && GG_old_tmp == "06" && int.Parse(CanJiaGongZuoXueLi) < 3)tmpjs=GG_old_tmp;
+                    if (tmpjs == "05" && GG_old_tmp == "06" && CanJiaGongZuoXueLi != "" && int.Parse(CanJiaGongZuoXueLi) < 3)tmpjs=GG_old_tmp;
                     vars["职务工资档次"] = return_html;
                     vars["职务工资待遇"] = tmpjs;
                     break;
@@ -820,7 +820,7 @@ namespace Special.Lanlefen
 
                     decimal BaoChouTS = new decimal(0);//特殊处理
                     objGongZi = ((DataObject)emp)["93工改前工资额"];
-                    if (!issf && objGongZi != null && ((decimal)objGongZi == 0))
+                    if (!issf && (objGongZi == null || (decimal)objGongZi == 0))
                     {
                         BaoChou = SearchBCBZ1(strShenFen, CanJiaGongZuoSiJian, CanJiaGongZuoXueLi, zw1);
                         BaoChou = ReConfirm(CanJiaGongZuoXueLi, CanJiaGongZuoSiJian, BaoChou);//特殊条件确定金额
@@ -895,7 +895,7 @@ namespace Special.Lanlefen
                             else
                             {
                                 par = new string[] { tmpjs, "" };
-                                intMax2 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
+                                intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
                                 intMax3 += (int)((DataObject)emp)["工改前奖励档次"];
                                 if (return_html < intMax3) return_html = intMax3;
                             }
@@ -939,7 +939,7 @@ namespace Special.Lanlefen
 
                     decimal BaoChouTS1 = new decimal(0);//特殊处理
                     objGongZi = ((DataObject)emp)["93工改前工资额"];
-                    if (!issf && objGongZi != null && ((decimal)objGongZi == 0))
+                    if (!issf && (objGongZi == null || (decimal)objGongZi == 0))
                     {
                         BaoChou = SearchBCBZ1(strShenFen, CanJiaGongZuoSiJian, CanJiaGongZuoXueLi, zw1);
                         BaoChou = ReConfirm(CanJiaGongZuoXueLi, CanJiaGongZuoSiJian, BaoChou);//特殊条件确定金额
@@ -1010,7 +1010,7 @@ namespace Special.Lanlefen
                             else
                             {
                                 par = new string[] { "01", "" };
-                                intMax2 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
+                                intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
                                 intMax3 += (int)((DataObject)emp)["工改前奖励档次"];
                                 if (return_html < intMax3) return_html = intMax3;
                             }

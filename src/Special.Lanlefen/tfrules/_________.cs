@@ -130,7 +130,7 @@ namespace Special.Lanlefen
                 int q2; if (DWLX != 1) q2 = 79; else q2 = 42;
                 ExtProperty sfLS = emp.GetExtPorperty("事业身份历史记录"); 
                 int jiudiDC;
-                if (sfLS.Select("rq='" + DateFormat.Format(dtmDate, "yyyy-MM-dd") + "' and sf = '4'") >= 0)
+                if (sfLS.Select("rq='" + DateFormat.Format(dtmDate, "yyyy-MM-dd") + "' and sf = '4'") > 0)
                 {
                     if (intDJ > 3)
                     {
@@ -226,9 +226,9 @@ namespace Special.Lanlefen
                 int jiudiDC;
                 if (djbefor > dn)
                 {
-                    String[] strFind = new String[] { ddA, (djbefor - dn).ToString() };
+                    String[] strFind = new String[] { ddbefor, (djbefor - dn).ToString() };
                     decimal jine = (decimal)helper.GetValue(vcs, dtmDate, strFind, "金额", _Context); 
-                    strFind[0] = ddbefor; 
+                    strFind[0] = ddA; 
                     jiudiDC = (int)helper.JiuDi(vcs, dtmDate, strFind, "金额", jine, _Context);
                 }
                 else
@@ -253,9 +253,9 @@ namespace Special.Lanlefen
                 int jiudiDC;
                 if (djbefor > dn)
                 {
-                    String[] strFind = new String[] { ddA, (djbefor - dn).ToString() };
+                    String[] strFind = new String[] { ddbefor, (djbefor - dn).ToString() };
                     decimal jine = (decimal)helper.GetValue(q2, dtmDate, strFind, "金额", _Context); 
-                    strFind[0] = ddbefor; 
+                    strFind[0] = ddA; 
                     jiudiDC = (int)helper.JiuDi(q2, dtmDate, strFind, "金额", jine, _Context);
                 }
                 else
@@ -404,7 +404,7 @@ namespace Special.Lanlefen
             {
                 vars["职务工资待遇"] = zw;
                 int d2 = 23; if (strFenLei == "12") d2 = 34; if (strFenLei == "13") d2 = 35;
-                sf.Select("1=1"); sf.First(); 
+                sf.Select("rq>='" + DateFormat.Format(dtmDate, "yyyy-MM-dd") + "'"); sf.First(); 
                 zw = (string)sf["专业技术职务"];
                 djA = (int)helper.JiuGao(d2, dtmDate, new string[] { zw, "" }, "金额", SY_BGCGZ, _Context);
             }

@@ -119,7 +119,7 @@ namespace Special.Lanlefen
                         dj = "04";
                     else if (njx < 15)
                         dj = "03";
-                    else if (njx < 30)
+                    else
                         if (gzsj < 15)
                             dj = "04";
                         else

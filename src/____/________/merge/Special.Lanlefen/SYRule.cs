@@ -481,7 +481,7 @@ namespace Special.Lanlefen
 					{
 						HGSumYear = 0;
 						iHGYear = fdStX;
-						fdgzqssj = new DateTime(1992 + iHGYear, fdgzqssj.Month, fdgzqssj.Day);
+						fdgzqssj = fdgzqssj.AddYears(1992 + iHGYear - fdgzqssj.Year);
 						fdgzHist["顺延年限"] = syDaysCount;
 						fdgzHist["浮动转固定时间"] = fdgzqssj;//2003-12-06
 						ListDictionary listDic2 = new ListDictionary();
@@ -682,6 +682,7 @@ namespace Special.Lanlefen
 						if(sfjl.Pre())
 						{
 							AddSJ(strShenFen, xzsj, "27", 2);
+							sfjl.Next();
 						}
 						else
 							AddSJ(strShenFen, xzsj, "28", 2);
@@ -783,6 +784,8 @@ namespace Special.Lanlefen
 					else
 						vars["预定任务内容"]=content;
 				}
+				else
+					vars["预定任务内容"]=content;
 			}
 		}
 	}
