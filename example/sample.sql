@@ -280,3 +280,6 @@ insert into [Ext_06工改前事业工资制度信息] (emp_id, sort_index, gw, g
  (203, 1, '1', 0, 15.0, 700.0, '08', 5, 0, 210.0, 0, 0, 0.0, 0.0, 30, 90.0, 300.0);
 insert into [Ext_06工改前运动员工资制度信息] (emp_id, sort_index, gddc, dqc, yfgz, bscc, bsmc, cjjt, jcjtdc, jcjt, hgzbl, jbengz) values
  (302, 1, 0, 15.0, 900.0, '02', '01', 310.0, 3, 360.0, 30, 670.0);
+
+-- issue 21: 135 管理 薪级 under 203's own 套改年限 (2006-1995 = 11), which NewSYRule now takes for 身份 1 too.
+insert into parameter_value (param_id, bgn_date, keys, col, value) values (135, '2006-07-01', '8|11|3', '薪级', '11'), (135, '2006-07-01', '9|11|10', '薪级', '10');

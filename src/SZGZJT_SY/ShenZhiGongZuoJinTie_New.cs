@@ -194,6 +194,8 @@ namespace Special.Lanlefen
 		{
 			bool result=false;
 			int junzhuanNianDu=(int)emp["军转年度"];
+			if(junzhuanNianDu.ToString().Length>4)
+				junzhuanNianDu=int.Parse(junzhuanNianDu.ToString().Substring(0,4));
 			ExtProperty ZYList=emp.GetExtPorperty("事业专业技术职务历史记录");
 			ZYList.Select("1=1");
 			while(ZYList.Next())
@@ -514,12 +516,12 @@ namespace Special.Lanlefen
 				junzhuan=JunZhuanNianDu.ToString().Substring(0,4);
 				junzhuanyuefen=JunZhuanNianDu.ToString().Substring(4,2);
 			}
-			JunZhuanNianDu=int.Parse(junzhuan);
-			if(JunZhuanNianDu>2006)
+			int nianDu=int.Parse(junzhuan);
+			if(nianDu>2006)
 			{
 				result=true;
 			}
-			else if(JunZhuanNianDu==2006 && int.Parse(junzhuanyuefen)>6)
+			else if(nianDu==2006 && int.Parse(junzhuanyuefen)>6)
 			{
 				result=true;
 			}
@@ -991,7 +993,7 @@ namespace Special.Lanlefen
 						ListDictionary context1=new ListDictionary();
 						context1["序号"]=(int)obj[0];
 						context1["岗位工资待遇"]=(string)obj[1];
-						if(""!=(string)obj[3])
+						if(null!=(string)obj[3]&&""!=(string)obj[3])
 							context1["任职时间"]=DateTime.Parse((string)obj[3]);
 						context1["任职年限"]=(int)obj[4];
 						context1["工作性津贴"]=(decimal)obj[5];
@@ -1024,7 +1026,7 @@ namespace Special.Lanlefen
 						string listZhiwu1=null,listZhiwu2=null;
 						decimal gzbjzwsg=0,gzbjzwxg=0; //变更前岗位工资待遇-上比对，变更前岗位工资待遇-下比对
 						gzbjzwsg=(decimal)((object[])list1[0])[5];//取出第一次计算的先任职务岗位工资
-						for(int i=0;i<list1.Count-1;i++)
+						for(int i=0;i<list1.Count;i++)
 						{
 							obj=(object[])list1[i];
 							if(gzbjzwsg<(decimal)obj[5])//遇到比第一个大的就把它替换为此值
@@ -1090,7 +1092,7 @@ namespace Special.Lanlefen
 						ListDictionary context1=new ListDictionary();
 						context1["序号"]=(int)obj[0];
 						context1["岗位工资待遇"]=(string)obj[1];
-						if(""!=(string)obj[3])
+						if(null!=(string)obj[3]&&""!=(string)obj[3])
 							context1["任职时间"]=DateTime.Parse((string)obj[3]);
 						context1["任职年限"]=(int)obj[4];
 						context1["工作性津贴"]=(decimal)obj[5];

@@ -124,6 +124,30 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("陈静“薪级”不匹配，上报为0，系统核算为14。", NewSYRule.Compare(201, context, null));
 			context.ExecuteNonQuery("update employeeunfix set eun11=14 where emp_id=201");
 			Assert.Equal("", NewSYRule.Compare(201, context, null));
+
+			// 套改年限 2006-1992 less one year of 93以前中断工龄, taken once: 13
+			context.ExecuteNonQuery("update employeefix set efn07=1 where emp_id=201");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (136, '2006-07-01', '13|13|14', '薪级', '13')");
+			Assert.True(NewSYRule.Caculate(201, context, null));
+			Assert.Equal("13", NewSYRule.XJ);
+			// 专业技术 03, 05, then 04: the 薪级 of the earlier, higher 03 (10) over its 14 years
+			context.ExecuteNonQuery("delete from [Ext_事业专业技术职务历史记录] where emp_id=201");
+			context.ExecuteNonQuery("insert into [Ext_事业专业技术职务历史记录] (emp_id, sort_index, rq, zw, bdyy) values (201, 1, '1992-09-01', '03', '00'), (201, 2, '1998-09-01', '05', '00'), (201, 3, '2003-09-01', '04', '00')");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (136, '2006-07-01', '12|13|3', '薪级', '10'), (136, '2006-07-01', '10|13|14', '薪级', '16')");
+			Assert.True(NewSYRule.Caculate(201, context, null));
+			Assert.Equal("16", NewSYRule.XJ);
+			// 工勤 (身份 3): the last 技术等级 before the 套改 (04 of 2000), and the earlier, higher 03 of 1995
+			context.ExecuteNonQuery("update [Ext_事业身份历史记录] set sf='3' where emp_id=201");
+			context.ExecuteNonQuery("insert into [Ext_事业技术等级历史记录] (emp_id, sort_index, rq, zw, bdyy) values (201, 1, '1992-09-01', '05', '00'), (201, 2, '1995-09-01', '03', '00'), (201, 3, '1998-09-01', '05', '00'), (201, 4, '2000-09-01', '04', '00'), (201, 5, '2008-09-01', '02', '00')");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (137, '2006-07-01', '4|13|6', '薪级', '12'), (137, '2006-07-01', '3|13|11', '薪级', '17')");
+			Assert.True(NewSYRule.Caculate(201, context, null));
+			Assert.Equal("17", NewSYRule.XJ);
+			// 管理 (身份 1) 07, 09, then 08: its own 套改年限 11, and the earlier, higher 07 over 10 years
+			context.ExecuteNonQuery("update [Ext_事业行政职务历史记录] set zw='07' where emp_id=203 and sort_index=1");
+			context.ExecuteNonQuery("insert into [Ext_事业行政职务历史记录] (emp_id, sort_index, rq, zw, bdyy) values (203, 3, '2000-08-01', '09', '02')");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (135, '2006-07-01', '7|11|10', '薪级', '13')");
+			Assert.True(NewSYRule.Caculate(203, context, null));
+			Assert.Equal("13", NewSYRule.XJ);
 		}
 	}
 }
@@ -147,6 +171,27 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("", PlayerRule.Compare(301, context, null));
 			// not an athlete: nothing to do
 			Assert.Equal("", PlayerRule.Compare(101, context, null));
+
+			// started and graded today: no wage change yet, for 艺术体育 (8) and 登山 (9) alike
+			context = Sample.Open();
+			context.ExecuteNonQuery("update employeefix set efd01='2010-03-01', efd03='2010-03-01', efd05='2010-03-01' where emp_id=301");
+			Assert.True(PlayerRule.Caculate(301, context, null));
+			context.ExecuteNonQuery("update [Section] set sfn00=9 where sec_id=3");
+			Assert.True(PlayerRule.Caculate(301, context, null));
+
+			// 登山: the 2009 result after the 2010 晋升 adds no change; after a transfer it does, and the 套改年限 (4) stays
+			context = Sample.Open();
+			context.ExecuteNonQuery("update [Section] set sfn00=9 where sec_id=3");
+			context.ExecuteNonQuery("insert into [Ext_登山运动员比赛成绩历史记录] (emp_id, sort_index, hdrq, bscc, bsmc) values (302, 1, '2009-06-01', '02', '03')");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (190, '2006-07-01', '02|03', '标准', 200.0), (190, '2006-07-01', '11|11', '标准', 0.0)");
+			string climbs = "select group_concat(bdyy, ';') from (select * from [Ext_06工资制度事业登山运动员工资历史记录] where emp_id=302 order by sort_index)";
+			Assert.True(PlayerRule.Caculate(302, context, null));
+			Assert.Equal("01;05;05", context.ExecuteScalar(climbs));
+			context.ExecuteNonQuery("update employeefix set efc12='5', efd05='2008-05-01' where emp_id=302");
+			context.ExecuteNonQuery("delete from [Ext_考核结果历史记录] where emp_id=302");
+			Assert.True(PlayerRule.Caculate(302, context, null));
+			Assert.Equal("01;03;30", context.ExecuteScalar(climbs));
+			Assert.Equal(4, context.ExecuteScalar("select tgnx from [Ext_06工资套改信息] where emp_id=302 order by sort_index desc limit 1"));
 		}
 
 		[Fact]
@@ -158,6 +203,42 @@ namespace Special.Lanlefen.Tests
 			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));	// a second run replaces the rows
 			Assert.Equal("孙丽", name);
 			Assert.Equal("0|08|10|300;1|08|8|280;2|09|15|300", context.ExecuteScalar("select group_concat(xh||'|'||gwdy||'|'||rznx||'|'||cast(gzxjt as integer), ';') from (select * from [Ext_2011事业管理津贴套改信息] where emp_id=203 order by sort_index)"));
+			string years = "select group_concat(xh||'|'||gwdy||'|'||ifnull(substr(rzsj,1,10),'')||'|'||rznx||'|'||cast(gzxjt as integer), ';') from (select * from [Ext_2011事业{0}津贴套改信息] where emp_id=203 order by sort_index)";
+
+			// a post given with no record of it yet: no 任职时间
+			context.ExecuteNonQuery("update employeeunfix set euc12='07' where emp_id=203");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (210, '2006-07-01', '07|1', '工作性津贴', 310.0)");
+			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));
+			Assert.Equal("0|07||1|310;1|07||1|310;2|08|2003-08-01|8|280", context.ExecuteScalar(string.Format(years, "管理")));
+
+			// 军转 in 2006-03, before the reform, and the 转换 asked twice for one army post: the 文职 21 maps to nothing both times, the 专业技术 09 stands
+			context = Sample.Open();
+			context.ExecuteNonQuery("update employeefix set efc12='2', efn12=200603 where emp_id=203");
+			context.ExecuteNonQuery("insert into [Ext_军队转业人员职务历史记录] (emp_id, sort_index, rq, jgdj, zyjsdj, wzgbdj) values (203, 1, '1993-08-01', '00', '09', '21')");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (210, '2006-07-01', '09|18', '工作性津贴', 330.0)");
+			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));
+			Assert.Equal("0|08||13|330;1|08|2003-08-01|8|280;2|09|1993-08-01|18|330", context.ExecuteScalar(string.Format(years, "管理")));
+			// a 专业技术 02 of 2008 comes after that 军转: the army post 04 keeps its own date
+			context = Sample.Open();
+			context.ExecuteNonQuery("update employeefix set efc12='2', efn12=200603 where emp_id=203");
+			context.ExecuteNonQuery("insert into [Ext_军队转业人员职务历史记录] (emp_id, sort_index, rq, jgdj, zyjsdj, wzgbdj) values (203, 1, '1993-08-01', '00', '04', '00')");
+			context.ExecuteNonQuery("insert into [Ext_事业专业技术职务历史记录] (emp_id, sort_index, rq, zw, bdyy) values (203, 1, '2008-01-01', '02', '00')");
+			context.ExecuteNonQuery("insert into parameter_value (param_id, bgn_date, keys, col, value) values (210, '2006-07-01', '08|18', '工作性津贴', 380.0), (210, '2006-07-01', '09|18', '工作性津贴', 330.0)");
+			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));
+			Assert.Equal("0|08||18|380;1|08|1993-08-01|18|380;2|09|1993-08-01|18|330", context.ExecuteScalar(string.Format(years, "管理")));
+
+			// 工勤 in 2012: 05, 04 (变动原因 60), then 03 in 2011: a rise from the 04 of the wages, no fall, so no 降低前津贴
+			context = Sample.Open();
+			context.ExecuteNonQuery("update settings set value='2012-03-01' where name='CurrentDate'");
+			context.ExecuteNonQuery("update employeefix set efc03='3' where emp_id=203");
+			context.ExecuteNonQuery("update employeeunfix set euc12='03' where emp_id=203");
+			context.ExecuteNonQuery("insert into [Ext_事业技术等级历史记录] (emp_id, sort_index, rq, zw, bdyy, zzsj) values (203, 1, '1996-08-01', '05', '01', '2008-07-31'), (203, 2, '2008-08-01', '04', '60', '2011-05-31'), (203, 3, '2011-06-01', '03', '02', null)");
+			context.ExecuteNonQuery("insert into [Ext_06工资制度技术工人工资历史记录] (emp_id, sort_index, zxrq, bdrq, gwdy) values (203, 1, '2008-08-01', '2008-08-01', '04'), (203, 2, '2011-06-01', '2011-06-01', '03')");
+			for (int n = 0; n <= 20; n++)
+				context.ExecuteNonQuery(string.Format("insert into parameter_value (param_id, bgn_date, keys, col, value) values (211, '2006-07-01', '03|{0}', '工作性津贴', {1}.0), (211, '2006-07-01', '04|{0}', '工作性津贴', {2}.0), (211, '2006-07-01', '05|{0}', '工作性津贴', {3}.0)",
+					n, 200 + 5 * n, 150 + 5 * n, 100 + 5 * n));
+			Assert.True(ShenZhiGongZuoJinTie_SY201111.Execute(203, ref name, context, null));
+			Assert.Equal("0|03||2|210;1|03|2011-06-01|2|210;2|05|1996-08-01|17|185", context.ExecuteScalar(string.Format(years, "工勤")));
 		}
 	}
 }

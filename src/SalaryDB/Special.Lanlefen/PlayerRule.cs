@@ -373,7 +373,7 @@ namespace Special.Lanlefen
 
             if (YDYLeiXing == 8)
             {
-                ArrayList SingleListDictionaryArray = null;
+                ArrayList SingleListDictionaryArray = new ArrayList();
                 ExtProperty SingleExtProperty = null;
 
                 if (YDYList.Count > 0)
@@ -410,7 +410,7 @@ namespace Special.Lanlefen
             }
             if (YDYLeiXing == 9)
             {
-                ArrayList SingleListDictionaryArray = null;
+                ArrayList SingleListDictionaryArray = new ArrayList();
                 ExtProperty SingleExtProperty = null;
 
                 if (DengShangList.Count > 0)
@@ -622,7 +622,7 @@ namespace Special.Lanlefen
             TGXL = xueling;
             TaoGaiNianXian = 2006 - this.CanJiaGongZuoSiJian.Year + (int)emp["参加工作前工龄"] + xueling - GetKHF(new DateTime(2006, 7, 1)) - get93QZDGL() + 1;
             TGZDGL = get93QZDGL() + getAfter93ZDGL();
-            TGNX = TaoGaiNianXian;
+            TGNX = this.TaoGaiNianXian = TaoGaiNianXian;
             //设置套改初始指标
             int jtdc = 0;
             jtdc = GetJTDangCi(TaoGaiNianXian.ToString());
@@ -2583,7 +2583,7 @@ namespace Special.Lanlefen
                         VarsDSBiSaiMingCi = tmp_dsMingCi;//2004-09-02 用于判断登上最顶峰的修改
                         bool Flag4 = false;
                         DateTime TmpCanShenTime;
-                        if (VarsDSBiSaiCengCi != "11" && VarsDSBiSaiMingCi != "11" && ((string)vars["登山工资变动原因"] != "01" || (string)vars["登山工资变动原因"] != "05"))
+                        if (VarsDSBiSaiCengCi != "11" && VarsDSBiSaiMingCi != "11" && ((string)vars["登山工资变动原因"] != "01" && (string)vars["登山工资变动原因"] != "05"))
                         {
                             Flag4 = true;//控制是否增加历史记录2004-08-08
                         }
@@ -2637,7 +2637,7 @@ namespace Special.Lanlefen
                                 VarsDSBiSaiCengCi = gjmingci;
                                 VarsDSBiSaiMingCi = gjjibie;
                                 bool Flag6 = false;
-                                if (VarsDSBiSaiCengCi != "11" && VarsDSBiSaiMingCi != "11" && ((string)vars["登山工资变动原因"] != "01" || (string)vars["登山工资变动原因"] != "05"))
+                                if (VarsDSBiSaiCengCi != "11" && VarsDSBiSaiMingCi != "11" && ((string)vars["登山工资变动原因"] != "01" && (string)vars["登山工资变动原因"] != "05"))
                                 {
                                     Flag6 = true;
                                 }

@@ -198,7 +198,6 @@ namespace Special.Lanlefen
                 case "1":
                     ZWZWGZDY = 10;
                     rzzw = 0;			//人职后职务级别
-                    TaoGaiNianXian = 0;	//工改人职后套改年限
                     RZXJ = "0";	//人职后薪级
                     ZWXJ = "0";	//最高职务的薪级
 
@@ -221,7 +220,7 @@ namespace Special.Lanlefen
                     else
                         blnChangeSFST = true;
 
-                    while (int.Parse(office) < int.Parse(ZWZW) && blnChangeSFST != false)
+                    while (int.Parse(office) < int.Parse(ZWZW) && blnChangeSFST == false)
                     {
                         if (XingZheng.Pre())
                         {
@@ -273,7 +272,7 @@ namespace Special.Lanlefen
                     }
                     else
                         blnChangeSFST = true;
-                    while (int.Parse(office) < int.Parse(ZWZW) && blnChangeSFST != false)
+                    while (int.Parse(office) < int.Parse(ZWZW) && blnChangeSFST == false)
                     {
                         if (ZhuanYe1.Pre())
                         {
@@ -305,6 +304,9 @@ namespace Special.Lanlefen
                 case "3":
                     ExtProperty JiShu = emp.GetExtPorperty("事业技术等级历史记录");
 
+                    if (JiShu.Select("rq<='" + DateFormat.Format(SFKSSJ, "yyyy-MM-dd") + "'") == 0)
+                        throw new Exception("缺少06年工改前事业技术等级历史记录");
+                    JiShu.Last();
                     office = (string)JiShu["技术等级"];
                     OldZWDate = (DateTime)JiShu["日期"];
                     ZWZWGZDY = int.Parse(office);
@@ -319,11 +321,11 @@ namespace Special.Lanlefen
                     else
                         blnChangeSFST = true;
 
-                    while (int.Parse(office) < int.Parse(ZWZW) && blnChangeSFST != false)
+                    while (int.Parse(office) < int.Parse(ZWZW) && blnChangeSFST == false)
                     {
                         if (JiShu.Pre())
                         {
-                            ZWZW = (string)(JiShu["专业技术职务"]);
+                            ZWZW = (string)(JiShu["技术等级"]);
                             SFMaxDate = (DateTime)JiShu["日期"];
                         }
                         else
@@ -333,7 +335,7 @@ namespace Special.Lanlefen
                     while (blnChangeSFST == false)
                     {
                         if (JiShu.Pre())
-                            XJ1 = (string)(JiShu["专业技术职务"]);
+                            XJ1 = (string)(JiShu["技术等级"]);
                         else
                             blnChangeSFST = true;
                         if (ZWZW == XJ1)
@@ -446,7 +448,7 @@ namespace Special.Lanlefen
         {
             ExtProperty KHResult = emp.GetExtPorperty("考核结果历史记录");
             KHResult.Select("khnd>=1993 and khnd<" + dtmDate.Year);
-            int kh = (int)emp["93以前中断工龄"];
+            int kh = 0;
             while (KHResult.Next())
                 if ((string)KHResult["考核结果代码"] == "5" ||
                     (string)KHResult["考核结果代码"] == "4")
