@@ -787,14 +787,12 @@ insert into field_dict (name, table_name, column_name, type, sort) values
  ('职务名称','Ext_佛山离退休实际职务','zwmc','string',0),
  ('终止时间','Ext_佛山离退休实际职务','zzsj','date',0),
  ('变动原因','Ext_佛山离退休实际职务','bdyy','string',0),
- ('职务工资待遇','Ext_06工资制度事业管理人员工资历史记录','gwdy','string',0),
  ('变动原因','Ext_06工资制度事业管理人员工资历史记录','bdyy','string',0),
  ('变动原因','Ext_06工资制度技术工人工资历史记录','bdyy','string',0),
  ('终止时间','Ext_职务历史记录','zzsj','date',0),
  ('职务待遇','Ext_行政技术工人技术等级历史记录','jsdj','string',0),
  ('是否领导职务','Ext_行政技术工人技术等级历史记录','sfld','int',0),
- ('职务名称','Ext_行政技术工人技术等级历史记录','zwmc','string',0),
- ('专业技术职务','Ext_事业技术等级历史记录','zw','string',0);
+ ('职务名称','Ext_行政技术工人技术等级历史记录','zwmc','string',0);
 
 -- the formula engine's rules: each item sets an employee field to an SQL expression over the coded columns.
 create table rule_item (rule_id text, seq integer, field text, expression text);

@@ -43,6 +43,13 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("普工", r["c08"]);
 			Assert.Equal(310m, r["a00"]);
 			Assert.Equal(360m, r["a01"]);
+
+			// a 管理 employee who came as 2: the 试用期 wages of his 管理 record before the 转正, by its 岗位工资待遇 08 and 薪级 10
+			context.ExecuteNonQuery("update employeefix set efc12='2' where emp_id=203");
+			new Zhuanzheng(context, 203, new DateTime(2008, 10, 1), new DateTime(2008, 10, 1), "08").BuildData();
+			r = Row(context, 203);
+			Assert.Equal(680m, r["a00"]);
+			Assert.Equal(197m, r["a01"]);
 		}
 
 		[Fact]
