@@ -84,6 +84,6 @@ namespace Fetch.DatabaseAccess
 		public short GetInt16(int i) { return Convert.ToInt16(GetValue(i)); }
 		public int GetInt32(int i) { return Convert.ToInt32(GetValue(i), CultureInfo.InvariantCulture); }
 		public long GetInt64(int i) { return Convert.ToInt64(GetValue(i), CultureInfo.InvariantCulture); }
-		public string GetString(int i) { object v = GetValue(i); return v is DateTime d ? d.ToString(DB.DateForm) : Convert.ToString(v, CultureInfo.InvariantCulture); }
+		public string GetString(int i) { object v = GetValue(i); if (v is DBNull) throw new System.Data.SqlTypes.SqlNullValueException(); return v is DateTime d ? d.ToString(DB.DateForm) : Convert.ToString(v, CultureInfo.InvariantCulture); }
 	}
 }

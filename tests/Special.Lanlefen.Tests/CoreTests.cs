@@ -26,6 +26,10 @@ namespace Special.Lanlefen.Tests
 			Assert.Equal("01100003", context.ExecuteScalar("select euc11 from employeeunfix where emp_id=102"));
 			// another section keeps its numbers
 			Assert.Equal("02200001", context.ExecuteScalar("select efc11 from employeefix where emp_id=201"));
+			// an employee with no 身份 is numbered as 身份 0
+			context.ExecuteNonQuery("update employeefix set efc00=null where emp_id=104");
+			Assert.True(new PXBH(context).SetRYPX(104, 1));
+			Assert.Equal("01000001", context.ExecuteScalar("select efc11 from employeefix where emp_id=104"));
 		}
 
 		[Fact]
