@@ -365,11 +365,10 @@ namespace Special.Lanlefen
 				xzRule.SetSJDate((DateTime)epXueLi["日期"]);
 				if (xzRule.G0105())
                 {
-                    if (int.Parse((string)emp["职务工资待遇"]) < int.Parse(strOffice))
+                    if (strOffice == "" || int.Parse((string)emp["职务工资待遇"]) < int.Parse(strOffice))
                     {
                         strOffice = (string)emp["职务工资待遇"];
                         _iGongRank = (int)emp["职务工资档次"];
-                        return true;
                     }
                     else
                     {

@@ -1212,7 +1212,7 @@ namespace Special.Lanlefen
             {
                 while (khHistory.Next())
                     bkh++;
-                VarsZhongDuanGongLin = VarsZhongDuanGongLin - bkh;
+                VarsZhongDuanGongLin = VarsZhongDuanGongLin + bkh;
             }
             bkh = 0;
             if (khHistory.Select("( kaohe=4 or kaohe =5 ) and khnd<2006") > 0)
@@ -1364,9 +1364,9 @@ namespace Special.Lanlefen
                             if (SenFen != "4" && Int32.Parse(newOff) > 10)
                                 break;
                             string oldOff = VarsZhiWuGongZiDaiYu;
-                            if (Int32.Parse(newOff) < Int32.Parse(oldOff))
+                            if (oldOff != "" && Int32.Parse(newOff) < Int32.Parse(oldOff))
                                 G0102(oldOff, newOff);
-                            if (Int32.Parse(newOff) > Int32.Parse(oldOff))
+                            if (oldOff != "" && Int32.Parse(newOff) > Int32.Parse(oldOff))
                                 G0103(oldOff, newOff);
                         }
                         break;
@@ -1561,6 +1561,8 @@ namespace Special.Lanlefen
                     else
                         VarsYuDingRenWuLeiRong = content;
                 }
+                else
+                    VarsYuDingRenWuLeiRong = content;
             }
         }
         #endregion
@@ -1779,7 +1781,7 @@ namespace Special.Lanlefen
                             case "08":
                             case "09":
                             case "10":
-                                int jung = (int)helper.GetValue(3, new DateTime(2006, 7, 1), new string[] { XueLi }, "职务工资待遇", _Context);
+                                int jung = Int32.Parse((string)helper.GetValue(3, new DateTime(2006, 7, 1), new string[] { XueLi }, "职务工资待遇", _Context));
                                 if (Int32.Parse(Office) == jung)
                                     if ((year > 1982) && (year < 1988))
                                         if (Int32.Parse(p[1]) > 1)

@@ -1339,9 +1339,9 @@ namespace Special.Lanlefen
 									break;
 							}
 							yuanyou=VarsZhiWuGongZiDaiYu;
-							if(int.Parse(Zhizwu) < int.Parse(yuanyou) && (string)works["变动原因"]!="3")
+							if(yuanyou!="" && int.Parse(Zhizwu) < int.Parse(yuanyou) && (string)works["变动原因"]!="3")
 								G0102(yuanyou,Zhizwu);
-							if(int.Parse(Zhizwu) > int.Parse(yuanyou) && (string)works["变动原因"]!="3")
+							if(yuanyou!="" && int.Parse(Zhizwu) > int.Parse(yuanyou) && (string)works["变动原因"]!="3")
 								G0103(yuanyou,Zhizwu);
 							if(SenFen=="1" && (string)works["变动原因"]=="3")
 								G0111(Zhizwu);
@@ -1669,6 +1669,8 @@ namespace Special.Lanlefen
 					if(fh!="") VarsYuDingRenWuLeiRong=fh+";"+content;
 					else VarsYuDingRenWuLeiRong=content;
 				}
+				else
+					VarsYuDingRenWuLeiRong=content;
 			}
 		}
 
@@ -2012,7 +2014,7 @@ namespace Special.Lanlefen
 					case "08":
 					case "09":
 					case "10":
-						officeID=(int)helper.GetValue(3,new DateTime(1993,10,1),new string[1]{XueLi},"职务工资待遇",_Context);
+						officeID=int.Parse((string)helper.GetValue(3,new DateTime(1993,10,1),new string[1]{XueLi},"职务工资待遇",_Context));
 						if(int.Parse(Office)==officeID && year > 1982 && year < 1988 && int.Parse(wcurdate[1])>1)
 							wcurdate[1]=(int.Parse(wcurdate[1])-1).ToString();
 						break;
@@ -2178,9 +2180,11 @@ namespace Special.Lanlefen
 				{
 					zhiyuanArmy++;
 					u[1]=zhiyuanArmy.ToString();
+					WorkWage=(decimal) helper.GetValue(11,TimeController.CurrentDate(_Context),u,"金额",_Context);
 				};
 				zhiyuanArmy-=1;
 				u[1]=zhiyuanArmy.ToString();
+				WorkWage=(decimal) helper.GetValue(11,TimeController.CurrentDate(_Context),u,"金额",_Context);
 			}
 			emp["93工改前工资额"]=WorkWage;
 			return true;
