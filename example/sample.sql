@@ -223,8 +223,8 @@ insert into [Ext_法官等级历史记录] (emp_id, sort_index, rq, djdm) values
 insert into [Ext_检察官等级历史记录] (emp_id, sort_index, rq, djdm) values (101, 1, '2009-06-01', '05');
 insert into [Ext_事业活工资变动历史] (emp_id, sort_index, rq, hgzbl) values (201, 1, '2009-01-01', 70);
 insert into enum_item (enum_id, proxy_key, key, name) values (50, '', '07', '一级警员'), (50, '', '08', '二级警员');
--- 135 2006 管理 薪级 (岗位级别|套改年限|任职年限)
-insert into parameter_value (param_id, bgn_date, keys, col, value) values (135, '2006-07-01', '8|0|3', '薪级', '11'), (135, '2006-07-01', '9|0|10', '薪级', '10');
+-- 135 2006 管理 薪级 (岗位级别|套改年限|任职年限): 203's 套改年限 2006-1995 = 11
+insert into parameter_value (param_id, bgn_date, keys, col, value) values (135, '2006-07-01', '8|11|3', '薪级', '11'), (135, '2006-07-01', '9|11|10', '薪级', '10');
 
 -- Retirees: 401 行政 (人员类型 3) and 402 事业 (人员类型 4) in the 离退休 sections, each with a punishment after retiring.
 insert into [Section] (sec_id, sec_name, dept_id, sec_super, bgn_date, implement_date) values
@@ -280,6 +280,3 @@ insert into [Ext_06工改前事业工资制度信息] (emp_id, sort_index, gw, g
  (203, 1, '1', 0, 15.0, 700.0, '08', 5, 0, 210.0, 0, 0, 0.0, 0.0, 30, 90.0, 300.0);
 insert into [Ext_06工改前运动员工资制度信息] (emp_id, sort_index, gddc, dqc, yfgz, bscc, bsmc, cjjt, jcjtdc, jcjt, hgzbl, jbengz) values
  (302, 1, 0, 15.0, 900.0, '02', '01', 310.0, 3, 360.0, 30, 670.0);
-
--- issue 21: 135 管理 薪级 under 203's own 套改年限 (2006-1995 = 11), which NewSYRule now takes for 身份 1 too.
-insert into parameter_value (param_id, bgn_date, keys, col, value) values (135, '2006-07-01', '8|11|3', '薪级', '11'), (135, '2006-07-01', '9|11|10', '薪级', '10');
