@@ -285,17 +285,17 @@ namespace Special.Lanlefen
             {
                 //取他新职务能够达到的最高级别
                 succ = true;
-                int newNightClubLevel = (int)helper.GetValue(116, TimeController.CurrentDate(_Context), new string[] { NewOffice }, "最高级别", _Context);
-                int newHighestDay = (int)helper.GetValue(116, TimeController.CurrentDate(_Context), new string[] { NewOffice }, "最低级别", _Context);
+                int newZuiGaoJiBie = (int)helper.GetValue(116, TimeController.CurrentDate(_Context), new string[] { NewOffice }, "最高级别", _Context);
+                int newZuiDiJiBie = (int)helper.GetValue(116, TimeController.CurrentDate(_Context), new string[] { NewOffice }, "最低级别", _Context);
                 string[] para = new string[2];
                 decimal levelwage;
                 decimal levelwageo;
                 decimal levelwagef;
                 decimal levelwagel;
 
-                if (intJiBie > newHighestDay)//他的级别高，那么按后面职务最低级别的薪级套
+                if (intJiBie > newZuiDiJiBie)//他的级别高，那么按后面职务最低级别的薪级套
                 {
-                    newJiBie = newHighestDay;
+                    newJiBie = newZuiDiJiBie;
                     para[0] = intJiBie.ToString();
                     para[1] = intZwDc.ToString();
                     levelwage = (decimal)helper.GetValueEx(115, TimeController.CurrentDate(_Context), para, "级别工资", _Context);
@@ -304,7 +304,7 @@ namespace Special.Lanlefen
 
                     newZwDc = (int)helper.JiuGao(115, TimeController.CurrentDate(_Context), para, "级别工资", levelwage, _Context);
                 }
-                else if (intJiBie < newNightClubLevel)
+                else if (intJiBie < newZuiGaoJiBie)
                 {
                     //他的级别低，但是最终只能按职务最高级别的档次薪级套
                     //比如，由副连职提升为正连职的情况
@@ -327,9 +327,9 @@ namespace Special.Lanlefen
 
                     levelwagef = (decimal)helper.GetValue(115, TimeController.CurrentDate(_Context), new string[] { newJiBie.ToString(), (newZwDc).ToString() }, "级别工资", _Context);
                     levelwage = (decimal)helper.GetValue(115, TimeController.CurrentDate(_Context), new string[] { intJiBie.ToString(), intZwDc.ToString() }, "级别工资", _Context);
-                    decimal laewa = levelwagef - levelwage;
+                    decimal levelwageDiff = levelwagef - levelwage;
 
-                    if (laewa > levelwagel)
+                    if (levelwageDiff > levelwagel)
                      VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = SJDate.Year; 
 
                 }
@@ -397,10 +397,10 @@ namespace Special.Lanlefen
             {
                 string[] para = new string[1];
                 para[0] = NewOffice;
-                int HighestDay = (int)helper.GetValue(90, TimeController.CurrentDate(_Context), para, "最高级别", _Context);
-                if (intJiBie < HighestDay)
+                int ZuiGaoJiBie = (int)helper.GetValue(90, TimeController.CurrentDate(_Context), para, "最高级别", _Context);
+                if (intJiBie < ZuiGaoJiBie)
                 {
-                    newJiBie = HighestDay;
+                    newJiBie = ZuiGaoJiBie;
                     newDaoJi = 0;
                 }
 
@@ -538,10 +538,10 @@ namespace Special.Lanlefen
                 decimal t = (decimal)helper.GetValue(tableId, SJDate, para, "地区差", _Context);
                 VarsDiQuCa = (PublicDefine.ComputeDistSubsidy(t / 0.1043m,
                     emp.Department["地区工资类别"].ToString(), _Context));
-                string am = (string)emp.Department["所在地类型"];
-                if (am == "2")
+                string dqLb = (string)emp.Department["所在地类型"];
+                if (dqLb == "2")
                     VarsZhiWuGongZiDanCi = VarsZhiWuGongZiDanCi + 1;
-                if (am == "3")
+                if (dqLb == "3")
                     VarsZhiWuGongZiDanCi = VarsZhiWuGongZiDanCi + 2;
             }
             if (SenFen == "4")
@@ -760,12 +760,12 @@ namespace Special.Lanlefen
         {
             bool succ = false;
             
-            int lowestDay = (int)helper.GetValue(90, TimeController.CurrentDate(_Context), new string[] { VarsZhiWuGongZiDaiYu }, "最低级别", _Context);
+            int ZuiDiJiBie = (int)helper.GetValue(90, TimeController.CurrentDate(_Context), new string[] { VarsZhiWuGongZiDaiYu }, "最低级别", _Context);
             int jiangjibijiao = VarsJiBie - VarsDaoJiCa - (VarsZhiWuGongZiDanCi - 1) + jb;
-            if (jiangjibijiao <= lowestDay)
+            if (jiangjibijiao <= ZuiDiJiBie)
             {
                 succ = true;
-                if ((jiangjibijiao + (VarsZhiWuGongZiDanCi - 1)) <= lowestDay)
+                if ((jiangjibijiao + (VarsZhiWuGongZiDanCi - 1)) <= ZuiDiJiBie)
                 {
                     jiangjibijiao = jiangjibijiao + VarsZhiWuGongZiDanCi - 1;
                     if (jb <= VarsDaoJiCa)
@@ -778,8 +778,8 @@ namespace Special.Lanlefen
                 }
                 else
                 {
-                    VarsZhiWuGongZiDanCi = VarsZhiWuGongZiDanCi + (lowestDay - VarsJiBie) + VarsDaoJiCa - jb;
-                    VarsJiBie = lowestDay;
+                    VarsZhiWuGongZiDanCi = VarsZhiWuGongZiDanCi + (ZuiDiJiBie - VarsJiBie) + VarsDaoJiCa - jb;
+                    VarsJiBie = ZuiDiJiBie;
                     VarsDaoJiCa = 0;
                 }
                 VarsJiBieGongZiYouXiuYouXiaQiSiNianFen = SJDate.Year;
@@ -830,7 +830,7 @@ namespace Special.Lanlefen
                     tableId = 96;
                 string[] p = new string[1];
                 p[0] = VarsXueLi;
-                string x = (string)emp.Department["所在地类型"];
+                string dqLb = (string)emp.Department["所在地类型"];
                 decimal t;
                 VarsZhiWuGongZiDanCi = 0;
                 VarsJiBie = 0;
@@ -838,7 +838,7 @@ namespace Special.Lanlefen
                 VarsDaoJiCa = 0;
                 if (ZuanZenSiJian == new DateTime(1900, 1, 1) && (int)emp["试用期限"] == 0)
                     emp["试用期限"] = helper.GetValue(tableId, SJDate, p, "试用期期限", _Context);
-                if (x == "1")
+                if (dqLb == "1")
                 {
                     t = (decimal)helper.GetValue(tableId, SJDate, p, "试用期地区差", _Context) / 0.1043m;
                     vars["试用期工资"] = helper.GetValue(tableId, SJDate, p, "试用期工资", _Context);
@@ -904,8 +904,8 @@ namespace Special.Lanlefen
             int dc = VarsZhiWuGongZiDanCi;
             int jb = VarsJiBie;
             string ZhiWuDaiYu=VarsZhiWuGongZiDaiYu;
-            int nightClubLevel = (int)helper.GetValue(90, SJDate, new string[] { VarsZhiWuGongZiDaiYu }, "最高级别", _Context);
-            if (jb != nightClubLevel)
+            int ZuiGaoJiBie = (int)helper.GetValue(90, SJDate, new string[] { VarsZhiWuGongZiDaiYu }, "最高级别", _Context);
+            if (jb != ZuiGaoJiBie)
                 jb = VarsJiBie + 1;
 
             VarsDaoJiCa = 0;
@@ -923,9 +923,9 @@ namespace Special.Lanlefen
                 xlHistory.Last();
                 VarsXueLi = (string)xlHistory["学历"];
                 VarsXueLiQuDeSiJian = (DateTime) xlHistory["日期"];
-                int ffff = VarsJiBieGongZiChengZiYouXiaoQiSiNianFen;
+                int jiBieNianFen = VarsJiBieGongZiChengZiYouXiaoQiSiNianFen;
                 G0105();
-                VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = ffff;
+                VarsJiBieGongZiChengZiYouXiaoQiSiNianFen = jiBieNianFen;
             }
             if(Int32.Parse(VarsZhiWuGongZiDaiYu)< Int32.Parse(ZhiWuDaiYu))
                 return false;
@@ -1013,27 +1013,27 @@ namespace Special.Lanlefen
             else if ((ZuiGaoJiBie == VarsJiBie) && (dateYears > 5) && (jinRuTime.Year >= 1998))
                 VarsDaoJiCa = 1;    //如果当前级别是相应政务级别的最高级别，并且任职时间超过5年(1998年后)，则升一级
             VarsJiBie = VarsJiBie < jb ? VarsJiBie : jb;
-            decimal ff = price * 0.8m; //对应于地方的套改军官工资
+            decimal dfWage = price * 0.8m; //对应于地方的套改军官工资
 
             #region 51002011
-            string[] lee = new string[2];
-            lee[0] = dfDycode;
-            lee[1] = "0";
-            DateTime bwhfs;
+            string[] para = new string[2];
+            para[0] = dfDycode;
+            para[1] = "0";
+            DateTime wageDate;
             if (SJDate.Year != 2001)
             {
-                bwhfs = SJDate;
+                wageDate = SJDate;
             }
             else
             {
-                bwhfs = new DateTime(2006, 7, 1);
+                wageDate = new DateTime(2006, 7, 1);
             }
             #endregion
 
-            decimal basewageTemp2 = (decimal)helper.GetValue(1, bwhfs, new string[] { dfDycode, "2" }, "职务工资", _Context);
-            decimal basewageTemp1 = (decimal)helper.GetValue(1, bwhfs, new string[] { dfDycode, "1" }, "职务工资", _Context);
+            decimal basewageTemp2 = (decimal)helper.GetValue(1, wageDate, new string[] { dfDycode, "2" }, "职务工资", _Context);
+            decimal basewageTemp1 = (decimal)helper.GetValue(1, wageDate, new string[] { dfDycode, "1" }, "职务工资", _Context);
             decimal basewageTemp3 = basewageTemp2 - basewageTemp1;
-            VarsZhiWuGongZiDanCi = (int)helper.JiuGao(1, bwhfs, lee, "职务工资", ff - basewageTemp3 / 2, _Context);
+            VarsZhiWuGongZiDanCi = (int)helper.JiuGao(1, wageDate, para, "职务工资", dfWage - basewageTemp3 / 2, _Context);
             if ((VarsZhiWuGongZiDanCi - dc1) > 4)
                 VarsZhiWuGongZiDanCi = dc1 + 4;
             vars["高出地方档次"] = VarsZhiWuGongZiDanCi - dc1;
@@ -1243,7 +1243,7 @@ namespace Special.Lanlefen
             ExtProperty jlHistory = (ExtProperty)emp.GetExtPorperty("奖励历史记录");
             ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
             ExtProperty khHistory = (ExtProperty)emp.GetExtPorperty("考核结果历史记录");
-            ExtProperty jiBanZiLiao = (ExtProperty)emp.GetExtPorperty("特殊工资变动历史记录");
+            ExtProperty tsHistory = (ExtProperty)emp.GetExtPorperty("特殊工资变动历史记录");
             ExtProperty shiyuejj = (ExtProperty)emp.GetExtPorperty("一年优晋升历史记录");
             ExtProperty jcHistory = (ExtProperty)emp.GetExtPorperty("降级处分历史记录");
             ExtProperty fdgz = (ExtProperty)emp.GetExtPorperty("浮动工资历史记录");
@@ -1271,18 +1271,18 @@ namespace Special.Lanlefen
                         AddSJ(sl, (DateTime)xlHistory["日期"], "03");
                 if ((khHistory.Select("khnd>=" + dtmBegin.Year + " and khnd<=" + dtmToday.Year) > 0))
                 {
-                    int por = CanJiaGongZuoSiJian.Year;
+                    int cjgzYear = CanJiaGongZuoSiJian.Year;
                     while (khHistory.Next())
                     {
-                        if ((int)khHistory["考核年度"] < por)
+                        if ((int)khHistory["考核年度"] < cjgzYear)
                             continue;
                         AddSJ(sl, new DateTime((int)khHistory["考核年度"] + 1, 1, 1), "01");
                     }
                 }
 
-                if ((jiBanZiLiao.Select("rq>='" + DateFormat.Format(dtmBegin, "yyyy-MM-dd") + "' and rq<='" + DateFormat.Format(dtmToday, "yyyy-MM-dd") + "'") > 0))
-                    while (jiBanZiLiao.Next())
-                        AddSJ(sl, (DateTime)jiBanZiLiao["日期"], "99");
+                if ((tsHistory.Select("rq>='" + DateFormat.Format(dtmBegin, "yyyy-MM-dd") + "' and rq<='" + DateFormat.Format(dtmToday, "yyyy-MM-dd") + "'") > 0))
+                    while (tsHistory.Next())
+                        AddSJ(sl, (DateTime)tsHistory["日期"], "99");
                 if ((shiyuejj.Select("nf>=" + dtmBegin.Year + " and nf<=" + dtmToday.Year) > 0))
                     while (shiyuejj.Next())
                         AddSJ(sl, new DateTime((int)shiyuejj["年份"], 1, 1), "07");
@@ -1345,9 +1345,9 @@ namespace Special.Lanlefen
                 switch (strSJCode)
                 {
                     case "99":
-                        jiBanZiLiao.Select("rq='" + DateFormat.Format(SJDate, "yyyy-MM-dd") + "'");
-                        jiBanZiLiao.First();
-                        G0110((int)jiBanZiLiao["职务工资变动档次"]);
+                        tsHistory.Select("rq='" + DateFormat.Format(SJDate, "yyyy-MM-dd") + "'");
+                        tsHistory.First();
+                        G0110((int)tsHistory["职务工资变动档次"]);
                         break;
                     case "02":
                         zhiWuHis.Select("rq='" + DateFormat.Format(SJDate, "yyyy-MM-dd") + "'");
@@ -1765,8 +1765,8 @@ namespace Special.Lanlefen
                             case "13":
                             case "14":
                             case "15":
-                                int sddd = Int32.Parse((string)helper.GetValue(95, new DateTime(2006, 7, 1), new string[] { XueLi }, "专业技术职务等级", _Context));
-                                if ((Int32.Parse(Office) - 10) == sddd)
+                                int oldOfficeID = Int32.Parse((string)helper.GetValue(95, new DateTime(2006, 7, 1), new string[] { XueLi }, "专业技术职务等级", _Context));
+                                if ((Int32.Parse(Office) - 10) == oldOfficeID)
                                     if ((year > 1982) && (year < 1988))
                                         if (Int32.Parse(p[1]) > 1)
                                             p[1] = (Int32.Parse(p[1]) - 1).ToString();
@@ -1781,8 +1781,8 @@ namespace Special.Lanlefen
                             case "08":
                             case "09":
                             case "10":
-                                int jung = Int32.Parse((string)helper.GetValue(3, new DateTime(2006, 7, 1), new string[] { XueLi }, "职务工资待遇", _Context));
-                                if (Int32.Parse(Office) == jung)
+                                int officeID = Int32.Parse((string)helper.GetValue(3, new DateTime(2006, 7, 1), new string[] { XueLi }, "职务工资待遇", _Context));
+                                if (Int32.Parse(Office) == officeID)
                                     if ((year > 1982) && (year < 1988))
                                         if (Int32.Parse(p[1]) > 1)
                                             p[1] = (Int32.Parse(p[1]) - 1).ToString();
@@ -1905,26 +1905,26 @@ namespace Special.Lanlefen
         public bool G0203(string Office1, string Office2)
         {
             string[] p = new string[2];
-            int wageLevel;
-            int wageTime = 2;
+            int dianji;
+            int nianDuan = 2;
             p[0] = Office2;
             p[1] = "8";
             decimal oldWageNum = (decimal)helper.GetValue(11, TimeController.CurrentDate(_Context), p, "金额", _Context);
             if ((decimal)emp["93工改前工资额"] < oldWageNum)
                 emp["93工改前工资额"] = oldWageNum;
-            wageLevel = intGongLing;
-            if (((Office2 == "09") && (wageLevel >= 8)) || ((Office2 == "08") && (wageLevel >= 12)) || ((Office1 == "08") && (Office2 == "07") && (wageLevel >= 12)) || ((Office2 == "06") && (wageLevel >= 16)) || ((Office1 == "06") && (Office2 == "05") && (wageLevel >= 16)) || ((Office2 == "04") && (wageLevel >= 20)) || ((Office1 == "04") && (Office2 == "03") && (wageLevel >= 20)))
+            dianji = intGongLing;
+            if (((Office2 == "09") && (dianji >= 8)) || ((Office2 == "08") && (dianji >= 12)) || ((Office1 == "08") && (Office2 == "07") && (dianji >= 12)) || ((Office2 == "06") && (dianji >= 16)) || ((Office1 == "06") && (Office2 == "05") && (dianji >= 16)) || ((Office2 == "04") && (dianji >= 20)) || ((Office1 == "04") && (Office2 == "03") && (dianji >= 20)))
             {
-                p[1] = wageTime.ToString();
+                p[1] = nianDuan.ToString();
                 oldWageNum = (decimal)helper.GetValue(11, TimeController.CurrentDate(_Context), p, "金额", _Context);
                 while ((decimal)emp["93工改前工资额"] < oldWageNum)
                 {
-                    wageTime = wageTime + 1;
-                    p[1] = wageTime.ToString();
+                    nianDuan = nianDuan + 1;
+                    p[1] = nianDuan.ToString();
                     oldWageNum = (decimal)helper.GetValue(11, TimeController.CurrentDate(_Context), p, "金额", _Context);
                 }
-                wageTime = wageTime - 1;
-                p[1] = wageTime.ToString();
+                nianDuan = nianDuan - 1;
+                p[1] = nianDuan.ToString();
             }
             emp["93工改前工资额"] = oldWageNum;
             return true;
