@@ -486,7 +486,7 @@ namespace Special.Lanlefen
                 VarsGongZiBiaoZunZiXinSiJian = SJDate;
                 VarsGongZiBianDongYuanyin = "07";
                 VarsFuDongGongZiQiSiSiJian = SJDate;
-                AddFutureTask(((DateTime) SJDate).AddYears(VarsFuDongZhangGuDingNianXiang), "浮动转固定");
+                AddFutureTask(SJDate.AddYears(VarsFuDongZhangGuDingNianXiang), "浮动转固定");
             }
             return succ;
         }
@@ -510,7 +510,7 @@ namespace Special.Lanlefen
         public bool G0107()
         {
             bool succ = false;
-            ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
+            ExtProperty xlHistory = emp.GetExtPorperty("学历历史记录");
             if (xlHistory.Select("rq<='" + DateFormat.Format(SJDate, "yyyy-MM-dd") + "'") > 0)
             {
                 xlHistory.First();
@@ -588,7 +588,7 @@ namespace Special.Lanlefen
                 return false;
             Employee curEmp = this.emp;
             curEmp.SetEnv(_Context, new Salary.Common.Time.TimeScope(_Context));
-            ExtProperty xlHistory = (ExtProperty)curEmp.GetExtPorperty("学历历史记录");
+            ExtProperty xlHistory = curEmp.GetExtPorperty("学历历史记录");
             if (xlHistory.Select("rq<='" + DateFormat.Format(SJDate, "yyyy-MM-dd") + "'") > 0)
             {
                 xlHistory.Last();
@@ -606,7 +606,7 @@ namespace Special.Lanlefen
                     if (dqLb == "3")
                         VarsZhiWuGongZiDanCi = VarsZhiWuGongZiDanCi + 2;
                 }
-            ExtProperty kh = (ExtProperty)curEmp.GetExtPorperty("考核结果历史记录");
+            ExtProperty kh = curEmp.GetExtPorperty("考核结果历史记录");
             int bSJ= ((DateTime)curEmp["进入单位时间"]).Year;
             int endYear = (SJDate.Year - 1);
             for (int i = bSJ; i <= endYear; i++)
@@ -677,7 +677,7 @@ namespace Special.Lanlefen
         {
             /*按上年度考核结果计算称职年限：1 无晋升，2/3 晋升档次，4/5 晋升级别，6/7 两者都晋升（单数为优秀）；负数不计年限*/
             int khnd = SJDate.Year - 1;
-            ExtProperty khHistory = (ExtProperty)emp.GetExtPorperty("考核结果历史记录");
+            ExtProperty khHistory = emp.GetExtPorperty("考核结果历史记录");
             if (khHistory.Select("khnd=" + khnd) == 0)
                 return 1;
             khHistory.First();
@@ -801,7 +801,7 @@ namespace Special.Lanlefen
         #region G0301 职工学历历史记录
         public bool G0301()
         {
-            ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
+            ExtProperty xlHistory = emp.GetExtPorperty("学历历史记录");
             if (xlHistory.Select("rq<='" + DateFormat.Format(SJDate, "yyyy-MM-dd") + "'") > 0)
             {
                 xlHistory.First();
@@ -918,7 +918,7 @@ namespace Special.Lanlefen
             if (VarsXueLi != null)
             {
                 SetSJDate(JinRuDanWeiSiJian);
-                ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
+                ExtProperty xlHistory = emp.GetExtPorperty("学历历史记录");
                 xlHistory.Select("rq<='" + DateFormat.Format(SJDate, "yyyy-MM-dd") + "'");
                 xlHistory.Last();
                 VarsXueLi = (string)xlHistory["学历"];
@@ -943,7 +943,7 @@ namespace Special.Lanlefen
             int dc1 = VarsZhiWuGongZiDanCi;
             int jb = VarsJiBie;
             DateTime jinRuTime = JinRuDanWeiSiJian;
-            ExtProperty junDuiHis = (ExtProperty)emp.GetExtPorperty("军队转业人员职务历史记录");
+            ExtProperty junDuiHis = emp.GetExtPorperty("军队转业人员职务历史记录");
 
             if (junDuiHis.Select("1=1") == 0)
                 return false;
@@ -972,7 +972,7 @@ namespace Special.Lanlefen
             VarsJiBie = (int)helper.GetValueEx(44, TimeController.CurrentDate(_Context), new string[] { zwdy, (VarsGongLin + VarsXueLin).ToString() }, "级别", _Context);
             int ZuiDiJiBie = (int)helper.GetValue(90, TimeController.CurrentDate(_Context), new string[] { zwdy }, "最低级别", _Context);
             int ZuiGaoJiBie = (int)helper.GetValue(90, TimeController.CurrentDate(_Context), new string[] { zwdy }, "最高级别", _Context);
-            ExtProperty zhiWuHis = (ExtProperty)emp.GetExtPorperty("职务历史记录");
+            ExtProperty zhiWuHis = emp.GetExtPorperty("职务历史记录");
             zhiWuHis.Select("rq<='" + DateFormat.Format(jinRuTime, "yyyy-MM-dd") + "'");
             zhiWuHis.Last();
             string dfDycode = (string)zhiWuHis["职务待遇"];
@@ -1015,7 +1015,6 @@ namespace Special.Lanlefen
             VarsJiBie = VarsJiBie < jb ? VarsJiBie : jb;
             decimal dfWage = price * 0.8m; //对应于地方的套改军官工资
 
-            #region 51002011
             string[] para = new string[2];
             para[0] = dfDycode;
             para[1] = "0";
@@ -1028,7 +1027,6 @@ namespace Special.Lanlefen
             {
                 wageDate = new DateTime(2006, 7, 1);
             }
-            #endregion
 
             decimal basewageTemp2 = (decimal)helper.GetValue(1, wageDate, new string[] { dfDycode, "2" }, "职务工资", _Context);
             decimal basewageTemp1 = (decimal)helper.GetValue(1, wageDate, new string[] { dfDycode, "1" }, "职务工资", _Context);
@@ -1049,7 +1047,7 @@ namespace Special.Lanlefen
         #region G0305 清理职务历史纪录
         public void ZiWuQingLi()
         {
-            ExtProperty zhiWuHis = (ExtProperty)emp.GetExtPorperty("职务历史记录");
+            ExtProperty zhiWuHis = emp.GetExtPorperty("职务历史记录");
             zhiWuHis.Select("1=1");
             if (SenFen == "1")
                 while (zhiWuHis.Next())
@@ -1091,9 +1089,9 @@ namespace Special.Lanlefen
             DateTime jinRuTime = JinRuDanWeiSiJian;
             ExtProperty zhiWuHis = null;
             if(SenFen=="4")
-                zhiWuHis = (ExtProperty)emp.GetExtPorperty("行政技术工人技术等级历史记录");
+                zhiWuHis = emp.GetExtPorperty("行政技术工人技术等级历史记录");
             else
-                zhiWuHis = (ExtProperty)emp.GetExtPorperty("职务历史记录");
+                zhiWuHis = emp.GetExtPorperty("职务历史记录");
             if (zhiWuHis.Select("rq='" + DateFormat.Format(jinRuTime, "yyyy-MM-dd") + "'") == 0)
                 throw new Exception("行政职务历史纪录有错误！缺少" + emp["姓名"] + "的进入单位时职务记录");
             zhiWuHis.First();
@@ -1132,11 +1130,11 @@ namespace Special.Lanlefen
         private void AddJDZWList()
         {
             DateTime jinRuTime = JinRuDanWeiSiJian;
-            ExtProperty zhiWuHis = (ExtProperty)emp.GetExtPorperty("职务历史记录");
+            ExtProperty zhiWuHis = emp.GetExtPorperty("职务历史记录");
             zhiWuHis.Select("rq<'" + DateFormat.Format(jinRuTime, "yyyy-MM-dd") + "'");
             while (zhiWuHis.First())
                 zhiWuHis.Delete(-1);
-            ExtProperty junDuiHis = (ExtProperty)emp.GetExtPorperty("军队转业人员职务历史记录");
+            ExtProperty junDuiHis = emp.GetExtPorperty("军队转业人员职务历史记录");
             junDuiHis.Select("1=1");
             while (junDuiHis.Next())
             {
@@ -1206,7 +1204,7 @@ namespace Special.Lanlefen
         private bool Init()
         {
             VarsGangZiYouXiaoFou = 1;
-            ExtProperty khHistory = (ExtProperty)emp.GetExtPorperty("考核结果历史记录");
+            ExtProperty khHistory = emp.GetExtPorperty("考核结果历史记录");
             int bkh = 0;
             if (khHistory.Select("( kaohe=6 ) and khnd<2006") > 0)
             {
@@ -1237,16 +1235,16 @@ namespace Special.Lanlefen
             SortedList sl = sjList;
             ExtProperty zhiWuHis = null;
             if(SenFen=="4")
-                zhiWuHis=(ExtProperty)emp.GetExtPorperty("行政技术工人技术等级历史记录");
+                zhiWuHis=emp.GetExtPorperty("行政技术工人技术等级历史记录");
             else
-                zhiWuHis=(ExtProperty)emp.GetExtPorperty("职务历史记录");
-            ExtProperty jlHistory = (ExtProperty)emp.GetExtPorperty("奖励历史记录");
-            ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
-            ExtProperty khHistory = (ExtProperty)emp.GetExtPorperty("考核结果历史记录");
-            ExtProperty tsHistory = (ExtProperty)emp.GetExtPorperty("特殊工资变动历史记录");
-            ExtProperty shiyuejj = (ExtProperty)emp.GetExtPorperty("一年优晋升历史记录");
-            ExtProperty jcHistory = (ExtProperty)emp.GetExtPorperty("降级处分历史记录");
-            ExtProperty fdgz = (ExtProperty)emp.GetExtPorperty("浮动工资历史记录");
+                zhiWuHis=emp.GetExtPorperty("职务历史记录");
+            ExtProperty jlHistory = emp.GetExtPorperty("奖励历史记录");
+            ExtProperty xlHistory = emp.GetExtPorperty("学历历史记录");
+            ExtProperty khHistory = emp.GetExtPorperty("考核结果历史记录");
+            ExtProperty tsHistory = emp.GetExtPorperty("特殊工资变动历史记录");
+            ExtProperty shiyuejj = emp.GetExtPorperty("一年优晋升历史记录");
+            ExtProperty jcHistory = emp.GetExtPorperty("降级处分历史记录");
+            ExtProperty fdgz = emp.GetExtPorperty("浮动工资历史记录");
             DateTime dtmToday = TimeController.CurrentDate(_Context);
 
             string dtmKey, strSJCode, strBz;
@@ -1506,7 +1504,7 @@ namespace Special.Lanlefen
                     if (equal) //无变动
                         return;
                     if ((!equal) && (lastgzTemp.ZXDate >= gzTemp.ZXDate) && (lastgzTemp.Bdyy != gzTemp.Bdyy))
-                        gzTemp.ZXDate = ((DateTime)lastgzTemp.ZXDate).AddDays(1);
+                        gzTemp.ZXDate = lastgzTemp.ZXDate.AddDays(1);
                 }
                 #endregion
                 #region 确定工资
@@ -1608,7 +1606,7 @@ namespace Special.Lanlefen
         #region F0101老工资转入新工资规定
         public bool F0101()
         {
-            ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
+            ExtProperty xlHistory = emp.GetExtPorperty("学历历史记录");
             xlHistory.Select("rq<'2006-07-01'");
             VarsXueLin = 0;
             while (xlHistory.Next())
@@ -1628,8 +1626,7 @@ namespace Special.Lanlefen
         #region F0101A
         public bool F0101A()
         {
-            bool succ = F0101A_2_x(true);
-            return succ;
+            return F0101A_2_x(true);
         }
         #endregion
         #region F0101C
@@ -1655,7 +1652,7 @@ namespace Special.Lanlefen
         {/*按2006-7-1时的职务、任职年限及工龄套改*/
             string strOffice2 = "";
             int iOfficeYear2 = 0;
-            ExtProperty zhiWuHis = (ExtProperty)emp.GetExtPorperty("职务历史记录");
+            ExtProperty zhiWuHis = emp.GetExtPorperty("职务历史记录");
             if (zhiWuHis.Select("rq<'2006-07-01'") == 0)
                 throw new Exception("必须提供 " + (string)emp["姓名"] + " 2006年7月1日前的职务记录！");
             zhiWuHis.Last();
@@ -1669,7 +1666,7 @@ namespace Special.Lanlefen
             }
             if (blnXueLi)
             {
-                ExtProperty xlHistory = (ExtProperty)emp.GetExtPorperty("学历历史记录");
+                ExtProperty xlHistory = emp.GetExtPorperty("学历历史记录");
                 if (xlHistory.Select("rq<'2006-07-01'") > 0)
                 {
                     xlHistory.Last();
@@ -1700,7 +1697,7 @@ namespace Special.Lanlefen
         #region F0101B_2
         private bool F0101B_2()
         {/*技术工人按2006-7-1时的技术等级套改*/
-            ExtProperty djHistory = (ExtProperty)emp.GetExtPorperty("行政技术工人技术等级历史记录");
+            ExtProperty djHistory = emp.GetExtPorperty("行政技术工人技术等级历史记录");
             if (djHistory.Select("rq<'2006-07-01'") == 0)
                 throw new Exception("必须提供 " + (string)emp["姓名"] + " 2006年7月1日前的技术等级记录！");
             djHistory.Last();
