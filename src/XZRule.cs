@@ -952,12 +952,12 @@ namespace Special.Lanlefen
 				if(!works.Pre()) break;
 			}while(true);
 			
-			int iGongLing=RZSJ.Year-RenZhiSiJian.Year;
-			if(jibie1==VarsJiBie && iGongLing>5) 
+			int iRenZhiNianXian=RZSJ.Year-RenZhiSiJian.Year;
+			if(jibie1==VarsJiBie && iRenZhiNianXian>5) 
 			{if(RZSJ.Year>=1998)VarsJiBie--;}
 			else
 			{
-				if(jibie2==VarsJiBie && iGongLing>5 && RZSJ.Year>=1998)VarsDaoJiCa=1;
+				if(jibie2==VarsJiBie && iRenZhiNianXian>5 && RZSJ.Year>=1998)VarsDaoJiCa=1;
 			}
 
 
@@ -1268,13 +1268,13 @@ namespace Special.Lanlefen
 				blnSJ=true;
 			}
 
-			string GongGuiHouDiYiNianTiaoZheng;
+			string workSJSJ;
 			while(sjIndex<sjList.Count-1)
 			{
 				sjIndex++;
-				GongGuiHouDiYiNianTiaoZheng=(string) updates.GetKey(sjIndex);
-				GongGuiHouDiYiNianTiaoZheng=GongGuiHouDiYiNianTiaoZheng.Substring(0,8);
-				SetSJDate(Fetch.Common.DateFormat.Format(GongGuiHouDiYiNianTiaoZheng,"yyyyMMdd"));
+				workSJSJ=(string) updates.GetKey(sjIndex);
+				workSJSJ=workSJSJ.Substring(0,8);
+				SetSJDate(Fetch.Common.DateFormat.Format(workSJSJ,"yyyyMMdd"));
 				string work8=(string)updates.GetByIndex(sjIndex);
 
 				if(SJDate>dtmEnd)
@@ -2163,7 +2163,7 @@ namespace Special.Lanlefen
 		}
 		public bool G0203(string Office1,string Office2)//补足
 		{
-			int dianji;int zhiyuanArmy=2;
+			int dianji;int nianDuan=2;
 			string[] u=new string[2];
 			u[0]=Office2;
 			u[1]="8";
@@ -2174,16 +2174,16 @@ namespace Special.Lanlefen
 			if((Office2=="09" && dianji>=8) || (Office2=="08" && dianji>=12) || (Office1=="08" && Office2=="07" && dianji>=12)
 				||(Office2=="06" && dianji>=16)||(Office1=="06" && Office2=="05" && dianji>=16) ||(Office2=="04" && dianji>=20) || (Office1=="04" && Office2=="03" && dianji>=20))
 			{
-				u[1]=zhiyuanArmy.ToString();
+				u[1]=nianDuan.ToString();
 				WorkWage=(decimal) helper.GetValue(11,TimeController.CurrentDate(_Context),u,"金额",_Context);
 				while((decimal)emp["93工改前工资额"]<WorkWage)
 				{
-					zhiyuanArmy++;
-					u[1]=zhiyuanArmy.ToString();
+					nianDuan++;
+					u[1]=nianDuan.ToString();
 					WorkWage=(decimal) helper.GetValue(11,TimeController.CurrentDate(_Context),u,"金额",_Context);
 				};
-				zhiyuanArmy-=1;
-				u[1]=zhiyuanArmy.ToString();
+				nianDuan-=1;
+				u[1]=nianDuan.ToString();
 				WorkWage=(decimal) helper.GetValue(11,TimeController.CurrentDate(_Context),u,"金额",_Context);
 			}
 			emp["93工改前工资额"]=WorkWage;
