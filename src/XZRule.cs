@@ -507,7 +507,7 @@ namespace Special.Lanlefen
 
 				string[] dateWork=new string[1];
 				dateWork[0]=VarsXueLi;
-				VarsZhiWuGongZiDaiYu	=((object)helper.GetValue(workid,SJDate,dateWork,"技术等级",_Context)).ToString();
+				VarsZhiWuGongZiDaiYu	=helper.GetValue(workid,SJDate,dateWork,"技术等级",_Context).ToString();
 				VarsZhiWuGongZiDanCi	=(int)helper.GetValue(workid,SJDate,dateWork,"岗位工资档次",_Context);				
 				VarsJiBie				= 0;
 				VarsDaoJiCa				= 0;
@@ -962,7 +962,7 @@ namespace Special.Lanlefen
 
 
 			VarsJiBie=VarsJiBie<JobWage2?VarsJiBie:JobWage2;
-			decimal cishu3=(decimal) cishu*new decimal(0.8);
+			decimal cishu3=cishu*new decimal(0.8);
 			
 
 			workdate = new string[2] ;
@@ -1473,7 +1473,7 @@ namespace Special.Lanlefen
 					{
 						while(work.Next())
 						{
-							if(VarsGongZiBianDongYuanyin.Equals((object)work["变动原因"]))
+							if(VarsGongZiBianDongYuanyin.Equals(work["变动原因"]))
 							{
 								findReasonSame=true;
 								break;
@@ -1490,7 +1490,7 @@ namespace Special.Lanlefen
 						switch(SenFen)
 						{
 							case "1":
-								if(VarsZhiWuGongZiDaiYu.Equals((object)work["职务工资待遇"]))
+								if(VarsZhiWuGongZiDaiYu.Equals(work["职务工资待遇"]))
 								{
 									if(VarsZhiWuGongZiDanCi.Equals((Int32) work["职务工资档次"])&& 
 									VarsJiBie.Equals((Int32) work["工资级别"])&& VarsDaoJiCa.Equals((Int32) work["倒级差数"]))
@@ -1515,7 +1515,7 @@ namespace Special.Lanlefen
 								}
 								break;
 							case "4":
-								if(!VarsZhiWuGongZiDaiYu.Equals((object)work["职务工资待遇"]) || !VarsZhiWuGongZiDanCi.Equals((Int32) work["职务工资档次"]))
+								if(!VarsZhiWuGongZiDaiYu.Equals(work["职务工资待遇"]) || !VarsZhiWuGongZiDanCi.Equals((Int32) work["职务工资档次"]))
 								{
 									blnDif=true;
 									AddCaYiList(Cha_Temp);
@@ -1925,23 +1925,20 @@ namespace Special.Lanlefen
 					work=(int.Parse(work)+1).ToString().PadLeft(2,'0');
 			}
 			ExtProperty work3;
-			string XueLi1,XueLi2 ;
 			if(blnXueLi)
 			{
 				work3=emp.GetExtPorperty("学历历史记录");
 				if(work3.Select("rq<'1993-10-1'")>0)
 				{
 					work3.Last();
-					XueLi1=work3["学历"] as string;
+					strXueLi=work3["学历"] as string;
 				}
 				else
-					XueLi1="01";
-				strXueLi=XueLi1;
+					strXueLi="01";
 			}
 			else
 			{
-				XueLi2=VarsXueLi;
-				strXueLi=XueLi2;
+				strXueLi=VarsXueLi;
 			}
 			G0201(work,strXueLi);
 
