@@ -192,44 +192,44 @@ namespace Special.Lanlefen
             while ((string)emp["身份"] == "1" && ep.Next())
             {
                 string _strOffice = (string)ep["职务待遇"];
-                bool blnDeXo = false;
+                bool blnFind = false;
                 switch (_strOffice)
                 {
                     case "00":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "01":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "02":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "03":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "04":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "05":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "06":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "07":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "08":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "09":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                     case "10":
-                        blnDeXo = true;
+                        blnFind = true;
                         break;
                 }
-                if (!blnDeXo)
+                if (!blnFind)
                 {
                     ep.Delete(-1);
                 }
