@@ -645,13 +645,13 @@ namespace Special.Lanlefen
 			if ((decimal)emp["93工改前工资额"] < (decimal)myParameter11MY.GetValue(strArr, "金额", _Context)) emp["93工改前工资额"] = (decimal)myParameter11MY.GetValue(strArr, "金额", _Context);
 			_iDangci = intGongLing;  // 用来存放工龄   年
 			if (
-				(string)Office2 == "09" && _iDangci >= 8 ||
-				(string)Office2 == "08" && _iDangci >= 12 ||
-				(string)Office1 == "08" && (string)Office2 == "07" && _iDangci >= 12 ||
-				(string)Office2 == "06" && _iDangci >= 16 ||
-				(string)Office1 == "06" && (string)Office2 == "05" && _iDangci >= 16 ||
-				(string)Office2 == "04" && _iDangci >= 20 ||
-				(string)Office1 == "04" && (string)Office2 == "03" && _iDangci >= 20
+				Office2 == "09" && _iDangci >= 8 ||
+				Office2 == "08" && _iDangci >= 12 ||
+				Office1 == "08" && Office2 == "07" && _iDangci >= 12 ||
+				Office2 == "06" && _iDangci >= 16 ||
+				Office1 == "06" && Office2 == "05" && _iDangci >= 16 ||
+				Office2 == "04" && _iDangci >= 20 ||
+				Office1 == "04" && Office2 == "03" && _iDangci >= 20
 				)
 			{
 				strArr[1] = i.ToString();
