@@ -468,7 +468,7 @@ namespace Special.Lanlefen
                                     if (!vars["职务工资待遇"].Equals(CaYi["职务工资待遇"]) ||
                                             !vars["职务工资档次"].Equals(CaYi["职务工资档次"]) ||
                                             !vars["浮动档次"].Equals(CaYi["浮动工资档次"]))
-                                        if (____zw != (string)vars["职务工资待遇"] || (string)CaYi["职务工资待遇"] == ____zw)
+                                        if (RenZhiZhiWu != (string)vars["职务工资待遇"] || (string)CaYi["职务工资待遇"] == RenZhiZhiWu)
                                         {
                                             blnCaYi = true;
                                             AddCaYiList(newCaYiItem);

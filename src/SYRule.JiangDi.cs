@@ -190,8 +190,8 @@ namespace Special.Lanlefen
             {
                 int q2; if (DWLX != 1) q2 = 77; else q2 = 20; 
                 string ddA = (string)zwLS["职务工资待遇"]; 
-                ____zw = ddA; 
-                ____zwDate = (DateTime)zwLS["日期"]; 
+                RenZhiZhiWu = ddA; 
+                RenZhiSiJian = (DateTime)zwLS["日期"]; 
                 d = (string)zwLS["职务名称"];
                 string ddT = (string)helper.GetValue(63, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { ddA }, "职员等级代码", _Context); 
                 ddbefor = (string)helper.GetValue(63, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { ddbefor }, "职员等级代码", _Context);

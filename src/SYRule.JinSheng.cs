@@ -48,8 +48,8 @@ namespace Special.Lanlefen
                 else
                     intStage2 = 20;
                 strDengJiDaiMa = (string)ep["职务工资待遇"];
-                ____zw = strDengJiDaiMa;
-                ____zwDate = (DateTime)ep["日期"];
+                RenZhiZhiWu = strDengJiDaiMa;
+                RenZhiSiJian = (DateTime)ep["日期"];
                 strZhiWuMingCheng = (string)ep["职务名称"];
                 if (strDengJiDaiMa == strEmpZhiWuDaiYu) return;
                 intDangCi = (int)helper.GetValue(95, dtmDate, new string[] { strXueLi }, "行政职员工资档次", _Context);
@@ -97,8 +97,8 @@ namespace Special.Lanlefen
             {
 
                 strZhiWuDaiMa = (string)ep["专业技术职务"];
-                ____zw = strZhiWuDaiMa;
-                ____zwDate = (DateTime)ep["日期"];
+                RenZhiZhiWu = strZhiWuDaiMa;
+                RenZhiSiJian = (DateTime)ep["日期"];
                 strZhiWuMingCheng = (string)ep["职务名称"];
                 if (strZhiWuDaiMa == strEmpZhiWuDaiYu) return;
                 intDangCi = (int)helper.GetValue(95, new DateTime(1993, 10, 1), new string[] { strXueLi }, "专业技术职务工资档次", _Context);
@@ -154,8 +154,8 @@ namespace Special.Lanlefen
                 else
                     intStage2Level = 39;
                 strJiShuDaiMa = (string)ep["技术等级"];
-                ____zw = strJiShuDaiMa;
-                ____zwDate = (DateTime)ep["日期"];
+                RenZhiZhiWu = strJiShuDaiMa;
+                RenZhiSiJian = (DateTime)ep["日期"];
                 strZhiWuMingCheng = (string)ep["技术等级名称"];
                 if (strJiShuDaiMa == strEmpZhiWuDaiYu) return;
                 intDangCi = (int)vars["职务工资档次"];

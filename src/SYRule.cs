@@ -93,12 +93,12 @@ namespace Special.Lanlefen
         SortedList ZYSJ = new SortedList();
         SortedList JGSJ = new SortedList();
         SortedList PGSJ = new SortedList();
-        String ____zw = "";
+        String RenZhiZhiWu = "";
         int intMax1;//职工等待工资档次
         int intMax2;//专业技术人员等待工资档次
         int intMax3;//技术等待工资档次
         DateTime dtmDangDiGongGai;//当地工改日期
-        DateTime ____zwDate = new DateTime();
+        DateTime RenZhiSiJian = new DateTime();
         int DWFDDC = 0;//单位浮动档次
         ArrayList SFData = new ArrayList();
         int DWLX = 1;//记录单位类型，影响晋升范围
@@ -269,8 +269,8 @@ namespace Special.Lanlefen
 				emp2["职务工资待遇"]=vars["职务工资待遇"];
 				emp2["身份"]=vars["身份"];
 				emp2["试用期工资"]=vars["试用期工资"];
-				if(____zwDate>new DateTime(1900,1,1))
-					emp2["任职时间"]=____zwDate;
+				if(RenZhiSiJian>new DateTime(1900,1,1))
+					emp2["任职时间"]=RenZhiSiJian;
 				else
 					emp2["任职时间"]=null;
 				
