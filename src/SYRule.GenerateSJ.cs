@@ -267,7 +267,7 @@ namespace Special.Lanlefen
 						xl.Last();
 						string xueli = (string)xl["学历"];
 						//确定职务
-						string gznxlhdzw = (string)helper.GetValue(3, ZuanZenSiJian, new string[] { xueli }, "职务工资待遇", _Context);	
+						string gznxlhdzw = (string)helper.GetValue((int)ParameterId.职务学历对应职务工资及工资待遇, ZuanZenSiJian, new string[] { xueli }, "职务工资待遇", _Context);	
 						//事业行政职务
 						ExtProperty xzzw = emp.GetExtPorperty("事业行政职务历史记录");
 						xzzw.Select(

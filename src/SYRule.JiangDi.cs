@@ -324,27 +324,27 @@ namespace Special.Lanlefen
             else if (strJGDJ == "00") strZYDJ = strZGDJ; 
             else strZYDJ = strJGDJ; 
             if (strZYDJ == "00") return;
-            string strZYzw = (string)helper.GetValue(97, JinRuDanWeiSiJian, new string[] { strZYDJ }, "地方职务", _Context);
+            string strZYzw = (string)helper.GetValue((int)ParameterId.地方职务工资及待遇对照表, JinRuDanWeiSiJian, new string[] { strZYDJ }, "地方职务", _Context);
             decimal zwgz = (decimal)helper.GetValue(46, JinRuDanWeiSiJian, new string[] { strZYDJ, djZY.ToString() }, "金额", _Context);
             DateTime canadd = this.CanJiaGongZuoSiJian.AddYears(1);
             int djA = (int)vars["职务工资档次"]; 
             string ddA = (string)vars["职务工资待遇"]; 
-            int djGN = (int)helper.JiuGao(1, dtmDate, new string[] { ddA, "" }, "职务工资", (zwgz * 0.8m), _Context);
+            int djGN = (int)helper.JiuGao((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ddA, "" }, "职务工资", (zwgz * 0.8m), _Context);
             switch (djGN)
             {
                 case 1: break;
                 case 20: break;
                 default:
-                    decimal A = (decimal)helper.GetValue(1, dtmDate, new string[] { ddA, djGN.ToString() }, "职务工资", _Context);
-                    decimal B = (decimal)helper.GetValue(1, dtmDate, new string[] { ddA, (djGN - 1).ToString() }, "职务工资", _Context); 
+                    decimal A = (decimal)helper.GetValue((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ddA, djGN.ToString() }, "职务工资", _Context);
+                    decimal B = (decimal)helper.GetValue((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ddA, (djGN - 1).ToString() }, "职务工资", _Context); 
                     if ((A - zwgz * 0.8m) > zwgz * 0.8m - B) djGN--;
                     break;
             }
             if (djGN < djA) djGN = djA; 
             if ((djGN - djA) > 4) djGN = djA + 4; 
             string strZYZW = strZYzw; 
-            decimal A1 = (decimal)helper.GetValue(1, dtmDate, new string[] { ddA, djGN.ToString() }, "职务工资", _Context); 
-            decimal B1 = (decimal)helper.GetValue(1, dtmDate, new string[] { ddA, djA.ToString() }, "职务工资", _Context);
+            decimal A1 = (decimal)helper.GetValue((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ddA, djGN.ToString() }, "职务工资", _Context); 
+            decimal B1 = (decimal)helper.GetValue((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ddA, djA.ToString() }, "职务工资", _Context);
             if (B1 > A1) A1 = B1; 
             ExtProperty XuelLSjilu = emp.GetExtPorperty("学历历史记录"); 
             XuelLSjilu.Select("rq<='" + DateFormat.Format(dtmDate, "yyyy-MM-dd") + "'");
@@ -431,8 +431,8 @@ namespace Special.Lanlefen
             vars["职务工资待遇"] = no;
             if (int.Parse(no) < int.Parse(ps))
             {
-                decimal gz = (decimal)helper.GetValue(1, dtmDate, new string[] { ps, pm.ToString() }, "职务工资", _Context); 
-                int tdj = (int)helper.JiuGao(1, dtmDate, new string[] { no, "" }, "职务工资", gz, _Context); 
+                decimal gz = (decimal)helper.GetValue((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ps, pm.ToString() }, "职务工资", _Context); 
+                int tdj = (int)helper.JiuGao((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { no, "" }, "职务工资", gz, _Context); 
                 vars["职务工资档次"] = tdj;
             }
             vars["工资变动原因"] = "07"; 

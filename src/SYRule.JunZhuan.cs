@@ -38,9 +38,9 @@ namespace Special.Lanlefen
 
             strOldZhiWuGZDY = (string)vars["职务工资待遇"];
             iOldZhiWuDangCi = (int)vars["职务工资档次"];
-            strZhiWuGZDY = (string)helper.GetValue(3, SJDate,
+            strZhiWuGZDY = (string)helper.GetValue((int)ParameterId.职务学历对应职务工资及工资待遇, SJDate,
                 new string[] { strXueLi }, "职务工资待遇", _Context);
-            iZhiWuDangCi = (int)helper.GetValue(3, SJDate,
+            iZhiWuDangCi = (int)helper.GetValue((int)ParameterId.职务学历对应职务工资及工资待遇, SJDate,
                     new string[] { strXueLi }, "职务工资档次", _Context);
 
             if (strOldZhiWuGZDY == strZhiWuGZDY && iOldZhiWuDangCi < iZhiWuDangCi)
