@@ -80,7 +80,7 @@ namespace Special.Lanlefen
             DateTime d1 = (DateTime)vars["执行日期"]; 
             DateTime dt = new DateTime(dtmDate.Year, dtmDate.Month, 1).AddMonths(1); 
             if (new DateTime(d1.Year, d1.Month, 1) == dt) 
-                vars["执行日期"] = (DateTime)d1.AddDays(1); 
+                vars["执行日期"] = d1.AddDays(1); 
             else vars["执行日期"] = new DateTime(dtmDate.Year, dtmDate.Month, 1).AddMonths(1); 
             vars["变动日期"] = dtmDate; 
             AddGZList(strShenFen);
@@ -342,7 +342,6 @@ namespace Special.Lanlefen
             }
             if (djGN < djA) djGN = djA; 
             if ((djGN - djA) > 4) djGN = djA + 4; 
-            string strZYZW = strZYzw; 
             decimal A1 = (decimal)helper.GetValue((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ddA, djGN.ToString() }, "职务工资", _Context); 
             decimal B1 = (decimal)helper.GetValue((int)ParameterId.职务工资级次待目表, dtmDate, new string[] { ddA, djA.ToString() }, "职务工资", _Context);
             if (B1 > A1) A1 = B1; 
@@ -356,7 +355,7 @@ namespace Special.Lanlefen
             DateTime XLRiQi = (DateTime)XuelLSjilu["日期"]; 
             int zdwg = GetZDGL(dtmDate); 
             int JD_N = dtmDate.Year - CanJiaGongZuoSiJian.Year + (int)emp["参加工作前工龄"] + bjgl - zdwg + 1; 
-            int SY_GWJB = (int)helper.GetValueEx(44, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYZW, JD_N.ToString() }, "级别", _Context);
+            int SY_GWJB = (int)helper.GetValueEx(44, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYzw, JD_N.ToString() }, "级别", _Context);
             int XL_JB = (int)helper.GetValueEx(94, dtmDate, new string[] { xlxl }, "工资级别", _Context);
             int ZYYXQ = dtmDate.Year - ((DateTime)jdrygw["任职时间"]).Year + 1; 
             if (canadd > XLRiQi) XLRiQi = canadd; 
@@ -367,8 +366,8 @@ namespace Special.Lanlefen
             {
                 SY_GWJB = XL_JB; 
                 nCha = XLYXQ; 
-                zgjb = (int)helper.GetValue(90, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYZW }, "最高级别", _Context);
-                JD_N = (int)helper.GetValue(90, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYZW }, "最低级别", _Context);
+                zgjb = (int)helper.GetValue(90, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYzw }, "最高级别", _Context);
+                JD_N = (int)helper.GetValue(90, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYzw }, "最低级别", _Context);
             } else{
                 zgjb = (int)helper.GetValue(90, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYzw }, "最高级别", _Context);
                 JD_N = (int)helper.GetValue(90, Salary.Common.Time.TimeController.CurrentDate(_Context), new string[] { strZYzw }, "最低级别", _Context);
