@@ -136,7 +136,7 @@ namespace Special.Lanlefen
         ArrayList BDXXYYList;
         ArrayList DengShangList;
         ArrayList YDYList;
-        decimal varsShiYongQiGXunongZi;
+        decimal varsShiYongQiGongZi;
         ArrayList SxqGZList;
 
         static Context _context;
@@ -366,7 +366,7 @@ namespace Special.Lanlefen
                 emp["运动员类型"] = "9";
             }
 
-            emp["试用期工资"] = varsShiYongQiGXunongZi;
+            emp["试用期工资"] = varsShiYongQiGongZi;
             emp["浮动工资薪级"] = vars["浮动薪级"];
             emp["岗位工资"] = 0;
             emp["薪级工资"] = 0;
