@@ -2219,8 +2219,8 @@ namespace Special.Lanlefen
                     ExtProperty cjjlep = emp.GetExtPorperty("运动员比赛成绩历史记录");
                     DateTime ActualityDate = TimeController.CurrentDate(_Context);
                     DateTime minDateTime = new DateTime(1900, 1, 1);
+                    string gjcengci = "";
                     string gjmingci = "";
-                    string gjjibie = "";
                     DateTime GJZRQ = new DateTime(1900, 1, 1);
                     int DaoJiChaCiShu = 0;
                     bool ifGJChengJi = false;
@@ -2242,13 +2242,13 @@ namespace Special.Lanlefen
                     DateTime tmpRQ = new DateTime(dtmDate.Year + 1, 1, 1);
                     VarsBiSaiRiQi = dtmDate;
 
-                    string cjmingci = (string)cjjlep["比赛层次"];
-                    string cjjibie = (string)cjjlep["比赛名次"];
-                    string cjbz = helper.GetValueEx(189, TimeController.CurrentDate(_Context), new string[] { cjmingci, cjjibie }, "标准", _Context).ToString();
+                    string cjcengci = (string)cjjlep["比赛层次"];
+                    string cjmingci = (string)cjjlep["比赛名次"];
+                    string cjbz = helper.GetValueEx(189, TimeController.CurrentDate(_Context), new string[] { cjcengci, cjmingci }, "标准", _Context).ToString();
                     int dijichajieshu = 0;
-					if (cjmingci == "01" || cjmingci == "02" || cjmingci == "03" || cjmingci == "07")
+					if (cjcengci == "01" || cjcengci == "02" || cjcengci == "03" || cjcengci == "07")
 					{
-						if (cjjibie == "01")
+						if (cjmingci == "01")
                         {
                             ifGJChengJi = true;
                         }
@@ -2256,19 +2256,19 @@ namespace Special.Lanlefen
                     if (ifGJChengJi)
                     {
                         GJZRQ = (DateTime)cjjlep["获得日期"];
-                        VarsGJCengCi = cjmingci;
-                        VarsGJMingCi = cjjibie;
+                        VarsGJCengCi = cjcengci;
+                        VarsGJMingCi = cjmingci;
                         VarsChengJiJinTie = cjbz;
-                        VarsBiSaiCengCi = cjmingci;
-                        VarsBiSaiMingCi = cjjibie;
+                        VarsBiSaiCengCi = cjcengci;
+                        VarsBiSaiMingCi = cjmingci;
                     }
                     else
                     {
                         if (tmpRQ <= CurTime)
                         {
                             VarsChengJiJinTie = cjbz;
-                            VarsBiSaiCengCi = cjmingci;
-                            VarsBiSaiMingCi = cjjibie;
+                            VarsBiSaiCengCi = cjcengci;
+                            VarsBiSaiMingCi = cjmingci;
                         }
                     }
                     bool SFGJ = false;
@@ -2301,8 +2301,8 @@ namespace Special.Lanlefen
                         DateTime RQtmp = (DateTime)vars["执行日期"];
                         if (RQtmp.Year <= CurTime.Year)
                         {
-                            dijichajieshu = Int32.Parse(cjmingci);
-                            if (dijichajieshu == 1 && cjjibie == "01" && cjmingci != "00" && cjmingci != "" && cjmingci != null)
+                            dijichajieshu = Int32.Parse(cjcengci);
+                            if (dijichajieshu == 1 && cjmingci == "01" && cjcengci != "00" && cjcengci != "" && cjcengci != null)
                             {
                                 intDaoJiCha[dijichajieshu] = intDaoJiCha[dijichajieshu] + 1;
                             }
@@ -2331,11 +2331,11 @@ namespace Special.Lanlefen
                     }
                     while (cjjlep.Next())
                     {
-                        gjmingci = (string)cjjlep["比赛层次"];
-						gjjibie = (string)cjjlep["比赛名次"];
-						if (gjmingci == "01" || gjmingci == "02" || gjmingci == "03" || gjmingci == "07")
+                        gjcengci = (string)cjjlep["比赛层次"];
+						gjmingci = (string)cjjlep["比赛名次"];
+						if (gjcengci == "01" || gjcengci == "02" || gjcengci == "03" || gjcengci == "07")
 						{
-							if (gjjibie == "01")
+							if (gjmingci == "01")
 							{
 								ifGJChengJi = true;
 							}
@@ -2350,35 +2350,35 @@ namespace Special.Lanlefen
 						{
 							tmpRQ = new DateTime(dtmDate.Year + 1, 1, 1);
 						}//修改GJ2成绩常见的bug结束
-                        string nMingCi = helper.GetValueEx(189, TimeController.CurrentDate(_Context), new string[] { gjmingci, gjjibie }, "标准", _Context).ToString();
+                        string gjbz = helper.GetValueEx(189, TimeController.CurrentDate(_Context), new string[] { gjcengci, gjmingci }, "标准", _Context).ToString();
                         bool tmpbol = false;
-                        if (gjmingci == "01" && gjjibie == "01")
+                        if (gjcengci == "01" && gjmingci == "01")
                         {
                             //只控制世界冠军成绩倒级差
-                            tmpbol = (Int32.Parse(cjbz) <= Int32.Parse(nMingCi));
+                            tmpbol = (Int32.Parse(cjbz) <= Int32.Parse(gjbz));
                         }
                         else
                         {
-                            tmpbol = (Int32.Parse(cjbz) < Int32.Parse(nMingCi));
+                            tmpbol = (Int32.Parse(cjbz) < Int32.Parse(gjbz));
                         }
                         if (tmpbol && (tmpRQ <= TimeController.CurrentDate(_Context)))
                         {
-                            VarsChengJiJinTie = nMingCi;
-                            VarsBiSaiCengCi = gjmingci;
-                            VarsBiSaiMingCi = gjjibie;
-                            cjbz = nMingCi;
+                            VarsChengJiJinTie = gjbz;
+                            VarsBiSaiCengCi = gjcengci;
+                            VarsBiSaiMingCi = gjmingci;
+                            cjbz = gjbz;
                             //二次光荣的获得时间
-                            if (gjmingci == "01" || gjmingci == "02" || gjmingci == "03" || gjmingci == "07")
+                            if (gjcengci == "01" || gjcengci == "02" || gjcengci == "03" || gjcengci == "07")
                             {
-                                if (gjjibie == "01")
+                                if (gjmingci == "01")
                                 {
                                     DateTime gjrqtmp = (DateTime)cjjlep["获得日期"];
                                     if (GJZRQ > gjrqtmp || GJZRQ == minDateTime)
                                     {
                                         GJZRQ = gjrqtmp;
                                         ifGJChengJi = true;
-                                        VarsGJCengCi = gjmingci;
-                                        VarsGJMingCi = gjjibie;
+                                        VarsGJCengCi = gjcengci;
+                                        VarsGJMingCi = gjmingci;
                                     }
                                 }
                             }
@@ -2412,13 +2412,13 @@ namespace Special.Lanlefen
                                 // End
                                 if (RQtmp.Year <= CurTime.Year)
                                 {
-                                    dijichajieshu = Int32.Parse(gjmingci);
-                                    if (dijichajieshu == 1 && gjjibie == "01" && gjmingci != "00" && gjmingci != "" && gjmingci != null)
+                                    dijichajieshu = Int32.Parse(gjcengci);
+                                    if (dijichajieshu == 1 && gjmingci == "01" && gjcengci != "00" && gjcengci != "" && gjcengci != null)
                                     {
                                         intDaoJiCha[dijichajieshu] = intDaoJiCha[dijichajieshu] + 1;
                                         Vars2No1Date = (DateTime)cjjlep["获得日期"];
-                                        Vars2No1CengCi = gjmingci;
-                                        Vars2No1MingCi = gjjibie;
+                                        Vars2No1CengCi = gjcengci;
+                                        Vars2No1MingCi = gjmingci;
                                     }
                                     AddGZList();
                                 }
@@ -2485,18 +2485,18 @@ namespace Special.Lanlefen
 						vars["工资变动原因"]="31";
 						vars["依据文件号"]= "04";
 						vars["变动日期"]= GJZRQ;
-						if (cjmingci != "")
+						if (cjcengci != "")
 						{
-							if (gjmingci != "")
+							if (gjcengci != "")
 							{
-								dijichajieshu = Int32.Parse(gjmingci);
+								dijichajieshu = Int32.Parse(gjcengci);
 							}
 							else
 							{
-								dijichajieshu = Int32.Parse(cjmingci);
+								dijichajieshu = Int32.Parse(cjcengci);
 							}
 						}
-						if (gjjibie == "01" && gjmingci != "00" && gjmingci != "" && gjmingci != null)
+						if (gjmingci == "01" && gjcengci != "00" && gjcengci != "" && gjcengci != null)
 						{
 							intDaoJiCha[dijichajieshu] = intDaoJiCha[dijichajieshu] + 1;
 						}
@@ -2552,8 +2552,8 @@ namespace Special.Lanlefen
                     ExtProperty dscjlep = emp.GetExtPorperty("登山运动员比赛成绩历史记录");
                     string tmp_dsCeng_Ci = "";
                     string tmp_dsMingCi = "";
+                    string gjcengci = "";
                     string gjmingci = "";
-                    string gjjibie = "";
                     if (dscjlep.Select("hdrq<'" + TimeController.CurrentDate(_Context) + "'") == 0)
                     {
                         VarsDSBiSaiCengCi = "11";
@@ -2618,24 +2618,24 @@ namespace Special.Lanlefen
                         }
                         while (dscjlep.Next())
                         {
-                            gjmingci = (string)dscjlep["登山比赛层次"];
-                            if (gjmingci == "11")
+                            gjcengci = (string)dscjlep["登山比赛层次"];
+                            if (gjcengci == "11")
                             {
                                 throw new ApplicationException("请录入正确的登山层次,这个“未参加比赛”的层次系统不承认!");
                             }
-                            gjjibie = (string)dscjlep["登山比赛名次"];
-                            if (Int32.Parse(gjjibie) != 0 && Int32.Parse(gjjibie) < Int32.Parse(gjmingci))
+                            gjmingci = (string)dscjlep["登山比赛名次"];
+                            if (Int32.Parse(gjmingci) != 0 && Int32.Parse(gjmingci) < Int32.Parse(gjcengci))
                             {
                                 throw new ApplicationException("成绩不合逻辑,请检查后再录入!");
                             }
-                            string nMingCi = helper.GetValueEx(190, TimeController.CurrentDate(_Context), new string[] { gjmingci, gjjibie }, "标准", _Context).ToString();
-                            if (Int32.Parse(tmp_djbz) < Int32.Parse(nMingCi))
+                            string gjbz = helper.GetValueEx(190, TimeController.CurrentDate(_Context), new string[] { gjcengci, gjmingci }, "标准", _Context).ToString();
+                            if (Int32.Parse(tmp_djbz) < Int32.Parse(gjbz))
                             {
                                 dtmDate = (DateTime)dscjlep["获得日期"];
                                 VarsDSBiSaiRiQi = dtmDate;
-                                VarsDSChengJiJinTie = nMingCi;
-                                VarsDSBiSaiCengCi = gjmingci;
-                                VarsDSBiSaiMingCi = gjjibie;
+                                VarsDSChengJiJinTie = gjbz;
+                                VarsDSBiSaiCengCi = gjcengci;
+                                VarsDSBiSaiMingCi = gjmingci;
                                 bool Flag6 = false;
                                 if (VarsDSBiSaiCengCi != "11" && VarsDSBiSaiMingCi != "11" && ((string)vars["登山工资变动原因"] != "01" && (string)vars["登山工资变动原因"] != "05"))
                                 {
@@ -2670,7 +2670,7 @@ namespace Special.Lanlefen
                                         AddBDYYList();
                                     }
                                 }
-                                tmp_djbz = nMingCi;
+                                tmp_djbz = gjbz;
                             }
                         }
                     }
