@@ -2448,18 +2448,18 @@ namespace Special.Lanlefen
 					string One_STARTDATE = DateFormat.Format(tmpdate1, "yyyy-MM-dd");
 					if (ifGJChengJi && GJZRQ == dtmDate)
 					{
-						int ggjiu=0,ddssee=0;
+						int iYear=0,iMonth=0;
 						if (GJZRQ.Month == 12)
 						{
-							ggjiu= GJZRQ.Year + 1;
-							ddssee= 1;
+							iYear= GJZRQ.Year + 1;
+							iMonth= 1;
 						}
 						else
 						{
-							ggjiu=GJZRQ.Year;
-							ddssee=GJZRQ.Month + 1;
+							iYear=GJZRQ.Year;
+							iMonth=GJZRQ.Month + 1;
 						}
-						One_STARTDATE = DateFormat.Format(new DateTime(ggjiu,ddssee,1),"yyyy-MM-dd");
+						One_STARTDATE = DateFormat.Format(new DateTime(iYear,iMonth,1),"yyyy-MM-dd");
 					}
 					if (ifGJChengJi && GJZRQ != minDateTime)
 					{	
