@@ -855,13 +855,13 @@ namespace Special.Lanlefen
                     }
                     if (blnDGEPNo93Hasrecord)
                     {
-                        DGEP93xinxi["93工改前工资额参考值"] = (decimal)dqc;
+                        DGEP93xinxi["93工改前工资额参考值"] = dqc;
                     }
                     else
                     {
 
                         ListDictionary Ld = new ListDictionary();
-                        Ld["93工改前工资额参考值"] = (decimal)dqc;
+                        Ld["93工改前工资额参考值"] = dqc;
                         DGEP93xinxi.AcceptSingleListDictionary(Ld, _Context);
                     }
                     DGEP93xinxi.SaveDirect(_Context);
@@ -1522,8 +1522,7 @@ namespace Special.Lanlefen
             ErrorMessage = "生成转正定级事件";
             if (ZuanZenSiJian >= new DateTime(2006, 7, 1))
             {
-                DateTime eveEight = ZuanZenSiJian;
-                AddSJ(eveEight, "04", 0);
+                AddSJ(ZuanZenSiJian, "04", 0);
             }
         }
         private void SJ05()
@@ -2686,8 +2685,7 @@ namespace Special.Lanlefen
         private int YDYType()
         {
             int YDYLeiXing = 0;
-            int tmp = (int)emp.Section["部门事业标准类型"];
-            YDYLeiXing = tmp;
+            YDYLeiXing = (int)emp.Section["部门事业标准类型"];
             return YDYLeiXing;
         }
         #endregion
