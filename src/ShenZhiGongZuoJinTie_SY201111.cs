@@ -940,12 +940,12 @@ namespace Special.Lanlefen
 							obj=(object[])list2[cha_lenth1-1];
 							gzbjzwxp=(decimal)obj[5];
 							listZhiwu1=(string)obj[1]; 
-							bool is7JiToFuTing=false;
+							bool isJiangDi=false;
 							if(int.Parse(listZhiwu1)<int.Parse(listZhiwu2))
 							{
-								is7JiToFuTing=true;
+								isJiangDi=true;
 							}
-							if(gzbjzwxp>gzbjzwsp&&!is7JiToFuTing)
+							if(gzbjzwxp>gzbjzwsp&&!isJiangDi)
 							{
 								cha_lenth1=list1.Count;
 								obj=(object[])list1[cha_lenth1-1];
@@ -964,7 +964,7 @@ namespace Special.Lanlefen
 							}
 							if(gzbjzwxp<=gzbjzwsp)
 							{
-								if(is7JiToFuTing)
+								if(isJiangDi)
 								{
 									cha_lenth1=list1.Count;
 									obj=(object[])list1[cha_lenth1-1];
@@ -1039,12 +1039,12 @@ namespace Special.Lanlefen
 							obj=(object[])list2[cha_lenth1-1];
 							gzbjzwxg=(decimal)obj[5];
 							listZhiwu1=(string)obj[1]; 
-							bool is7JiToFuTing=false;
+							bool isJiangDi=false;
 							if(int.Parse(listZhiwu1)<int.Parse(listZhiwu2))
 							{
-								is7JiToFuTing=true;
+								isJiangDi=true;
 							}
-							if(gzbjzwxg>gzbjzwsg&&!is7JiToFuTing)
+							if(gzbjzwxg>gzbjzwsg&&!isJiangDi)
 							{
 								cha_lenth1=list1.Count;
 								obj=(object[])list1[cha_lenth1-1];
@@ -1063,7 +1063,7 @@ namespace Special.Lanlefen
 							}
 							if(gzbjzwxg<=gzbjzwsg)
 							{
-								if(is7JiToFuTing)
+								if(isJiangDi)
 								{
 									cha_lenth1=list1.Count;
 									obj=(object[])list1[cha_lenth1-1];
