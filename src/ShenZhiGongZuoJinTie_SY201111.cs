@@ -1487,7 +1487,7 @@ namespace Special.Lanlefen
 				}
 			}
 			//将结果赋值到一个ArrList中更方便对比
-			ArrayList tami=new ArrayList();
+			ArrayList nxjtList=new ArrayList();
 			if(zw1!=null&&zw1!="")
 			{
 				object[] o1=new object[7];
@@ -1498,7 +1498,7 @@ namespace Special.Lanlefen
 				o1[4]=nian;
 				o1[5]=nGongZi;
 				o1[6]="现任职务";
-				tami.Add(o1);
+				nxjtList.Add(o1);
 			}
 			if(shangZhiWu!=null&&shangZhiWu!="")
 			{
@@ -1510,7 +1510,7 @@ namespace Special.Lanlefen
 				o2[4]=xianZhiNianXian;
 				o2[5]=xGongZi;
 				o2[6]="上任职务";
-				tami.Add(o2);
+				nxjtList.Add(o2);
 			}
 			if(zw1!=null&&zw1!="")
 			{
@@ -1522,9 +1522,9 @@ namespace Special.Lanlefen
 				o3[4]=zhiXingZhiGong;
 				o3[5]=zGongZi;
 				o3[6]="执行职务";
-				tami.Add(o3);
+				nxjtList.Add(o3);
 			}
-			return tami;
+			return nxjtList;
 		}
 
 		/// <summary>
