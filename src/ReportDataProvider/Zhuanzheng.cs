@@ -99,12 +99,12 @@ namespace Special.Lanlefen.ReportDataProvider
             int dept_id = (int)emp["单位ID"];
             Department dept = new Department(dept_id);
             dept.SetEnv(context, new TimeScope(context));
-            reportInfo[(object)fields.GetKey(0)] = dept["单位名称"];
-            reportInfo[(object)fields.GetKey(1)] = emp["姓名"];
-            reportInfo[(object)fields.GetKey(2)] = EnumDataAccess.GetEnumByID(10, context).GetByKey((string)emp["性别"]);
-            reportInfo[(object)fields.GetKey(3)] = emp["出生日期"];
+            reportInfo[fields.GetKey(0)] = dept["单位名称"];
+            reportInfo[fields.GetKey(1)] = emp["姓名"];
+            reportInfo[fields.GetKey(2)] = EnumDataAccess.GetEnumByID(10, context).GetByKey((string)emp["性别"]);
+            reportInfo[fields.GetKey(3)] = emp["出生日期"];
 
-            reportInfo[(object)fields.GetKey(4)] = emp["参加工作时间"];
+            reportInfo[fields.GetKey(4)] = emp["参加工作时间"];
             SenFen = (string)emp["岗位"];
 
             GWYType = (int)emp["公务员套改类型"];
@@ -159,9 +159,9 @@ namespace Special.Lanlefen.ReportDataProvider
                     xlff = xlff + (int)xl_ext["不计入工龄的年限"];
                 }
             }
-            reportInfo[(object)fields.GetKey(5)] = xl;
-            reportInfo[(object)fields.GetKey(6)] = xlff;
-            reportInfo[(object)fields.GetKey(7)] = emp["参加工作前工龄"];
+            reportInfo[fields.GetKey(5)] = xl;
+            reportInfo[fields.GetKey(6)] = xlff;
+            reportInfo[fields.GetKey(7)] = emp["参加工作前工龄"];
 
             int zdgl = 0;
             ExtProperty zdgl_ext = emp.GetExtPorperty("93以前中断工龄");
@@ -185,44 +185,44 @@ namespace Special.Lanlefen.ReportDataProvider
                         zdgl = zdgl + 1;
                 }
             }
-            reportInfo[(object)fields.GetKey(8)] = zdgl;
+            reportInfo[fields.GetKey(8)] = zdgl;
 
             //---
             ProxyEnum glx = (ProxyEnum)EnumDataAccess.GetEnumByID(83, context);
             glx.SetProxyKey(etype.ToString(), context);
-            reportInfo[(object)fields.GetKey(9)] = glx.GetByKey(gw);
+            reportInfo[fields.GetKey(9)] = glx.GetByKey(gw);
             glx = (ProxyEnum) EnumDataAccess.GetEnumByID(83, context);
             glx.SetProxyKey(etype.ToString(), context);
-            reportInfo[(object)fields.GetKey(9)] = glx.GetByKey(gw);
+            reportInfo[fields.GetKey(9)] = glx.GetByKey(gw);
 
             glx = (ProxyEnum)EnumDataAccess.GetEnumByID(102, context);
             glx.SetProxyKey(etype.ToString(), context);
-            reportInfo[(object)fields.GetKey(10)] = glx.GetByKey((string)emp["进入单位原因"]);
+            reportInfo[fields.GetKey(10)] = glx.GetByKey((string)emp["进入单位原因"]);
             ExtProperty flgz = emp.GetExtPorperty("浮动工资历史记录");
             if (flgz.Select("rq<" + context.db.DBString(bdrq)) > 0)
             {
                 if (flgz.Last())
                 {
-                    reportInfo[(object)fields.GetKey(11)] = flgz["浮动工资起始时间"];
+                    reportInfo[fields.GetKey(11)] = flgz["浮动工资起始时间"];
                 }
             }
-            reportInfo[(object)fields.GetKey(12)] = emp["试用期限"];
-            reportInfo[(object)fields.GetKey(13)] = bdrq;
+            reportInfo[fields.GetKey(12)] = emp["试用期限"];
+            reportInfo[fields.GetKey(13)] = bdrq;
 
             if (etype == 1)//公务员
             {
                 Field f = (Field)emp["实际职务代码|"];
-                reportInfo[(object)fields.GetKey(14)] = EnumDataAccess.GetEnumByID(f.EnumID, context).GetByKey((string)emp["实际职务代码"]);
+                reportInfo[fields.GetKey(14)] = EnumDataAccess.GetEnumByID(f.EnumID, context).GetByKey((string)emp["实际职务代码"]);
             }
             if (etype == 2)//事业人员
             {
                 if (gw == "4")
-                    reportInfo[(object)fields.GetKey(14)] = "普工";
+                    reportInfo[fields.GetKey(14)] = "普工";
                 else
                 {
                     glx = (ProxyEnum)EnumDataAccess.GetEnumByID(104, context);
                     glx.SetProxyKey(gw, context);
-                    reportInfo[(object)fields.GetKey(14)] = glx.GetByKey((string)emp["岗位工资待遇"]);
+                    reportInfo[fields.GetKey(14)] = glx.GetByKey((string)emp["岗位工资待遇"]);
                 }
             }
             string rzqk = "";
@@ -331,7 +331,7 @@ namespace Special.Lanlefen.ReportDataProvider
 
             }
 
-            reportInfo[(object)fields.GetKey(15)] = rzqk;
+            reportInfo[fields.GetKey(15)] = rzqk;
 
             ParameterHelper p=new ParameterHelper();
 
@@ -344,17 +344,16 @@ namespace Special.Lanlefen.ReportDataProvider
 
             if ((int)emp["人员类型ID"] == 1)//公务员
             {
-                reportInfo[(object)fields.GetKey(22)] = NewXZRule.XinCanJiaDiQiCha;
+                reportInfo[fields.GetKey(22)] = NewXZRule.XinCanJiaDiQiCha;
 
             }
             if ((int)emp["人员类型ID"] == 2)//事业
             {
-                reportInfo[(object)fields.GetKey(22)] = NewSYRule.XinCanJiaDiQiCha;
+                reportInfo[fields.GetKey(22)] = NewSYRule.XinCanJiaDiQiCha;
             }
             int leixing = 0;
             int standType = (int)emp.Department["事业标准类型"];
             int deptStandType = (int)emp.Section["部门事业标准类型"];
-            int type = deptStandType;
             if (deptStandType == 0)
             {
                 leixing = standType;
@@ -366,24 +365,24 @@ namespace Special.Lanlefen.ReportDataProvider
             bool isSportsman = false;
             if (etype == 2)//事业
             {
-                if (type == 8 || type == 9) // 运动员
+                if (deptStandType == 8 || deptStandType == 9) // 运动员
                 {
                     DateTime dt = new DateTime(1900, 1, 1);
                     string gangwei = (string)emp["岗位"];
-                    if (type == 8)
+                    if (deptStandType == 8)
                     {
                         ExtProperty sbyd = emp.GetExtPorperty("06工资制度事业运动员工资历史记录");
-                        reportInfo[(object)fields.GetKey(22)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
-                        reportInfo[(object)fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                        reportInfo[fields.GetKey(22)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                        reportInfo[fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
                         if (sbyd.Select("bdrq<" + context.db.DBString(bdrq)) > 0 && sbyd.Last())
                         {
                             sbyd = emp.GetExtPorperty("06工资制度事业运动员工资历史记录");
                             string grade = (string)sbyd["执行比赛成绩级别"];
                             string range = (string)sbyd["执行比赛成绩名次"];
                             string dang = sbyd["基础津贴档次"].ToString();
-                            reportInfo[(object)fields.GetKey(16)] = EnumDataAccess.GetEnumByID(127, context).GetByKey(grade);
-                            reportInfo[(object)fields.GetKey(19)] = 0;
-                            reportInfo[(object)fields.GetKey(20)] = 0;
+                            reportInfo[fields.GetKey(16)] = EnumDataAccess.GetEnumByID(127, context).GetByKey(grade);
+                            reportInfo[fields.GetKey(19)] = 0;
+                            reportInfo[fields.GetKey(20)] = 0;
                             if (dang.Length == 1)
                             {
                                 dang = "0" + dang;
@@ -398,9 +397,9 @@ namespace Special.Lanlefen.ReportDataProvider
                             string ycml = sbyd["执行比赛成绩名次"].ToString();
                             string scms = EnumDataAccess.GetEnumByID(127, context).GetByKey((string)sbyd["执行比赛成绩级别"]);
                             int newsqdc = (int)sbyd["基础津贴档次"];
-                            reportInfo[(object)fields.GetKey(16)] = "普工";  // 到岗位名称
-                            reportInfo[(object)fields.GetKey(18)] = gwgz;
-                            reportInfo[(object)fields.GetKey(21)] = jcgz;
+                            reportInfo[fields.GetKey(16)] = "普工";  // 到岗位名称
+                            reportInfo[fields.GetKey(18)] = gwgz;
+                            reportInfo[fields.GetKey(21)] = jcgz;
                         }
                         if (sbyd.Select("bdrq=" + context.db.DBString(bdrq)) > 0 && sbyd.Last())
                         {
@@ -408,9 +407,9 @@ namespace Special.Lanlefen.ReportDataProvider
                             string grade = (string)sbyd["执行比赛成绩级别"];
                             string range = (string)sbyd["执行比赛成绩名次"];
                             string dang = sbyd["基础津贴档次"].ToString();
-                            reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(127, context).GetByKey(grade);
-                            reportInfo[(object)fields.GetKey(26)] = dang;
-                            reportInfo[(object)fields.GetKey(27)] = 0;
+                            reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(127, context).GetByKey(grade);
+                            reportInfo[fields.GetKey(26)] = dang;
+                            reportInfo[fields.GetKey(27)] = 0;
                             if (dang.Length == 1)
                             {
                                 dang = "0" + dang;
@@ -426,29 +425,29 @@ namespace Special.Lanlefen.ReportDataProvider
                             string scms = EnumDataAccess.GetEnumByID(127, context).GetByKey((string)sbyd["执行比赛成绩级别"]);
                             int newsqdc = (int)sbyd["基础津贴档次"];
 
-                            reportInfo[(object)fields.GetKey(23)] = "普工";  // 放到岗位名称位置
-                            reportInfo[(object)fields.GetKey(25)] = gwgz;
-                            reportInfo[(object)fields.GetKey(28)] = jcgz;
-                            reportInfo[(object)fields.GetKey(30)] = sbyd["执行日期"];
+                            reportInfo[fields.GetKey(23)] = "普工";  // 放到岗位名称位置
+                            reportInfo[fields.GetKey(25)] = gwgz;
+                            reportInfo[fields.GetKey(28)] = jcgz;
+                            reportInfo[fields.GetKey(30)] = sbyd["执行日期"];
                         }
 
 
 
                     }
-                    if (type == 9)
+                    if (deptStandType == 9)
                     {
                         ExtProperty sbyd = emp.GetExtPorperty("06工资制度事业登山运动员工资历史记录");
-                        reportInfo[(object)fields.GetKey(22)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
-                        reportInfo[(object)fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                        reportInfo[fields.GetKey(22)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                        reportInfo[fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
                         if (sbyd.Select("bdrq<" + context.db.DBString(bdrq)) > 0 && sbyd.Last())
                         {
                             sbyd = emp.GetExtPorperty("06工资制度事业登山运动员工资历史记录");
                             string grade = (string)sbyd["执行登山成绩级别"];
                             string range = (string)sbyd["执行登山成绩名次"];
                             string dang = sbyd["基础津贴档次"].ToString();
-                            reportInfo[(object)fields.GetKey(16)] = EnumDataAccess.GetEnumByID(129, context).GetByKey(grade);
-                            reportInfo[(object)fields.GetKey(19)] = 0;
-                            reportInfo[(object)fields.GetKey(20)] = 0;
+                            reportInfo[fields.GetKey(16)] = EnumDataAccess.GetEnumByID(129, context).GetByKey(grade);
+                            reportInfo[fields.GetKey(19)] = 0;
+                            reportInfo[fields.GetKey(20)] = 0;
                             if (dang.Length == 1)
                             {
                                 dang = "0" + dang;
@@ -463,9 +462,9 @@ namespace Special.Lanlefen.ReportDataProvider
                             string ycml = sbyd["执行登山成绩名次"].ToString();
                             string scms = EnumDataAccess.GetEnumByID(129, context).GetByKey((string)sbyd["执行登山成绩级别"]);
                             int newsqdc = (int)sbyd["基础津贴档次"];
-                            reportInfo[(object)fields.GetKey(16)] = "普工";
-                            reportInfo[(object)fields.GetKey(18)] = gwgz;
-                            reportInfo[(object)fields.GetKey(21)] = jcgz;
+                            reportInfo[fields.GetKey(16)] = "普工";
+                            reportInfo[fields.GetKey(18)] = gwgz;
+                            reportInfo[fields.GetKey(21)] = jcgz;
 
                         }
                         if (sbyd.Select("bdrq=" + context.db.DBString(bdrq)) > 0 && sbyd.Last())
@@ -474,9 +473,9 @@ namespace Special.Lanlefen.ReportDataProvider
                             string grade = (string)sbyd["执行登山成绩级别"];
                             string range = (string)sbyd["执行登山成绩名次"];
                             string dang = sbyd["基础津贴档次"].ToString();
-                            reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(129, context).GetByKey(grade);
-                            reportInfo[(object)fields.GetKey(26)] = dang;
-                            reportInfo[(object)fields.GetKey(27)] = 0;
+                            reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(129, context).GetByKey(grade);
+                            reportInfo[fields.GetKey(26)] = dang;
+                            reportInfo[fields.GetKey(27)] = 0;
                             if (dang.Length == 1)
                             {
                                 dang = "0" + dang;
@@ -492,10 +491,10 @@ namespace Special.Lanlefen.ReportDataProvider
                             string scms = EnumDataAccess.GetEnumByID(129, context).GetByKey((string)sbyd["执行登山成绩级别"]);
                             int newsqdc = (int)sbyd["基础津贴档次"];
 
-                            reportInfo[(object)fields.GetKey(23)] = "普工";
-                            reportInfo[(object)fields.GetKey(25)] = gwgz;
-                            reportInfo[(object)fields.GetKey(28)] = jcgz;
-                            reportInfo[(object)fields.GetKey(30)] = sbyd["执行日期"];
+                            reportInfo[fields.GetKey(23)] = "普工";
+                            reportInfo[fields.GetKey(25)] = gwgz;
+                            reportInfo[fields.GetKey(28)] = jcgz;
+                            reportInfo[fields.GetKey(30)] = sbyd["执行日期"];
                         }
                     }
                     isSportsman = true;
@@ -505,11 +504,11 @@ namespace Special.Lanlefen.ReportDataProvider
             {
                 if (((string)emp["进入单位原因"]).ToString() == "1")
                 {
-                    reportInfo[(object)fields.GetKey(16)] = "新参加";
-                    reportInfo[(object)fields.GetKey(17)] = "";
-                    reportInfo[(object)fields.GetKey(19)] = "";
-                    reportInfo[(object)fields.GetKey(20)] = 0;
-                    reportInfo[(object)fields.GetKey(21)] = 0;
+                    reportInfo[fields.GetKey(16)] = "新参加";
+                    reportInfo[fields.GetKey(17)] = "";
+                    reportInfo[fields.GetKey(19)] = "";
+                    reportInfo[fields.GetKey(20)] = 0;
+                    reportInfo[fields.GetKey(21)] = 0;
                     if (etype == 1)
                     {
                         ExtProperty xc = emp.GetExtPorperty("06工资制度历史记录");
@@ -517,12 +516,12 @@ namespace Special.Lanlefen.ReportDataProvider
                         {
                             if (xc.Last())
                             {
-                                reportInfo[(object)fields.GetKey(18)] = xc["职务工资"];
-                                reportInfo[(object)fields.GetKey(17)] = "否";
-                                reportInfo[(object)fields.GetKey(19)] = xc["级别"];
-                                reportInfo[(object)fields.GetKey(20)] = xc["级别工资档次"];
-                                reportInfo[(object)fields.GetKey(21)] = xc["级别工资"];
-                                reportInfo[(object)fields.GetKey(22)] = (((DateTime)xc["工资标准执行时间"]) < DateTime.Parse("2018-01-01")) ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                                reportInfo[fields.GetKey(18)] = xc["职务工资"];
+                                reportInfo[fields.GetKey(17)] = "否";
+                                reportInfo[fields.GetKey(19)] = xc["级别"];
+                                reportInfo[fields.GetKey(20)] = xc["级别工资档次"];
+                                reportInfo[fields.GetKey(21)] = xc["级别工资"];
+                                reportInfo[fields.GetKey(22)] = (((DateTime)xc["工资标准执行时间"]) < DateTime.Parse("2018-01-01")) ? ((decimal)emp["地区差"]) : decimal.Parse("0");
                             }
                         }
                     }
@@ -533,7 +532,7 @@ namespace Special.Lanlefen.ReportDataProvider
                         {
                             if (gz.Last())
                             {
-                                reportInfo[(object)fields.GetKey(18)] = gz["试用期工资"];
+                                reportInfo[fields.GetKey(18)] = gz["试用期工资"];
                             }
                         }
                     }
@@ -552,39 +551,39 @@ namespace Special.Lanlefen.ReportDataProvider
                             {
                                 if (gz.Last())
                                 {
-                                    reportInfo[(object)fields.GetKey(16)] = EnumDataAccess.GetEnumByID(90, context).GetByKey((string)gz["职务工资待遇"]);
-                                    reportInfo[(object)fields.GetKey(17)] = EnumDataAccess.GetEnumByID(24, context).GetByKey(((object)gz["是否领导"]).ToString());
-                                    reportInfo[(object)fields.GetKey(18)] = 0;
+                                    reportInfo[fields.GetKey(16)] = EnumDataAccess.GetEnumByID(90, context).GetByKey((string)gz["职务工资待遇"]);
+                                    reportInfo[fields.GetKey(17)] = EnumDataAccess.GetEnumByID(24, context).GetByKey(gz["是否领导"].ToString());
+                                    reportInfo[fields.GetKey(18)] = 0;
                                     if ((int)gz["浮动档次"] == 0)
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = gz["级别"];
+                                        reportInfo[fields.GetKey(19)] = gz["级别"];
                                     }
                                     else
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = (object)gz["级别"] + "浮" + (object)gz["浮动档次"];
+                                        reportInfo[fields.GetKey(19)] = gz["级别"] + "浮" + gz["浮动档次"];
                                     }
                                     if ((int)gz["倒档差"] == 0)
                                     {
-                                        reportInfo[(object)fields.GetKey(20)] = gz["级别工资档次"];
+                                        reportInfo[fields.GetKey(20)] = gz["级别工资档次"];
 
                                     }
                                     else
                                     {
-                                        reportInfo[(object)fields.GetKey(20)] = (object)gz["级别工资档次"] + "倒" + (object)gz["倒档差"];
+                                        reportInfo[fields.GetKey(20)] = gz["级别工资档次"] + "倒" + gz["倒档差"];
                                     }
-                                    reportInfo[(object)fields.GetKey(21)] = 0;
+                                    reportInfo[fields.GetKey(21)] = 0;
                                     decimal[] gzes;
                                     if (gw == "1")
                                     {
-                                        gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("d", -1, bdrq)), emp, etype, gw, (string)gz["职务工资待遇"], ((object)gz["是否领导"]).ToString(), (int)gz["级别"], (int)gz["级别工资档次"], (int)gz["倒档差"], (int)gz["浮动档次"]);
+                                        gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("d", -1, bdrq)), emp, etype, gw, (string)gz["职务工资待遇"], gz["是否领导"].ToString(), (int)gz["级别"], (int)gz["级别工资档次"], (int)gz["倒档差"], (int)gz["浮动档次"]);
                                     }
                                     else
                                     {
                                         gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, (string)gz["职务工资待遇"], "0", (int)gz["级别"], (int)gz["级别工资档次"], (int)gz["倒档差"], (int)gz["浮动档次"]);
                                     }
-                                    reportInfo[(object)fields.GetKey(18)] = gzes[0];
-                                    reportInfo[(object)fields.GetKey(21)] = gzes[1];
-                                    reportInfo[(object)fields.GetKey(22)] = (((DateTime)gz["工资标准执行时间"]) < DateTime.Parse("2018-01-01")) ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                                    reportInfo[fields.GetKey(18)] = gzes[0];
+                                    reportInfo[fields.GetKey(21)] = gzes[1];
+                                    reportInfo[fields.GetKey(22)] = (((DateTime)gz["工资标准执行时间"]) < DateTime.Parse("2018-01-01")) ? ((decimal)emp["地区差"]) : decimal.Parse("0");
                                 }
                             }
                         }
@@ -594,13 +593,13 @@ namespace Special.Lanlefen.ReportDataProvider
                             if (gz.Select("1=1") > 0)
                             {
                                 gz.Last();
-                                reportInfo[(object)fields.GetKey(16)] = EnumDataAccess.GetEnumByID(90, context).GetByKey((string)gz["职务（等级）"]);
-                                reportInfo[(object)fields.GetKey(17)] = 0;
+                                reportInfo[fields.GetKey(16)] = EnumDataAccess.GetEnumByID(90, context).GetByKey((string)gz["职务（等级）"]);
+                                reportInfo[fields.GetKey(17)] = 0;
 
-                                reportInfo[(object)fields.GetKey(18)] = 0;
-                                reportInfo[(object)fields.GetKey(19)] = gz["级别"];
-                                reportInfo[(object)fields.GetKey(20)] = gz["档次"];
-                                reportInfo[(object)fields.GetKey(21)] = 0;
+                                reportInfo[fields.GetKey(18)] = 0;
+                                reportInfo[fields.GetKey(19)] = gz["级别"];
+                                reportInfo[fields.GetKey(20)] = gz["档次"];
+                                reportInfo[fields.GetKey(21)] = 0;
                                 decimal[] gzes = { 0, 0 };
                                 if (gw == "1")
                                 {
@@ -615,8 +614,8 @@ namespace Special.Lanlefen.ReportDataProvider
                                     gzes[1] = (decimal)gz["级别工资额"];
 
                                 }
-                                reportInfo[(object)fields.GetKey(18)] = gzes[0];
-                                reportInfo[(object)fields.GetKey(21)] = gzes[1];
+                                reportInfo[fields.GetKey(18)] = gzes[0];
+                                reportInfo[fields.GetKey(21)] = gzes[1];
 
                             }
                             else
@@ -643,19 +642,19 @@ namespace Special.Lanlefen.ReportDataProvider
                             {
                                 if (gz.Last())
                                 {
-                                    reportInfo[(object)fields.GetKey(16)] = EnumDataAccess.GetEnumByID(18, context).GetByKey((string)gz["岗位工资待遇"]);
+                                    reportInfo[fields.GetKey(16)] = EnumDataAccess.GetEnumByID(18, context).GetByKey((string)gz["岗位工资待遇"]);
                                     if ((int)gz["浮动薪级"] == 0)
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = ((object)gz["薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"].ToString();
                                     }
                                     else
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                     }
-                                    reportInfo[(object)fields.GetKey(20)] = 0;
+                                    reportInfo[fields.GetKey(20)] = 0;
                                     decimal[] gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, (string)gz["岗位工资待遇"], "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                    reportInfo[(object)fields.GetKey(18)] = gzes[0];
-                                    reportInfo[(object)fields.GetKey(21)] = gzes[1];
+                                    reportInfo[fields.GetKey(18)] = gzes[0];
+                                    reportInfo[fields.GetKey(21)] = gzes[1];
                                 }
                             }
                         }
@@ -666,19 +665,19 @@ namespace Special.Lanlefen.ReportDataProvider
                             {
                                 if (gz.Last())
                                 {
-                                    reportInfo[(object)fields.GetKey(16)] = EnumDataAccess.GetEnumByID(103, context).GetByKey(((object)gz["岗位"]).ToString());
+                                    reportInfo[fields.GetKey(16)] = EnumDataAccess.GetEnumByID(103, context).GetByKey(gz["岗位"].ToString());
                                     if ((int)gz["浮动薪级"] == 0)
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = ((object)gz["薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"].ToString();
                                     }
                                     else
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                     }
-                                    reportInfo[(object)fields.GetKey(20)] = 0;
-                                    decimal[] gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, ((object)gz["岗位"]).ToString(), "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                    reportInfo[(object)fields.GetKey(18)] = gzes[0];
-                                    reportInfo[(object)fields.GetKey(21)] = gzes[1];
+                                    reportInfo[fields.GetKey(20)] = 0;
+                                    decimal[] gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, gz["岗位"].ToString(), "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
+                                    reportInfo[fields.GetKey(18)] = gzes[0];
+                                    reportInfo[fields.GetKey(21)] = gzes[1];
                                 }
                             }
                         }
@@ -689,19 +688,19 @@ namespace Special.Lanlefen.ReportDataProvider
                             {
                                 if (gz.Last())
                                 {
-                                    reportInfo[(object)fields.GetKey(16)] = EnumDataAccess.GetEnumByID(86, context).GetByKey((string)gz["岗位工资待遇"]);
+                                    reportInfo[fields.GetKey(16)] = EnumDataAccess.GetEnumByID(86, context).GetByKey((string)gz["岗位工资待遇"]);
                                     if ((int)gz["浮动薪级"] == 0)
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = ((object)gz["薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"].ToString();
                                     }
                                     else
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                     }
-                                    reportInfo[(object)fields.GetKey(20)] = 0;
+                                    reportInfo[fields.GetKey(20)] = 0;
                                     decimal[] gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, (string)gz["岗位工资待遇"], "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                    reportInfo[(object)fields.GetKey(18)] = gzes[0];
-                                    reportInfo[(object)fields.GetKey(21)] = gzes[1];
+                                    reportInfo[fields.GetKey(18)] = gzes[0];
+                                    reportInfo[fields.GetKey(21)] = gzes[1];
                                 }
                             }
                         }
@@ -712,20 +711,20 @@ namespace Special.Lanlefen.ReportDataProvider
                             {
                                 if (gz.Last())
                                 {
-                                    reportInfo[(object)fields.GetKey(16)] = "普工";
+                                    reportInfo[fields.GetKey(16)] = "普工";
 
                                     if ((int)gz["浮动薪级"] == 0)
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = ((object)gz["薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"].ToString();
                                     }
                                     else
                                     {
-                                        reportInfo[(object)fields.GetKey(19)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                        reportInfo[fields.GetKey(19)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                     }
-                                    reportInfo[(object)fields.GetKey(20)] = 0;
+                                    reportInfo[fields.GetKey(20)] = 0;
                                     decimal[] gzes = calcGZ(context, PowerTools.FirstDayOfMonth(PowerTools.DateAdd("m", -1, bdrq)), emp, etype, gw, "1", "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                    reportInfo[(object)fields.GetKey(18)] = gzes[0];
-                                    reportInfo[(object)fields.GetKey(21)] = gzes[1];
+                                    reportInfo[fields.GetKey(18)] = gzes[0];
+                                    reportInfo[fields.GetKey(21)] = gzes[1];
                                 }
                             }
                         }
@@ -736,17 +735,17 @@ namespace Special.Lanlefen.ReportDataProvider
                 {
                     if ((int)emp["人员类型ID"] == 2)
                     {
-                        reportInfo[(object)fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? NewSYRule.ZZDiQuCha : decimal.Parse("0");//事业人员，转正起地区差
+                        reportInfo[fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? NewSYRule.ZZDiQuCha : decimal.Parse("0");//事业人员，转正起地区差
 
                     }
                     else
                     {
-                        reportInfo[(object)fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                        reportInfo[fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
                     }
                 }
                 else
                 {
-                    reportInfo[(object)fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
+                    reportInfo[fields.GetKey(29)] = zxrq < DateTime.Parse("2018-01-01") ? ((decimal)emp["地区差"]) : decimal.Parse("0");
                 }
                 if (etype == 1)//公务员
                 {
@@ -755,39 +754,39 @@ namespace Special.Lanlefen.ReportDataProvider
                     {
                         if (gz.Last())
                         {
-                            reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(90, context).GetByKey((string)gz["职务工资待遇"]);
-                            reportInfo[(object)fields.GetKey(24)] = EnumDataAccess.GetEnumByID(24, context).GetByKey(((object)gz["是否领导"]).ToString());
+                            reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(90, context).GetByKey((string)gz["职务工资待遇"]);
+                            reportInfo[fields.GetKey(24)] = EnumDataAccess.GetEnumByID(24, context).GetByKey(gz["是否领导"].ToString());
                             if ((int)gz["浮动档次"] == 0)
                             {
-                                reportInfo[(object)fields.GetKey(26)] = gz["级别"];
+                                reportInfo[fields.GetKey(26)] = gz["级别"];
                             }
                             else
                             {
-                                reportInfo[(object)fields.GetKey(26)] = (object)gz["级别"] + "浮" + (object)gz["浮动档次"];
+                                reportInfo[fields.GetKey(26)] = gz["级别"] + "浮" + gz["浮动档次"];
                             }
                             if ((int)gz["倒档差"] == 0)
                             {
-                                reportInfo[(object)fields.GetKey(27)] = gz["级别工资档次"];
+                                reportInfo[fields.GetKey(27)] = gz["级别工资档次"];
 
                             }
                             else
                             {
-                                reportInfo[(object)fields.GetKey(27)] = (object)gz["级别工资档次"] + "倒" + (object)gz["倒档差"];
+                                reportInfo[fields.GetKey(27)] = gz["级别工资档次"] + "倒" + gz["倒档差"];
                             }
                             
-                                decimal[] gzes= calcGZ(context, zxrq, emp, etype, gw, (string)gz["职务工资待遇"], ((object)gz["是否领导"]).ToString(), (int)gz["级别"], (int)gz["级别工资档次"], (int)gz["倒档差"], (int)gz["浮动档次"]);
-                                reportInfo[(object)fields.GetKey(25)] = gzes[0];
-                                reportInfo[(object)fields.GetKey(28)] = gzes[1];
-                                reportInfo[(object)fields.GetKey(30)] = gz["工资标准执行时间"];
+                                decimal[] gzes= calcGZ(context, zxrq, emp, etype, gw, (string)gz["职务工资待遇"], gz["是否领导"].ToString(), (int)gz["级别"], (int)gz["级别工资档次"], (int)gz["倒档差"], (int)gz["浮动档次"]);
+                                reportInfo[fields.GetKey(25)] = gzes[0];
+                                reportInfo[fields.GetKey(28)] = gzes[1];
+                                reportInfo[fields.GetKey(30)] = gz["工资标准执行时间"];
                               if (IsZXFenLei )
                                 {
 
-                                    reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(156, context).GetByKey((string)gz["分类职务"]);
-                                    reportInfo[(object)fields.GetKey(25)] = gz["分类职务工资"];
-                                    reportInfo[(object)fields.GetKey(24)] = "否";
-                                    reportInfo[(object)fields.GetKey(26)] = gz["分类等级"];
-                                    reportInfo[(object)fields.GetKey(27)] = gz["分类档次"];
-                                    reportInfo[(object)fields.GetKey(28)] = gz["分类等级工资"];
+                                    reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(156, context).GetByKey((string)gz["分类职务"]);
+                                    reportInfo[fields.GetKey(25)] = gz["分类职务工资"];
+                                    reportInfo[fields.GetKey(24)] = "否";
+                                    reportInfo[fields.GetKey(26)] = gz["分类等级"];
+                                    reportInfo[fields.GetKey(27)] = gz["分类档次"];
+                                    reportInfo[fields.GetKey(28)] = gz["分类等级工资"];
                                     
                                       
                                 }
@@ -811,20 +810,20 @@ namespace Special.Lanlefen.ReportDataProvider
                         {
                             if (gz.Last())
                             {
-                                reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(18, context).GetByKey((string)gz["岗位工资待遇"]);
+                                reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(18, context).GetByKey((string)gz["岗位工资待遇"]);
                                 if ((int)gz["浮动薪级"] == 0)
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = ((object)gz["薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"].ToString();
                                 }
                                 else
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                 }
-                                reportInfo[(object)fields.GetKey(27)] = 0;
+                                reportInfo[fields.GetKey(27)] = 0;
                                 decimal[] gzes = calcGZ(context, zxrq, emp, etype, gw, (string)gz["岗位工资待遇"], "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                reportInfo[(object)fields.GetKey(25)] = gzes[0];
-                                reportInfo[(object)fields.GetKey(28)] = gzes[1];
-                                reportInfo[(object)fields.GetKey(30)] = gz["执行日期"];
+                                reportInfo[fields.GetKey(25)] = gzes[0];
+                                reportInfo[fields.GetKey(28)] = gzes[1];
+                                reportInfo[fields.GetKey(30)] = gz["执行日期"];
                             }
                         }
                     }
@@ -835,20 +834,20 @@ namespace Special.Lanlefen.ReportDataProvider
                         {
                             if (gz.Last())
                             {
-                                reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(103, context).GetByKey(((object)gz["岗位"]).ToString());
+                                reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(103, context).GetByKey(gz["岗位"].ToString());
                                 if ((int)gz["浮动薪级"] == 0)
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = ((object)gz["薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"].ToString();
                                 }
                                 else
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                 }
-                                reportInfo[(object)fields.GetKey(27)] = 0;
-                                decimal[] gzes = calcGZ(context, zxrq, emp, etype, gw, ((object)gz["岗位"]).ToString(), "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                reportInfo[(object)fields.GetKey(25)] = gzes[0];
-                                reportInfo[(object)fields.GetKey(28)] = gzes[1];
-                                reportInfo[(object)fields.GetKey(30)] = gz["执行日期"];
+                                reportInfo[fields.GetKey(27)] = 0;
+                                decimal[] gzes = calcGZ(context, zxrq, emp, etype, gw, gz["岗位"].ToString(), "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
+                                reportInfo[fields.GetKey(25)] = gzes[0];
+                                reportInfo[fields.GetKey(28)] = gzes[1];
+                                reportInfo[fields.GetKey(30)] = gz["执行日期"];
                             }
                         }
                     }
@@ -859,20 +858,20 @@ namespace Special.Lanlefen.ReportDataProvider
                         {
                             if (gz.Last())
                             {
-                                reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(86, context).GetByKey((string)gz["岗位工资待遇"]);
+                                reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(86, context).GetByKey((string)gz["岗位工资待遇"]);
                                 if ((int)gz["浮动薪级"] == 0)
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = ((object)gz["薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"].ToString();
                                 }
                                 else
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                 }
-                                reportInfo[(object)fields.GetKey(27)] = 0;
+                                reportInfo[fields.GetKey(27)] = 0;
                                 decimal[] gzes = calcGZ(context, zxrq, emp, etype, gw, (string)gz["岗位工资待遇"], "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                reportInfo[(object)fields.GetKey(25)] = gzes[0];
-                                reportInfo[(object)fields.GetKey(28)] = gzes[1];
-                                reportInfo[(object)fields.GetKey(30)] = gz["执行日期"];
+                                reportInfo[fields.GetKey(25)] = gzes[0];
+                                reportInfo[fields.GetKey(28)] = gzes[1];
+                                reportInfo[fields.GetKey(30)] = gz["执行日期"];
                             }
                         }
                     }
@@ -883,20 +882,20 @@ namespace Special.Lanlefen.ReportDataProvider
                         {
                             if (gz.Last())
                             {
-                                reportInfo[(object)fields.GetKey(23)] = "普工";
+                                reportInfo[fields.GetKey(23)] = "普工";
                                 if ((int)gz["浮动薪级"] == 0)
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = ((object)gz["薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"].ToString();
                                 }
                                 else
                                 {
-                                    reportInfo[(object)fields.GetKey(26)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                                    reportInfo[fields.GetKey(26)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                                 }
-                                reportInfo[(object)fields.GetKey(27)] = 0;
+                                reportInfo[fields.GetKey(27)] = 0;
                                 decimal[] gzes = calcGZ(context, zxrq, emp, etype, gw, "1", "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                                reportInfo[(object)fields.GetKey(25)] = gzes[0];
-                                reportInfo[(object)fields.GetKey(28)] = gzes[1];
-                                reportInfo[(object)fields.GetKey(30)] = gz["执行日期"];
+                                reportInfo[fields.GetKey(25)] = gzes[0];
+                                reportInfo[fields.GetKey(28)] = gzes[1];
+                                reportInfo[fields.GetKey(30)] = gz["执行日期"];
                             }
                         }
                     }
@@ -921,20 +920,20 @@ namespace Special.Lanlefen.ReportDataProvider
                     ExtProperty gz = emp.GetExtPorperty("06工资制度事业管理人员工资历史记录");
                     if (gz.Select("zxrq=" + context.db.DBString(zxrq)) > 0 && gz.Last())
                     {
-                        reportInfo[(object)fields.GetKey(23)] = EnumDataAccess.GetEnumByID(18, context).GetByKey((string)gz["岗位工资待遇"]);
+                        reportInfo[fields.GetKey(23)] = EnumDataAccess.GetEnumByID(18, context).GetByKey((string)gz["岗位工资待遇"]);
                         if ((int)gz["浮动薪级"] == 0)
                         {
-                            reportInfo[(object)fields.GetKey(26)] = ((object)gz["薪级"]).ToString();
+                            reportInfo[fields.GetKey(26)] = gz["薪级"].ToString();
                         }
                         else
                         {
-                            reportInfo[(object)fields.GetKey(26)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                            reportInfo[fields.GetKey(26)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                         }
-                        reportInfo[(object)fields.GetKey(27)] = 0;
+                        reportInfo[fields.GetKey(27)] = 0;
                         decimal[] gzes = calcGZ(context, zxrq, emp, etype, gw, (string)gz["岗位工资待遇"], "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                        reportInfo[(object)fields.GetKey(25)] = gzes[0];
-                        reportInfo[(object)fields.GetKey(28)] = gzes[1];
-                        reportInfo[(object)fields.GetKey(30)] = gz["执行日期"];
+                        reportInfo[fields.GetKey(25)] = gzes[0];
+                        reportInfo[fields.GetKey(28)] = gzes[1];
+                        reportInfo[fields.GetKey(30)] = gz["执行日期"];
                     }
                 }
                 else if (gw == "4")// 4交通部:-普通工人
@@ -947,20 +946,20 @@ namespace Special.Lanlefen.ReportDataProvider
                     ExtProperty gz = emp.GetExtPorperty("06工资制度事业普通工人工资历史记录");
                     if (gz.Select("zxrq=" + context.db.DBString(zxrq)) > 0 && gz.Last())
                     {
-                        reportInfo[(object)fields.GetKey(23)] = "普工";
+                        reportInfo[fields.GetKey(23)] = "普工";
                         if ((int)gz["浮动薪级"] == 0)
                         {
-                            reportInfo[(object)fields.GetKey(26)] = ((object)gz["薪级"]).ToString();
+                            reportInfo[fields.GetKey(26)] = gz["薪级"].ToString();
                         }
                         else
                         {
-                            reportInfo[(object)fields.GetKey(26)] = (object)gz["薪级"] + "浮" + ((object)gz["浮动薪级"]).ToString();
+                            reportInfo[fields.GetKey(26)] = gz["薪级"] + "浮" + gz["浮动薪级"].ToString();
                         }
-                        reportInfo[(object)fields.GetKey(27)] = 0;
+                        reportInfo[fields.GetKey(27)] = 0;
                         decimal[] gzes = calcGZ(context, zxrq, emp, etype, gw, "1", "0", (int)gz["薪级"], 0, 0, (int)gz["浮动薪级"]);
-                        reportInfo[(object)fields.GetKey(25)] = gzes[0];
-                        reportInfo[(object)fields.GetKey(28)] = gzes[1];
-                        reportInfo[(object)fields.GetKey(30)] = gz["执行日期"];
+                        reportInfo[fields.GetKey(25)] = gzes[0];
+                        reportInfo[fields.GetKey(28)] = gzes[1];
+                        reportInfo[fields.GetKey(30)] = gz["执行日期"];
                     }
                 }
                 else // 2,3交通部:-专业技术船员，普通船员/潜水员-人员变动时没有修改岗位信息，需要单独取值
@@ -1002,8 +1001,8 @@ namespace Special.Lanlefen.ReportDataProvider
                             throw new System.ApplicationException("普通船员岗位不正确，请重新选择！");
                         }
                     }
-                    reportInfo[(object)fields.GetKey(23)] = ycgw;
-                    reportInfo[(object)fields.GetKey(25)] = ycgwgz;
+                    reportInfo[fields.GetKey(23)] = ycgw;
+                    reportInfo[fields.GetKey(25)] = ycgwgz;
                 }
             }
             #endregion
