@@ -142,14 +142,14 @@ namespace Special.Lanlefen.ReportDataProvider
 
 
 			//单位情况
-			int dept_id = (int)(int)emp["单位ID"];
+			int dept_id = (int)emp["单位ID"];
 			Department dept = new Department(dept_id);
 			//警员职务
-			string jycc = (string)(string)emp["是否执行警员职务套改"];
-			DateTime csgzsj = (DateTime)(DateTime)emp["参加工作时间"];
-			DateTime zzsj = (DateTime)(DateTime)emp["转正时间"];
+			string jycc = (string)emp["是否执行警员职务套改"];
+			DateTime csgzsj = (DateTime)emp["参加工作时间"];
+			DateTime zzsj = (DateTime)emp["转正时间"];
 
-			int gwygztgtype = (int)(int)emp["公务员套改类型"];
+			int gwygztgtype = (int)emp["公务员套改类型"];
 
 			//转岗情况，公务员套改
 			int[] gd = new int[13];
@@ -214,7 +214,7 @@ namespace Special.Lanlefen.ReportDataProvider
 					break;
 			}
 
-			bool ZhuanGang = X_IsZhuanGang();
+			bool ZhuanGang = IsZhuanGang();
 
 			//单位情况
 			dept.SetEnv(context, new Salary.Common.Time.TimeScope(context));
@@ -254,7 +254,7 @@ namespace Special.Lanlefen.ReportDataProvider
 
 			bool jkm = false;
 			//学历,职务
-			ZhuanGang = X_IsZhuanGang();
+			ZhuanGang = IsZhuanGang();
 
 
 			string gwygxl = "";
@@ -353,8 +353,8 @@ namespace Special.Lanlefen.ReportDataProvider
 			ld[fields.GetKey(16)] = khqk.TrimEnd(';');
 
 			//事业部门工种
-			int dept_std_type = (int)(int)emp.Department["事业标准类型"];
-			int sec_std_type = (int)(int)emp.Section["部门事业标准类型"];
+			int dept_std_type = (int)emp.Department["事业标准类型"];
+			int sec_std_type = (int)emp.Section["部门事业标准类型"];
 
 
 			if (etype == 2 && (sec_std_type == 8 || sec_std_type == 9))
@@ -584,13 +584,13 @@ namespace Special.Lanlefen.ReportDataProvider
 							decimal mb = 0;
 							flg1 = (decimal)flg["职务工资"] + (decimal)flg["级别工资"];
 							mb = (decimal)flg["分类职务工资"] + (decimal)flg["分类等级工资"];
-							bool zhigualture = false;
+							bool junzhuanbaoliu = false;
 
 							if (IsJunZhuan && flg1 > mb)
 							{
-								zhigualture = true;
+								junzhuanbaoliu = true;
 							}
-							if (!jkm || zhigualture)
+							if (!jkm || junzhuanbaoliu)
 							{
 
 								//公务员按表格工资
@@ -776,17 +776,17 @@ namespace Special.Lanlefen.ReportDataProvider
 
 			SaveToDb(emp, this.bdrq, this.zxrq, this.bdyy, ld);
 		}
-		private bool X_IsZhuanGang()
+		private bool IsZhuanGang()
 		{
-			bool zhigualture = false;
+			bool zhuangang = false;
 			for (int i = 1; i < g.Length; i++)
 			{
 				if (g[i] > 0)
 				{
-					zhigualture = true;
+					zhuangang = true;
 				}
 			}
-			return zhigualture;
+			return zhuangang;
 		}
 	}
 }
