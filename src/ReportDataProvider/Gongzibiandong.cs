@@ -108,15 +108,15 @@ namespace Special.Lanlefen.ReportDataProvider {
 				return;
 
 			//根据执行日期确定所用标准的日期。
-			DateTime zzliuzhirq = TimeController.CurrentDate(context);
+			DateTime bzrq = TimeController.CurrentDate(context);
 			if(this.zxrq < new DateTime(2014,10,1))
-				zzliuzhirq = new DateTime(2006,7,1);
+				bzrq = new DateTime(2006,7,1);
 			else if(this.zxrq < new DateTime(2016,7,1))
-				zzliuzhirq = new DateTime(2014,10,1);
+				bzrq = new DateTime(2014,10,1);
 			else if(this.zxrq < new DateTime(2018,7,1))
-				zzliuzhirq = new DateTime(2016,7,1);
+				bzrq = new DateTime(2016,7,1);
 			else
-				zzliuzhirq = TimeController.CurrentDate(context);
+				bzrq = TimeController.CurrentDate(context);
 
 			string GZSFSYTG = (string)emp["是否执行警员职务套改"];
 			DateTime CanJiaGongZuo = (DateTime)emp["参加工作时间"];
@@ -169,7 +169,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 				oldGWYType = 0;
 				newGWYType = 0;
 			}
-			this.gwyfenleidt = this.GWYFenLeiZXDateTime(emp,bdrq,GWYType,IsZXFenLei,zzliuzhirq,CanJiaGongZuo,ZhuanZheng);
+			this.gwyfenleidt = this.GWYFenLeiZXDateTime(emp,bdrq,GWYType,IsZXFenLei,bzrq,CanJiaGongZuo,ZhuanZheng);
 			//自动分类前
 			if(this.zxrq < this.gwyfenleidt)
 			{
@@ -358,10 +358,10 @@ namespace Special.Lanlefen.ReportDataProvider {
 			//类别
 			string bdlb = "";
 
-			if(((DataObject)emp).Etype.ID == 1)
-				bdlb = bdlb = EnumDataAccess.GetEnumByID(23,context).GetByKey(this.bdyy);
-			else if(((DataObject)emp).Etype.ID==2)
-				bdlb = bdlb = EnumDataAccess.GetEnumByID(38,context).GetByKey(this.bdyy);
+			if(emp.Etype.ID == 1)
+				bdlb = EnumDataAccess.GetEnumByID(23,context).GetByKey(this.bdyy);
+			else if(emp.Etype.ID==2)
+				bdlb = EnumDataAccess.GetEnumByID(38,context).GetByKey(this.bdyy);
 			//地区差
 			if(((object)emp["进入单位原因"]).ToString() == "1" && bdlb=="转正定级")
 			{
@@ -399,7 +399,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 			int tmpdept = (int)emp.Department["事业标准类型"];
 			int tmpolisec = (int)emp.Section["部门事业标准类型"];
 			int tmpolitype = tmpolisec;
-			DateTime fangance100 = new DateTime(2006,7,1);
+			DateTime ydybzrq = new DateTime(2006,7,1);
 
 			if(tmpolisec == 0)
 			{
@@ -430,17 +430,17 @@ namespace Special.Lanlefen.ReportDataProvider {
 							string cjmc = (string)ydyread["执行比赛成绩名次"];
 							string jtdc = ydyread["基础津贴档次"].ToString();
 							tmpdt = (DateTime)ydyread["执行日期"];
-							if(tmpdt > fangance100)
-								fangance100 = tmpdt;
+							if(tmpdt > ydybzrq)
+								ydybzrq = tmpdt;
 							pair[this.fields.GetKey(29)] = EnumDataAccess.GetEnumByID(127,context).GetByKey(cjjb);
 							pair[this.fields.GetKey(24)] = jtdc;
 							pair[this.fields.GetKey(33)] = "";
 							if(jtdc.Length == 1)
 								jtdc = "0"+jtdc;
-							decimal bzgz = (decimal)phelper.GetValueEx(189,fangance100,new string[]{cjjb,cjmc},"标准",context);
+							decimal bzgz = (decimal)phelper.GetValueEx(189,ydybzrq,new string[]{cjjb,cjmc},"标准",context);
 							decimal jtgz = 0;
 							if(jtdc != "00")
-								jtgz = (decimal)phelper.GetValueEx(188,fangance100,new string[]{jtdc},"标准",context);
+								jtgz = (decimal)phelper.GetValueEx(188,ydybzrq,new string[]{jtdc},"标准",context);
 							tmpzwlevel = ydyread["执行比赛成绩名次"].ToString();
 							tmpzwage = EnumDataAccess.GetEnumByID(127,context).GetByKey((string)ydyread["执行比赛成绩级别"]);
 							tmpglev = (int)ydyread["基础津贴档次"];
@@ -462,17 +462,17 @@ namespace Special.Lanlefen.ReportDataProvider {
 							string cjmc = (string)ydyread["执行比赛成绩名次"];
 							string jtdc = ydyread["基础津贴档次"].ToString();
 							tmpdt = (DateTime)ydyread["执行日期"];
-							if(tmpdt > fangance100)
-								fangance100 = tmpdt;
+							if(tmpdt > ydybzrq)
+								ydybzrq = tmpdt;
 							pair[this.fields.GetKey(29)] = EnumDataAccess.GetEnumByID(127,context).GetByKey(cjjb);
 							pair[this.fields.GetKey(32)] = jtdc;
 							pair[this.fields.GetKey(33)] = "";
 							if(jtdc.Length == 1)
 								jtdc = "0"+jtdc;
-							decimal bzgz = (decimal)phelper.GetValueEx(189,fangance100,new string[]{cjjb,cjmc},"标准",context);
+							decimal bzgz = (decimal)phelper.GetValueEx(189,ydybzrq,new string[]{cjjb,cjmc},"标准",context);
 							decimal jtgz = 0;
 							if(jtdc != "00")
-								jtgz = (decimal)phelper.GetValueEx(188,fangance100,new string[]{jtdc},"标准",context);
+								jtgz = (decimal)phelper.GetValueEx(188,ydybzrq,new string[]{jtdc},"标准",context);
 							tmpzwlevel = ydyread["执行比赛成绩名次"].ToString();
 							tmpzwage = EnumDataAccess.GetEnumByID(127,context).GetByKey((string)ydyread["执行比赛成绩级别"]);
 							tmpglev = (int)ydyread["基础津贴档次"];
@@ -503,10 +503,10 @@ namespace Special.Lanlefen.ReportDataProvider {
 							pair[this.fields.GetKey(33)] = "";
 							if(jtdc.Length == 1)
 								jtdc = "0"+jtdc;
-							decimal bzgz = (decimal)phelper.GetValueEx(190,zzliuzhirq,new string[]{cjjb,cjmc},"标准",context);
+							decimal bzgz = (decimal)phelper.GetValueEx(190,bzrq,new string[]{cjjb,cjmc},"标准",context);
 							decimal jtgz = 0;
 							if(jtdc != "00")
-								jtgz = (decimal)phelper.GetValueEx(188,zzliuzhirq,new string[]{jtdc},"标准",context);
+								jtgz = (decimal)phelper.GetValueEx(188,bzrq,new string[]{jtdc},"标准",context);
 							tmpdt = (DateTime)dsread["执行日期"];
 							tmpzwlevel = dsread["执行登山成绩名次"].ToString();
 							tmpzwage = EnumDataAccess.GetEnumByID(129,context).GetByKey((string)dsread["执行登山成绩级别"]);
@@ -533,10 +533,10 @@ namespace Special.Lanlefen.ReportDataProvider {
 							pair[this.fields.GetKey(33)] = "";
 							if(jtdc.Length == 1)
 								jtdc = "0"+jtdc;
-							decimal bzgz = (decimal)phelper.GetValueEx(190,zzliuzhirq,new string[]{cjjb,cjmc},"标准",context);
+							decimal bzgz = (decimal)phelper.GetValueEx(190,bzrq,new string[]{cjjb,cjmc},"标准",context);
 							decimal jtgz = 0;
 							if(jtdc != "00")
-								jtgz = (decimal)phelper.GetValueEx(188,zzliuzhirq,new string[]{jtdc},"标准",context);
+								jtgz = (decimal)phelper.GetValueEx(188,bzrq,new string[]{jtdc},"标准",context);
 							tmpdt = (DateTime)dsread["执行日期"];
 							tmpzwlevel = dsread["执行登山成绩名次"].ToString();
 							tmpzwage = EnumDataAccess.GetEnumByID(129,context).GetByKey((string)dsread["执行登山成绩级别"]);
@@ -992,7 +992,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 
 					pair[this.fields.GetKey(21)] = tmpzwage;
 					pair[this.fields.GetKey(22)] = EnumDataAccess.GetEnumByID(24,context).GetByKey(tmpjrzw.ToString());
-					DateTime zhengcezhijieshuruanshi = this.JingYuanDateTime(emp,GZSFSYTG,zzliuzhirq,CanJiaGongZuo,ZhuanZheng);
+					DateTime jyzwzxsj = this.JingYuanDateTime(emp,GZSFSYTG,bzrq,CanJiaGongZuo,ZhuanZheng);
 					if(this.oldGWYType > 0)
 					{
 						if(this.zxrq >= this.gwyfenleidt)
@@ -1009,7 +1009,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 						else
 						{
 							pvalues = this.calcGZ(this.context,tmpdt, emp, tmptype,tmpgw,tmpzwlevel,tmpjrzw,tmpglev,tmpgldep,tmpdd,tmpxjdd);
-							if(this.bdyy == "21" || this.bdyy == "22" || this.zxrq > zhengcezhijieshuruanshi)
+							if(this.bdyy == "21" || this.bdyy == "22" || this.zxrq > jyzwzxsj)
 							{
 								pvalues = this.NewJingYuancalcGZ(this.context,tmpdt, emp, tmptype,tmpgw,tmpzwlevel,tmpjrzw,tmpglev,tmpgldep,tmpdd,tmpxjdd,false);
 							}
@@ -1039,7 +1039,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 					else
 					{
 						pvalues = calcGZ(this.context, tmpdt, emp, tmptype,tmpgw,tmpzwlevel,tmpjrzw,tmpglev,tmpgldep,tmpdd,tmpxjdd);
-						if(bdyy == "21" || bdyy == "22" || zxrq > zhengcezhijieshuruanshi)
+						if(bdyy == "21" || bdyy == "22" || zxrq > jyzwzxsj)
 						{
 							pvalues = NewJingYuancalcGZ(this.context,tmpdt, emp, tmptype,tmpgw,tmpzwlevel,tmpjrzw,tmpglev,tmpgldep,tmpdd,tmpxjdd,false);
 						}
@@ -1075,19 +1075,19 @@ namespace Special.Lanlefen.ReportDataProvider {
 							//保存岗位
 							string secgwgw = (string)secgw["岗位"];
 							//保存船舶类型
-							string szzzzz = (string)secgw["船舶类型"];
+							string cblx = (string)secgw["船舶类型"];
 							decimal secgwwages = 0;
 							//专业技术
 							if(tmpgw == "2")
 							{
-								if(secgwgw == null && szzzzz == null)
+								if(secgwgw == null && cblx == null)
 								{
 									pair[this.fields.GetKey(23)] = pvalues[0];
 								}
 								else
 								{
 									tmpzwage = EnumDataAccess.GetEnumByID(120,context).GetByKey(secgwgw);
-									secgwwages = (decimal)phelper.GetValueEx(178,zzliuzhirq,new string[]{secgwgw,szzzzz},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(178,bzrq,new string[]{secgwgw,cblx},"岗位工资",context);
 									pair[this.fields.GetKey(21)] = tmpzwage;
 									pair[this.fields.GetKey(23)] = secgwwages;
 									if(secgwwages == 0)
@@ -1099,14 +1099,14 @@ namespace Special.Lanlefen.ReportDataProvider {
 							//普通
 							if(tmpgw == "3")
 							{
-								if(secgwgw == null && szzzzz == null)
+								if(secgwgw == null && cblx == null)
 								{
 									pair[this.fields.GetKey(23)] = pvalues[0];
 								}
 								else
 								{
 									tmpzwage = EnumDataAccess.GetEnumByID(121,context).GetByKey(secgwgw);
-									secgwwages = (decimal)phelper.GetValueEx(179,zzliuzhirq,new string[]{secgwgw,szzzzz},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(179,bzrq,new string[]{secgwgw,cblx},"岗位工资",context);
 									pair[this.fields.GetKey(21)] = tmpzwage;
 									pair[this.fields.GetKey(23)] = secgwwages;
 									if(secgwwages == 0)
@@ -1153,7 +1153,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									tmpzwage = EnumDataAccess.GetEnumByID(120,context).GetByKey(secgwgw);
-									secgwwages = (decimal)phelper.GetValueEx(181,zzliuzhirq,new string[]{secgwgw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(181,bzrq,new string[]{secgwgw},"岗位工资",context);
 									pair[this.fields.GetKey(21)] = tmpzwage;
 									pair[this.fields.GetKey(23)] = secgwwages;
 									if(secgwwages == 0)
@@ -1172,7 +1172,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									tmpzwage = EnumDataAccess.GetEnumByID(121,context).GetByKey(secgwgw);
-									secgwwages = (decimal)phelper.GetValueEx(182,zzliuzhirq,new string[]{secgwgw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(182,bzrq,new string[]{secgwgw},"岗位工资",context);
 									pair[this.fields.GetKey(21)] = tmpzwage;
 									pair[this.fields.GetKey(23)] = secgwwages;
 									if(secgwwages == 0)
@@ -1219,7 +1219,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									tmpzwage = EnumDataAccess.GetEnumByID(120,context).GetByKey(secgwgw);
-									secgwwages = (decimal)phelper.GetValueEx(183,zzliuzhirq,new string[]{secgwgw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(183,bzrq,new string[]{secgwgw},"岗位工资",context);
 									pair[this.fields.GetKey(21)] = tmpzwage;
 									pair[this.fields.GetKey(23)] = secgwwages;
 									if(secgwwages == 0)
@@ -1238,7 +1238,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									tmpzwage = EnumDataAccess.GetEnumByID(121,context).GetByKey(secgwgw);
-									secgwwages = (decimal)phelper.GetValueEx(184,zzliuzhirq,new string[]{secgwgw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(184,bzrq,new string[]{secgwgw},"岗位工资",context);
 									pair[this.fields.GetKey(21)] = tmpzwage;
 									pair[this.fields.GetKey(23)] = secgwwages;
 									if(secgwwages == 0)
@@ -1675,7 +1675,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 					}
 					pair[this.fields.GetKey(29)] = hjcjt;
 					pair[this.fields.GetKey(30)] = EnumDataAccess.GetEnumByID(24,context).GetByKey(qhzw.ToString());
-					DateTime zhengcezhijieshuruanshi2 = this.JingYuanDateTime(emp,GZSFSYTG,zzliuzhirq,CanJiaGongZuo,ZhuanZheng);
+					DateTime jyzwzxsj2 = this.JingYuanDateTime(emp,GZSFSYTG,bzrq,CanJiaGongZuo,ZhuanZheng);
 					if(this.newGWYType > 0)
 					{
 						if(this.bdyy == "50" || this.bdyy == "51" || this.bdyy == "52"||this.bdyy=="53"||this.zxrq > this.gwyfenleidt)
@@ -1690,7 +1690,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 						else
 						{
 							pvalues = calcGZ(this.context, this.zxrq, emp, tmpetypeid,hgwgw,hgwlevel,qhzw,qhzwjb,qhzwdd,qhzwjfd,qhjbjc);
-							if(bdyy == "21" || bdyy == "22" || zxrq > zhengcezhijieshuruanshi2)
+							if(bdyy == "21" || bdyy == "22" || zxrq > jyzwzxsj2)
 							{
 								pvalues = NewJingYuancalcGZ(this.context,this.zxrq, emp, tmpetypeid,hgwgw,hgwlevel,qhzw,qhzwjb,qhzwdd,qhzwjfd,qhjbjc,true);
 							}
@@ -1699,7 +1699,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 					else
 					{
 						pvalues = calcGZ(this.context, this.zxrq, emp, tmpetypeid,hgwgw,hgwlevel,qhzw,qhzwjb,qhzwdd,qhzwjfd,qhjbjc);
-						if(bdyy == "21" || bdyy == "22" || zxrq > zhengcezhijieshuruanshi2)
+						if(bdyy == "21" || bdyy == "22" || zxrq > jyzwzxsj2)
 						{
 							pvalues = NewJingYuancalcGZ(this.context,this.zxrq, emp, tmpetypeid,hgwgw,hgwlevel,qhzw,qhzwjb,qhzwdd,qhzwjfd,qhjbjc,true);
 						}
@@ -1752,7 +1752,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									hjcjt = EnumDataAccess.GetEnumByID(120,context).GetByKey(shougw);
-									secgwwages = (decimal)phelper.GetValueEx(178,zzliuzhirq,new string[]{shougw,chuansltype},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(178,bzrq,new string[]{shougw,chuansltype},"岗位工资",context);
 									pair[this.fields.GetKey(29)] = hjcjt;
 									pair[this.fields.GetKey(31)] = secgwwages;
 									if(secgwwages == 0)
@@ -1771,7 +1771,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									hjcjt = EnumDataAccess.GetEnumByID(121,context).GetByKey(shougw);
-									secgwwages = (decimal)phelper.GetValueEx(179,zzliuzhirq,new string[]{shougw,chuansltype},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(179,bzrq,new string[]{shougw,chuansltype},"岗位工资",context);
 									pair[this.fields.GetKey(29)] = hjcjt;
 									pair[this.fields.GetKey(31)] = secgwwages;
 									if(secgwwages == 0)
@@ -1816,7 +1816,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									hjcjt = EnumDataAccess.GetEnumByID(120,context).GetByKey(shougw);
-									secgwwages = (decimal)phelper.GetValueEx(181,zzliuzhirq,new string[]{shougw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(181,bzrq,new string[]{shougw},"岗位工资",context);
 									pair[this.fields.GetKey(29)] = hjcjt;
 									pair[this.fields.GetKey(31)] = secgwwages;
 									if(secgwwages == 0)
@@ -1835,7 +1835,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									hjcjt = EnumDataAccess.GetEnumByID(121,context).GetByKey(shougw);
-									secgwwages = (decimal)phelper.GetValueEx(182,zzliuzhirq,new string[]{shougw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(182,bzrq,new string[]{shougw},"岗位工资",context);
 									pair[this.fields.GetKey(29)] = hjcjt;
 									pair[this.fields.GetKey(31)] = secgwwages;
 									if(secgwwages == 0)
@@ -1880,7 +1880,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									hjcjt = EnumDataAccess.GetEnumByID(120,context).GetByKey(shougw);
-									secgwwages = (decimal)phelper.GetValueEx(183,zzliuzhirq,new string[]{shougw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(183,bzrq,new string[]{shougw},"岗位工资",context);
 									pair[this.fields.GetKey(29)] = hjcjt;
 									pair[this.fields.GetKey(31)] = secgwwages;
 									if(secgwwages == 0)
@@ -1899,7 +1899,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								else
 								{
 									hjcjt = EnumDataAccess.GetEnumByID(121,context).GetByKey(shougw);
-									secgwwages = (decimal)phelper.GetValueEx(184,zzliuzhirq,new string[]{shougw},"岗位工资",context);
+									secgwwages = (decimal)phelper.GetValueEx(184,bzrq,new string[]{shougw},"岗位工资",context);
 									pair[this.fields.GetKey(29)] = hjcjt;
 									pair[this.fields.GetKey(31)] = secgwwages;
 									if(secgwwages == 0)
@@ -2266,17 +2266,17 @@ namespace Special.Lanlefen.ReportDataProvider {
 				{
 					DateTime dtnb = (DateTime)yjfglishi["执行日期"];
 					if(this.zxrq.Year == dtnb.Year && this.zxrq.Month == dtnb.Month) 
-						this.zxrq = (DateTime)PowerTools.DateAdd("d",1,dtnb);
+						this.zxrq = PowerTools.DateAdd("d",1,dtnb);
 				}
 			}
 			else if(this.SPBList.Count > 0)
 			{
 				DateTime dtnb = (DateTime)((ListDictionary)this.SPBList[SPBList.Count - 1])["执行日期"];
 				if(this.zxrq.Year == dtnb.Year && this.zxrq.Month == dtnb.Month) 
-					this.zxrq = (DateTime)PowerTools.DateAdd("d",1,dtnb);
+					this.zxrq = PowerTools.DateAdd("d",1,dtnb);
 			}
-			pair[this.fields.GetKey(37)] = (DateTime)zxrq;	// 执行日期
-			pair[this.fields.GetKey(38)] = (int)index;
+			pair[this.fields.GetKey(37)] = zxrq;	// 执行日期
+			pair[this.fields.GetKey(38)] = index;
 			this.SaveToDb(emp,bdrq,this.zxrq,this.bdyy,pair);
 		}
 		private String XueLiQingLi(String xl)
