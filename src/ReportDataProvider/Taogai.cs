@@ -488,16 +488,16 @@ namespace Special.Lanlefen.ReportDataProvider
 						{
 							decimal tmp1 = 0,tmp2 = 0;
 							data[fields.GetKey(30)] = "";
-							int dyear = 0;
+							int sydwlx = 0;
 							int bbid = (int)emp.Department["事业标准类型"];
 							int tbid  = (int)emp.Section["部门事业标准类型"];
 							switch (tbid)
 							{
 								case 0:
-									dyear = bbid;
+									sydwlx = bbid;
 									break;
 								default:
-									dyear = tbid;
+									sydwlx = tbid;
 									break;
 							}
 
@@ -582,7 +582,7 @@ namespace Special.Lanlefen.ReportDataProvider
 											data[fields.GetKey(29)] = EnumDataAccess.GetEnumByID(18,context).GetByKey((string)p6["岗位工资待遇"]);
 											data[fields.GetKey(32)] = strxinji;
 											data[fields.GetKey(33)] = "";
-											GongZiJinE(bdrq,dyear,"1",ref tmp1,ref tmp2,int.Parse(p6["岗位工资待遇"].ToString()),xinji,emp);
+											GongZiJinE(bdrq,sydwlx,"1",ref tmp1,ref tmp2,int.Parse(p6["岗位工资待遇"].ToString()),xinji,emp);
 										}
 									}
 
@@ -603,7 +603,7 @@ namespace Special.Lanlefen.ReportDataProvider
 											data[fields.GetKey(29)] = EnumDataAccess.GetEnumByID(103,context).GetByKey(p6["岗位"].ToString());
 											data[fields.GetKey(32)] = strxinji;
 											data[fields.GetKey(33)] = "";
-											GongZiJinE(bdrq,dyear,"2",ref tmp1,ref tmp2,int.Parse(p6["岗位"].ToString()),xinji,emp);
+											GongZiJinE(bdrq,sydwlx,"2",ref tmp1,ref tmp2,int.Parse(p6["岗位"].ToString()),xinji,emp);
 										}
 									}
 
@@ -624,7 +624,7 @@ namespace Special.Lanlefen.ReportDataProvider
 											data[fields.GetKey(29)] = EnumDataAccess.GetEnumByID(86,context).GetByKey((string)p6["岗位工资待遇"]);
 											data[fields.GetKey(32)] = strxinji;
 											data[fields.GetKey(33)] = "";
-											GongZiJinE(bdrq,dyear,"3",ref tmp1,ref tmp2,int.Parse(p6["岗位"].ToString()),xinji,emp);
+											GongZiJinE(bdrq,sydwlx,"3",ref tmp1,ref tmp2,int.Parse(p6["岗位"].ToString()),xinji,emp);
 										}
 									}
 
@@ -646,7 +646,7 @@ namespace Special.Lanlefen.ReportDataProvider
 											data[fields.GetKey(29)] = "普工";
 											data[fields.GetKey(32)] = strxinji;
 											data[fields.GetKey(33)] = "";
-											GongZiJinE(bdrq,dyear,"4",ref tmp1,ref tmp2,1,xinji,emp);
+											GongZiJinE(bdrq,sydwlx,"4",ref tmp1,ref tmp2,1,xinji,emp);
 										}
 									}
 									break;
@@ -678,7 +678,7 @@ namespace Special.Lanlefen.ReportDataProvider
 							data[fields.GetKey(31)] = tmp1;
 							data[fields.GetKey(34)] = tmp2;
 
-							if(etype == 2 && dyear == 5)
+							if(etype == 2 && sydwlx == 5)
 							{
 								ExtProperty poth5 = null;
 								if(gw == "1" || gw == "4")
@@ -696,28 +696,28 @@ namespace Special.Lanlefen.ReportDataProvider
 									}
 									poth5.Select("zxrq<"+context.db.DBString(zxrq));
 									poth5.Last();
-									string custom1 = (string)poth5["岗位"];
-									string custom2 = (string)poth5["船舶类型"];
+									string gwgw = (string)poth5["岗位"];
+									string cblx = (string)poth5["船舶类型"];
 									if(gw == "2"){
-										if(custom1 == null && custom2 == null)
+										if(gwgw == null && cblx == null)
 										{
 											data[fields.GetKey(31)] = je1;
 										}
 										else
 										{
-											data[fields.GetKey(29)] = EnumDataAccess.GetEnumByID(120,context).GetByKey(custom1);
-											data[fields.GetKey(31)] = (decimal)helper.GetValueEx(178,Salary.Common.Time.TimeController.CurrentDate(context),new string[]{custom1,custom2},"岗位工资",context);
+											data[fields.GetKey(29)] = EnumDataAccess.GetEnumByID(120,context).GetByKey(gwgw);
+											data[fields.GetKey(31)] = (decimal)helper.GetValueEx(178,Salary.Common.Time.TimeController.CurrentDate(context),new string[]{gwgw,cblx},"岗位工资",context);
 										}
 									}
 									if(gw == "3"){
-										if(custom1 == null && custom2 == null)
+										if(gwgw == null && cblx == null)
 										{
 											data[fields.GetKey(31)] = je1;
 										}
 										else
 										{
-											data[fields.GetKey(29)] = EnumDataAccess.GetEnumByID(121,context).GetByKey(custom1);
-											data[fields.GetKey(31)] = (decimal)helper.GetValueEx(179,Salary.Common.Time.TimeController.CurrentDate(context),new string[]{custom1,custom2},"岗位工资",context);
+											data[fields.GetKey(29)] = EnumDataAccess.GetEnumByID(121,context).GetByKey(gwgw);
+											data[fields.GetKey(31)] = (decimal)helper.GetValueEx(179,Salary.Common.Time.TimeController.CurrentDate(context),new string[]{gwgw,cblx},"岗位工资",context);
 										}
 									}
 								}
