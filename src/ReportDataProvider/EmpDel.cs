@@ -91,18 +91,18 @@ namespace Special.Lanlefen.ReportDataProvider
             ld[fields.GetKey(6)] = zszdgz;
 
             string xlqk = "";
-            int sjrgzdbfniaxl = 0;
+            int bjrgl = 0;
             ep = em.GetExtPorperty("学历历史记录");
             if (ep.Select("rq<" + context.db.DBString(bdrq)) > 0)
             {
                 while (ep.Next())
                 {
                     xlqk = EnumDataAccess.GetEnumByID(5, context).GetByKey((string)ep["学历"]);
-                    sjrgzdbfniaxl += (int)ep["不计入工龄的年限"];
+                    bjrgl += (int)ep["不计入工龄的年限"];
                 }
             }
             ld[fields.GetKey(7)] = xlqk;
-            ld[fields.GetKey(8)] = sjrgzdbfniaxl;
+            ld[fields.GetKey(8)] = bjrgl;
             ld[fields.GetKey(9)] = "";
             ep = em.GetExtPorperty("警衔历史记录");
             if (ep.Select("rq<=" + context.db.DBString(bdrq)) > 0)
@@ -126,7 +126,6 @@ namespace Special.Lanlefen.ReportDataProvider
             }
             ld[fields.GetKey(12)] = khnd2.TrimEnd(';');
 
-            int sylb = etypeID;
             string gw2 = (string)em["岗位"];
             string gz = "";
             string gz_gwdy = "";
@@ -136,7 +135,7 @@ namespace Special.Lanlefen.ReportDataProvider
             int gz_dddc = 0;
             int gz_fddc = 0;
 
-            if (sylb == 1)
+            if (etypeID == 1)
             {
                 ep = em.GetExtPorperty("06工资制度历史记录");
                 if (ep.Select("zwdy <>'新参加' and zxrq<" + context.db.DBString(zxrq)) > 0)
@@ -154,7 +153,7 @@ namespace Special.Lanlefen.ReportDataProvider
                     }
                 }
             }
-            if (sylb == 2)
+            if (etypeID == 2)
             {
                 if (gw2 == "1")
                 {
@@ -232,7 +231,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 ld[fields.GetKey(9)] = gz_gwdy;
                 ld[fields.GetKey(13)] = gz_gwdy;
                 ld[fields.GetKey(14)] = EnumDataAccess.GetEnumByID(24, context).GetByKey(gz_sfld.ToString());
-                decimal[] a1 = calcGZ(context, zxrq, em, sylb, gw2, gz, gz_sfld, gz_ysxj, gz_ysxjdc, gz_dddc, gz_fddc);
+                decimal[] a1 = calcGZ(context, zxrq, em, etypeID, gw2, gz, gz_sfld, gz_ysxj, gz_ysxjdc, gz_dddc, gz_fddc);
                 ld[fields.GetKey(15)] = a1[0];
                 if (gz_fddc > 0) { ld[fields.GetKey(16)] = gz_ysxj + "浮" + gz_fddc; }
                 else { ld[fields.GetKey(16)] = gz_ysxj.ToString(); }
@@ -242,7 +241,7 @@ namespace Special.Lanlefen.ReportDataProvider
             }
             else if (em["进入单位原因"].ToString() == "1")
             {
-                if (sylb == 1)
+                if (etypeID == 1)
                 {
                     ep = em.GetExtPorperty("06工资制度历史记录");
                     if (ep.Select("zxrq<" + context.db.DBString(zxrq)) > 0)
@@ -255,7 +254,7 @@ namespace Special.Lanlefen.ReportDataProvider
                         }
                     }
                 }
-                if (sylb == 2)
+                if (etypeID == 2)
                 {
                     ep = em.GetExtPorperty("06工资制度试用期历史记录");
                     if (ep.Select("zxrq<" + context.db.DBString(zxrq)) > 0)
