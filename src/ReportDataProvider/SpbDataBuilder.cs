@@ -63,10 +63,9 @@ namespace Special.Lanlefen.ReportDataProvider
 		{
 			this.context = context;
 			this.info = info;
-			this.sql_bdrq = this.sql_bdrq;
 		}
 		
-		private DataTable GetBdListFromCodition(Context context,RuntimeInfo info)
+		private DataTable GetBdListFromCondition(Context context,RuntimeInfo info)
 		{
 			if((Condition==null)||(Condition.Count==0))
 				return null;
