@@ -537,15 +537,15 @@ namespace Special.Lanlefen
 			
 			if (ShenFen == "1")
 			{
-				r = (decimal)helper.GetValueEx(126, GongGaiSJ, new string[] { Convert.ToString(GangWeiJiBie) }, "金额", context);
+				r = (decimal)helper.GetValueEx(126, GongGaiSJ, new string[] { GangWeiJiBie }, "金额", context);
 			}
 			if (ShenFen == "2")
 			{
-				r = (decimal)helper.GetValueEx(129, GongGaiSJ, new string[] { Convert.ToString(GangWeiJiBie) }, "金额", context);
+				r = (decimal)helper.GetValueEx(129, GongGaiSJ, new string[] { GangWeiJiBie }, "金额", context);
 			}
 			if (ShenFen == "3")
 			{
-				r = (decimal)helper.GetValueEx(132, GongGaiSJ, new string[] { Convert.ToString(GangWeiJiBie) }, "金额", context);
+				r = (decimal)helper.GetValueEx(132, GongGaiSJ, new string[] { GangWeiJiBie }, "金额", context);
 			}
 
 			if (ShenFen == "4")

@@ -616,7 +616,7 @@ namespace Special.Lanlefen
 			newemp["离退休类别"] = ht["离退休类别"] ;
 			newemp["职务岗位津贴"] = (decimal)ht["岗位工资"];//		
 
-			newemp["薪级工资"] = (decimal)ht["薪级工资"]+(decimal)(decimal)ht["增加一级薪级工资"];			
+			newemp["薪级工资"] = (decimal)ht["薪级工资"]+(decimal)ht["增加一级薪级工资"];			
 			newemp["原护理费"] = (decimal)ht["护理费"] ;//			
 			newemp["原交通费"] = (decimal)ht["交通费"] ;//
 			newemp["教护龄津贴"] = ht["教护龄津贴"] ;//			
