@@ -168,7 +168,6 @@ namespace Special.Lanlefen
 		}
 		void ChuFenChuFa()
 		{
-            SortedList tsjList = sjList;
 			string ysgw = (string)ht["离退休前岗位"];
 			DateTime tljsj = (DateTime)emp["批准离退时间"];
 			DateTime tsysj = TimeController.CurrentDate(context);
@@ -278,10 +277,10 @@ namespace Special.Lanlefen
 			while (sjIndex < sjList.Count - 1)
 			{
 				sjIndex++;
-				string sy = (string)tsjList.GetKey(sjIndex);
+				string sy = (string)sjList.GetKey(sjIndex);
 				sy = sy.Substring(0,8);
                 SetSJDate(DateFormat.Format(sy, "yyyyMMdd"));
-				string sjCode = (string)tsjList.GetByIndex(sjIndex);
+				string sjCode = (string)sjList.GetByIndex(sjIndex);
 				DateTime today = TimeController.CurrentDate(context);
 				if(SJDate > today)
 					continue;

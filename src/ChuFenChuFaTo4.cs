@@ -150,7 +150,6 @@ namespace Special.Lanlefen
 		}
 		private void ChuFenChuFa()
 		{
-			SortedList sl = sjList;
 			DateTime Date = (DateTime)emp["批准离退时间"];
 			DateTime nowDate=TimeController.CurrentDate(context);
 
@@ -269,11 +268,11 @@ namespace Special.Lanlefen
 			while (sjIndex < sjList.Count - 1)
 			{//遍历
 				++sjIndex;
-				string key = (string)sl.GetKey(sjIndex);
+				string key = (string)sjList.GetKey(sjIndex);
 				key = key.Substring(0, 8);
 				SetSJDate(DateFormat.Format(key, "yyyyMMdd"));
 				//遍历SJCode
-				string SJCode = (string)sl.GetByIndex(sjIndex);
+				string SJCode = (string)sjList.GetByIndex(sjIndex);
 				DateTime currentDate=TimeController.CurrentDate(context);
 				if (SJDate <= currentDate&&SJDate>=Date)
 				{//事件发生时间在执行时间与当期期间内

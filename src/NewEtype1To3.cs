@@ -226,7 +226,6 @@ namespace Special.Lanlefen
 		public string TuiXiu(int TuixiuType,string txdy)
 		{
 			newemp = new Employee(emp.EmpID);  //转一个新员工用于计算
-			DateTime gzbId=GongZiBiaoZhunZXSJ;
 			string strJob=(string)emp["岗位"];
 			int gl;
 			//计算工龄
@@ -376,9 +375,9 @@ namespace Special.Lanlefen
 
 
                 if(IsMaxDC((int)emp["级别"],(int)emp["级别工资档次"]))
-					ht["增加一档级别工资"] = (decimal)GetParam(115,gzbId,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString((int)emp["级别工资档次"]))-(decimal)GetParam(115,gzbId,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString((int)emp["级别工资档次"] - 1));//增加一档级别工资
+					ht["增加一档级别工资"] = (decimal)GetParam(115,GongZiBiaoZhunZXSJ,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString((int)emp["级别工资档次"]))-(decimal)GetParam(115,GongZiBiaoZhunZXSJ,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString((int)emp["级别工资档次"] - 1));//增加一档级别工资
 				else
-					ht["增加一档级别工资"] = (decimal)GetParam(115,gzbId,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString((int)emp["级别工资档次"]+1))-(decimal)GetParam(115,gzbId,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString(emp["级别工资档次"]));//增加一档级别工资
+					ht["增加一档级别工资"] = (decimal)GetParam(115,GongZiBiaoZhunZXSJ,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString((int)emp["级别工资档次"]+1))-(decimal)GetParam(115,GongZiBiaoZhunZXSJ,"级别工资",context,Convert.ToString(emp["级别"]),Convert.ToString(emp["级别工资档次"]));//增加一档级别工资
 			}
 			//技术工人按技术等级发放  
 			if(strJob == "4")
