@@ -212,10 +212,10 @@ namespace Special.Lanlefen
 			{
 				exp1.Select("zxrq>='"+DateFormat.Format(Date,"yyyy-MM-dd")+"' and zxrq<='"+TimeController.CurrentDate(context)+"'");
 				exp1.Last();
-				string chufachuangxiang = (string)exp1["处罚项目"];
+				string chufaxiangmu = (string)exp1["处罚项目"];
 				DateTime zhixing = (DateTime)exp1["执行时间"];
 				DateTime jieshu=(DateTime)exp1["结束时间"];
-				switch (chufachuangxiang)
+				switch (chufaxiangmu)
 				{
 					case "02":
 					case "03":
