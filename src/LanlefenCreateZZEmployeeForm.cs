@@ -140,38 +140,38 @@ namespace Special.Lanlefen
 					return false;
 				}
 				string sfz=(string)o;
-				string n1=PowerTools.SFZ(sfz);
-				if(n1=="")
+				string sfz1=PowerTools.SFZ(sfz);
+				if(sfz1=="")
 				{
 					this.ErrorMessages=new string[]{"增加人员必须提供正确的身份证号码，"+sfz+"错误"};
 					return false;
 				}
-				string n2=n1.Substring(0,6)+n1.Substring(8,9);
-				string n3,n4;
-				n3="Select emp_id from "+tc.FromTableString()+" where ("+
-					_Form.Items[sfzIndex].ColumnField.FieldName+" = "+_context.db.DBString(n2)+
-					" or "+_Form.Items[sfzIndex].ColumnField.FieldName+" = "+_context.db.DBString(n1)+
+				string sfz2=sfz1.Substring(0,6)+sfz1.Substring(8,9);
+				string selectSql,sql;
+				selectSql="Select emp_id from "+tc.FromTableString()+" where ("+
+					_Form.Items[sfzIndex].ColumnField.FieldName+" = "+_context.db.DBString(sfz2)+
+					" or "+_Form.Items[sfzIndex].ColumnField.FieldName+" = "+_context.db.DBString(sfz1)+
 					") ";
-				n4=n3+" and "+tc.BuildTimeSql(_WorkingDate,_context)+" and "+tc.BuildVersionSql(_WorkingDate,_context);
+				sql=selectSql+" and "+tc.BuildTimeSql(_WorkingDate,_context)+" and "+tc.BuildVersionSql(_WorkingDate,_context);
 				if(tc.BuildRelationSql()!="")
-					n4+=" and "+tc.BuildRelationSql();
-				n4=tc.AttechFieldPrefix(n4);
-				if(_context.ExecuteScalar(n4)!=null || sfzs.Contains(n1)){
+					sql+=" and "+tc.BuildRelationSql();
+				sql=tc.AttechFieldPrefix(sql);
+				if(_context.ExecuteScalar(sql)!=null || sfzs.Contains(sfz1)){
 					this.ErrorMessages=new string[]{"增加人员必须提供不重复的身份证号码，"+
 							sfz+"已存在"};
 					return false;
 				}
-				sfzs[n1]=sfz;
+				sfzs[sfz1]=sfz;
 				//-------------------------------------------------
 				string tmp="00000";
 				if(!ld.Contains("rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]))
 				{
-					n3="Select max("+_Form.Items[rybhIndex].ColumnField.FieldName+") from "+tc.FromTableString()+" where dept_id = "+(int)ds.Tables[0].Rows[i]["dept_id"];
-					n4=n3+" and "+tc.BuildTimeSql(_WorkingDate,_context)+" and "+tc.BuildVersionSql(_WorkingDate,_context);
+					selectSql="Select max("+_Form.Items[rybhIndex].ColumnField.FieldName+") from "+tc.FromTableString()+" where dept_id = "+(int)ds.Tables[0].Rows[i]["dept_id"];
+					sql=selectSql+" and "+tc.BuildTimeSql(_WorkingDate,_context)+" and "+tc.BuildVersionSql(_WorkingDate,_context);
 					if(tc.BuildRelationSql()!="")
-						n4+=" and "+tc.BuildRelationSql();
-					n4=tc.AttechFieldPrefix(n4);
-					object ot=_context.ExecuteScalar(n4);
+						sql+=" and "+tc.BuildRelationSql();
+					sql=tc.AttechFieldPrefix(sql);
+					object ot=_context.ExecuteScalar(sql);
 					if(ot!=null && !(ot is System.DBNull))
 						tmp=ot.ToString();
 				}
