@@ -163,7 +163,7 @@ namespace Special.Lanlefen
 				}
 				sfzs[sfz1]=sfz;
 				//-------------------------------------------------
-				string tmp="00000";
+				string rybh="00000";
 				if(!ld.Contains("rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]))
 				{
 					selectSql="Select max("+_Form.Items[rybhIndex].ColumnField.FieldName+") from "+tc.FromTableString()+" where dept_id = "+(int)ds.Tables[0].Rows[i]["dept_id"];
@@ -173,15 +173,15 @@ namespace Special.Lanlefen
 					sql=tc.AttechFieldPrefix(sql);
 					object ot=_context.ExecuteScalar(sql);
 					if(ot!=null && !(ot is System.DBNull))
-						tmp=ot.ToString();
+						rybh=ot.ToString();
 				}
 				else
 				{
-					tmp=(string)ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]];
+					rybh=(string)ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]];
 				}
-				tmp=(int.Parse(tmp)+1).ToString().PadLeft(5,'0');
-				ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]]=tmp;
-				ds.Tables[0].Rows[i][rybhIndex]=tmp;
+				rybh=(int.Parse(rybh)+1).ToString().PadLeft(5,'0');
+				ld["rybh:dept_id="+(int)ds.Tables[0].Rows[i]["dept_id"]]=rybh;
+				ds.Tables[0].Rows[i][rybhIndex]=rybh;
 				
 				o=ds.Tables[0].Rows[i][sfIndex];
 				if(o is System.DBNull || o==null || (string)o=="")
