@@ -57,7 +57,7 @@ namespace Special.Lanlefen
         dtEmployee.Columns.Add(resultCols[6],typeof(DateTime));
 
         dtEmployee.Columns.Add(resultCols[0]+"_match",typeof(int));
-        DataColumn deptIdMatch=dtEmployee.Columns.Add(resultCols[1]+"_match",typeof(int));
+        DataColumn empIdMatch=dtEmployee.Columns.Add(resultCols[1]+"_match",typeof(int));
         dtEmployee.Columns.Add(resultCols[2]+"_match",typeof(string));
         dtEmployee.Columns.Add(resultCols[3]+"_match",typeof(string));
         dtEmployee.Columns.Add(resultCols[4]+"_match",typeof(string));
