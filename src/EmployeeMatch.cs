@@ -65,9 +65,9 @@ namespace Special.Lanlefen
         dtEmployee.Columns.Add(resultCols[6]+"_match",typeof(DateTime));
         DataColumn dc=dtEmployee.Columns.Add("checked",typeof(string));
 
-			DataTable dtMaytch=dtEmployee.Clone();
-			dtMaytch.TableName="matchtmp";
-			result.Tables.Add(dtMaytch);
+			DataTable dtMatch=dtEmployee.Clone();
+			dtMatch.TableName="matchtmp";
+			result.Tables.Add(dtMatch);
 			
 			result.Tables.Add("Dept");
 			result.Tables["Dept"].Columns.Add("dept_id",typeof(int));
