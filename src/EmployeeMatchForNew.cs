@@ -135,12 +135,12 @@ namespace Special.Lanlefen
             }
 
             //按源表需要复制的要匹配的结果字段连接数组 构造位置索引数组
-            ArrayList ResultX = new ArrayList();
+            ArrayList ResultIndex = new ArrayList();
             for (int i = 0; i < resultCols.Length; i++)
             {
                 DataColumn col = ObjectsData.Columns[resultCols[i]];
                 if (col != null)
-                    ResultX.Add(i);
+                    ResultIndex.Add(i);
             }
             //对未匹配结果 构造缺省的数据行数组
             object[] NoMatch = new object[resultCols.Length];
@@ -162,7 +162,7 @@ namespace Special.Lanlefen
             {
                 DataRow source = ObjectsData.Rows[i];
                 object[] o = (object[])NoMatch.Clone();
-                foreach (int l in ResultX)
+                foreach (int l in ResultIndex)
                     o[l] = source[Emp.Columns[l].ColumnName];
                 string matchcondition = matchCols[1]+"='" + sfz18to15((String)source[matchCols[1]]).Replace("'", "''") + "'";
                 if (matchOneFromCur(cur_scope, resultwide, o, Emp,EmpTmp, matchcondition, matchInfo[0])) { continue; }
