@@ -1068,20 +1068,20 @@ namespace Special.Lanlefen
 		 */
 		private void JianChaGuangCaculate(Employee emp,Context context ,RuntimeInfo info1,RuntimeInfo info)
 		{
-			Update faguandc = new Update(context, new EtypeSelection("*1").AllEtypes);
-			emp.SetEnv(this, faguandc, new TimeScope(context));
+			Update jianchaguandc = new Update(context, new EtypeSelection("*1").AllEtypes);
+			emp.SetEnv(this, jianchaguandc, new TimeScope(context));
 			DateTime time=new DateTime(1900,1,1);
 			ExtProperty ext =emp.GetExtPorperty("检察官等级历史记录");
 			ext.Select("1=1");
 			if(ext.Last())
 			{
-				faguandc.BeginUpdate();
+				jianchaguandc.BeginUpdate();
 				emp.BeginUpdate();
 				emp["检察官等级代码"] =ext["检察官等级代码"];
 				time =(DateTime)ext["日期"];
 				
 				emp.EndUpdate();
-				faguandc.EndUpdate();
+				jianchaguandc.EndUpdate();
 			}
 			//项目变动
 			if(time!=new DateTime(1900,1,1))
