@@ -63,7 +63,7 @@ namespace Special.Lanlefen
 
 				// 2.按员工新产生的培训编号
 				//   ** 1) 先确定前缀
-				string s_xh = sec_id.ToString().PadLeft(2,'0') + o_sf.ToString();
+				string s_xh = sec_id.ToString().PadLeft(2,'0') + o_sf;
 				if (s_xh.Length > 3) s_xh = s_xh.Substring(s_xh.Length - 3);
 				string s_kssxh = s_xh + xh.ToString().PadLeft(5,'0');
 
