@@ -30,7 +30,7 @@ namespace Special.Lanlefen
             string[] par;
             int zwdc = 0;
             bool bRet;
-            int return_html;
+            int zhiWuDangCi;
             int ExtYears = 0;
             int dangci;
             int biaoHao;
@@ -240,11 +240,11 @@ namespace Special.Lanlefen
                     }
                     if (taoGaiDangCi < tiJiDangCi)
                     {
-                        return_html = tiJiDangCi;
+                        zhiWuDangCi = tiJiDangCi;
                         if (tmpjs == "02" || tmpjs == "04" || tmpjs == "06" || tmpjs == "08") blnTaoGaiFanSi = false;
                     }
                     else
-                        return_html = taoGaiDangCi;
+                        zhiWuDangCi = taoGaiDangCi;
 
                     if (CanJiaGongZuoXueLi != "")
                     {//副职
@@ -254,15 +254,15 @@ namespace Special.Lanlefen
                         if (strDiQu == "3") zwdc = zwdc + 2;
                     }
                     bRet = true;
-                    if (int.Parse(tmpzw) == int.Parse(tmpjs) && zwdc > return_html)
+                    if (int.Parse(tmpzw) == int.Parse(tmpjs) && zwdc > zhiWuDangCi)
                     {
-                        return_html = zwdc;
+                        zhiWuDangCi = zwdc;
                         blnTaoGaiFanSi = true;
                         bRet = false;
                     }
                     if (int.Parse(tmpzw) < int.Parse(tmpjs))
                     {
-                        par = new string[] { tmpjs, return_html.ToString() };
+                        par = new string[] { tmpjs, zhiWuDangCi.ToString() };
                         BaoChou = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                         tmpjs = tmpzw;
                         if (tmpjs == "04")
@@ -274,9 +274,9 @@ namespace Special.Lanlefen
 
                         dangci = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
                         if (dangci <= zwdc)
-                            return_html = zwdc;
+                            zhiWuDangCi = zwdc;
                         else
-                            return_html = dangci;
+                            zhiWuDangCi = dangci;
                         blnTaoGaiFanSi = true;
                         bRet = false;
                     }
@@ -287,9 +287,9 @@ namespace Special.Lanlefen
                         BaoChou = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                         par[0] = tmpjs;
                         dangci = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
-                        if (dangci > return_html)
+                        if (dangci > zhiWuDangCi)
                         {
-                            return_html = dangci;
+                            zhiWuDangCi = dangci;
                             zwdc = dangci;
                             blnTaoGaiFanSi = true;
                             bRet = false;
@@ -338,73 +338,73 @@ namespace Special.Lanlefen
                             }
                             if (!issf)
                             {
-                                if (return_html == intMax3)//档次没变
+                                if (zhiWuDangCi == intMax3)//档次没变
                                 {
                                     par[0] = tmpjs;
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     jinETmp += BaoChouDC - (BaoChou - 64 - GongLing);
-                                    return_html = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
+                                    zhiWuDangCi = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
                                 }
                                 else// 由于进档算法不同，使得奖励时档次与薪酬按报酬基准计算的档次不一至，需提一个档次
                                 {
                                     par[0] = tmpjs;
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinE1 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     par[1] = intMax3.ToString();
                                     jinE2 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     if (jinE1 - jinE2 < BaoChouDC - (BaoChou - 64 - GongLing))
-                                        return_html++;
+                                        zhiWuDangCi++;
                                 }
-                                if (return_html > intMax3)
+                                if (zhiWuDangCi > intMax3)
                                 {// 工改后应奖励档次,以方便按规则计算合计				
-                                    ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                                 }
                                 else
                                 {
-                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
-                                    return_html = intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
+                                    zhiWuDangCi = intMax3;
                                 }
 
                                 if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                                 {// 工改后应奖励档次,以方便按规则计算合计
                                     ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                    return_html++;
+                                    zhiWuDangCi++;
                                 }
                             }
                             else
                             {
                                 intMax3 += (int)((DataObject)emp)["工改前奖励档次"];
-                                if (return_html < intMax3) return_html = intMax3;
+                                if (zhiWuDangCi < intMax3) zhiWuDangCi = intMax3;
                             }
 
                         }
                         else if (!issf)
                         {
                             BaoChou = SearchLowerBCBZ1(BaoChouDC, (int)((DataObject)emp)["工改前奖励档次"]);
-                            par = new string[] { tmpjs, return_html.ToString() };
+                            par = new string[] { tmpjs, zhiWuDangCi.ToString() };
                             jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                             jinETmp = jinETmp + BaoChouDC - BaoChou;
                             intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
-                            if (return_html > intMax3)
+                            if (zhiWuDangCi > intMax3)
                             {// 工改后应奖励档次,以方便按规则计算合计				
-                                ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                             }
                             else
                             {
-                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
+                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
                             }
-                            return_html = intMax3;
+                            zhiWuDangCi = intMax3;
                             if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                             {
                                 // 工改后应奖励档次,以方便按规则计算合计
                                 ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                return_html++;
+                                zhiWuDangCi++;
                             }
                         }
                         else
                         {
-                            return_html += (int)((DataObject)emp)["工改前奖励档次"];
+                            zhiWuDangCi += (int)((DataObject)emp)["工改前奖励档次"];
                         }
 
                     }
@@ -417,12 +417,12 @@ namespace Special.Lanlefen
                             tmpjs = (string)hisextCurXZZW["职务系列代码"];
                             tmpjs1 = (string)hisextCurXZZW["职务名称代码"];
                             if (tmpjs == "02")
-                                if ((tmpjs1 == "01") || (tmpjs1 == "03")) return_html += 1;
+                                if ((tmpjs1 == "01") || (tmpjs1 == "03")) zhiWuDangCi += 1;
                             if ((tmpjs == "03") || (tmpjs == "06") || (tmpjs == "10") || (tmpjs == "12"))
-                                if ((tmpjs1 == "01") || (tmpjs1 == "02")) return_html += 1;
+                                if ((tmpjs1 == "01") || (tmpjs1 == "02")) zhiWuDangCi += 1;
                         }
                     }
-                    vars["职务工资档次"] = return_html;
+                    vars["职务工资档次"] = zhiWuDangCi;
                     vars["职务工资待遇"] = zw1;
 
                     break;
@@ -611,7 +611,7 @@ namespace Special.Lanlefen
                         dangci = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
                         if (dangci > intMax2) intMax2 = dangci;
                     }
-                    if (intMax1 < intMax2) return_html = intMax2; else return_html = intMax1;
+                    if (intMax1 < intMax2) zhiWuDangCi = intMax2; else zhiWuDangCi = intMax1;
 
                     if (CanJiaGongZuoXueLi != "")
                     //副职
@@ -622,22 +622,22 @@ namespace Special.Lanlefen
                         if (strDiQu == "3") zwdc = zwdc + 2;
                     }
                     bRet = true;
-                    if ((int.Parse(tmpzw) == int.Parse(tmpjs)) && zwdc > return_html)
+                    if ((int.Parse(tmpzw) == int.Parse(tmpjs)) && zwdc > zhiWuDangCi)
                     {
-                        return_html = zwdc;
+                        zhiWuDangCi = zwdc;
                         bRet = false;
                     }
                     if (int.Parse(tmpzw) < int.Parse(tmpjs))
                     {
-                        par = new string[] { tmpjs, return_html.ToString() };
+                        par = new string[] { tmpjs, zhiWuDangCi.ToString() };
                         BaoChou = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                         tmpjs = tmpzw;
                         par[0] = tmpjs;
                         dangci = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
                         if (dangci < zwdc)
-                            return_html = zwdc;
+                            zhiWuDangCi = zwdc;
                         else
-                            return_html = dangci;
+                            zhiWuDangCi = dangci;
                         bRet = false;
                     }
                     if (int.Parse(tmpzw) > int.Parse(tmpjs))
@@ -647,9 +647,9 @@ namespace Special.Lanlefen
 
                         par[0] = tmpjs;
                         dangci = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
-                        if (dangci > return_html)
+                        if (dangci > zhiWuDangCi)
                         {
-                            return_html = dangci;
+                            zhiWuDangCi = dangci;
                             zwdc = dangci;
                             bRet = false;
                         }
@@ -721,72 +721,72 @@ namespace Special.Lanlefen
                             }
                             if (!issf)
                             {
-                                if (return_html == intMax3)
+                                if (zhiWuDangCi == intMax3)
                                 {
                                     par[0] = tmpjs;
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     jinETmp += BaoChouDC1 - (BaoChou - 64 - GongLing);
-                                    return_html = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
+                                    zhiWuDangCi = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
                                 }
                                 else
                                 {
                                     par[0] = tmpjs;
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinE1 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     par[1] = intMax3.ToString();
                                     jinE2 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     if (jinE1 - jinE2 < BaoChouDC1 - (BaoChou - 64 - GongLing))
-                                        return_html++;
+                                        zhiWuDangCi++;
                                 }
 
-                                if (return_html > intMax3)
+                                if (zhiWuDangCi > intMax3)
                                 {// 工改后应奖励档次,以方便按规则计算合计				
-                                    ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                                 }
                                 else
                                 {
-                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
-                                    return_html = intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
+                                    zhiWuDangCi = intMax3;
                                 }
                                 if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                                 {// 工改后应奖励档次,以方便按规则计算合计
                                     ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                    return_html++;
+                                    zhiWuDangCi++;
                                 }
                             }
                             else
                             {
                                 intMax3 += (int)((DataObject)emp)["工改前奖励档次"];
-                                if (return_html < intMax3) return_html = intMax3;
+                                if (zhiWuDangCi < intMax3) zhiWuDangCi = intMax3;
                             }
 
                         }
                         else if (!issf)
                         {
                             BaoChou = SearchLowerBCBZ1(BaoChouDC1, (int)((DataObject)emp)["工改前奖励档次"]);
-                            par = new string[] { tmpjs, return_html.ToString() };
+                            par = new string[] { tmpjs, zhiWuDangCi.ToString() };
                             jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                             jinETmp = jinETmp + BaoChouDC1 - BaoChou;
                             intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
-                            if (return_html > intMax3)
+                            if (zhiWuDangCi > intMax3)
                             {// 工改后应奖励档次,以方便按规则计算合计				
-                                ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                             }
                             else
                             {
-                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
+                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
                             }
-                            return_html = intMax3;
+                            zhiWuDangCi = intMax3;
                             if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                             {
                                 ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                return_html++;
+                                zhiWuDangCi++;
                             }//if
                         }
                         else
                         {
-                            return_html += (int)((DataObject)emp)["工改前奖励档次"];
+                            zhiWuDangCi += (int)((DataObject)emp)["工改前奖励档次"];
                         }//if
                         #region
                         if (hisextCurZYZW1.Select("rq<='1993-10-1'") > 0)
@@ -794,15 +794,15 @@ namespace Special.Lanlefen
                             tmpjs1 = (string)hisextCurZYZW1["职务系列代码"];
                             tmpjs2 = (string)hisextCurZYZW1["职务名称代码"];
                             if (tmpjs1 == "02")
-                                if ((tmpjs2 == "01") || (tmpjs2 == "03")) return_html += 1;
+                                if ((tmpjs2 == "01") || (tmpjs2 == "03")) zhiWuDangCi += 1;
                             if ((tmpjs1 == "03") || (tmpjs1 == "06") || (tmpjs1 == "10") || (tmpjs1 == "12"))
-                                if ((tmpjs2 == "01") || (tmpjs2 == "02")) return_html += 1;
+                                if ((tmpjs2 == "01") || (tmpjs2 == "02")) zhiWuDangCi += 1;
                         }
                         #endregion
                     }
-                    if (strFenLei == "02" && tmpjs == "02" && (intNianXian1 >= 23 && intNianXian1 <= 27) && BaoChouDC1 == 122 && return_html == 2) return_html = 3;// 处理漏判断副主任护士职务工资档次
+                    if (strFenLei == "02" && tmpjs == "02" && (intNianXian1 >= 23 && intNianXian1 <= 27) && BaoChouDC1 == 122 && zhiWuDangCi == 2) zhiWuDangCi = 3;// 处理漏判断副主任护士职务工资档次
                     if (tmpjs == "05" && GG_old_tmp == "06" && CanJiaGongZuoXueLi != "" && int.Parse(CanJiaGongZuoXueLi) < 3)tmpjs=GG_old_tmp;
-                    vars["职务工资档次"] = return_html;
+                    vars["职务工资档次"] = zhiWuDangCi;
                     vars["职务工资待遇"] = tmpjs;
                     break;
                 case "3": // 工人技术等级套改
@@ -816,7 +816,7 @@ namespace Special.Lanlefen
                     par = new string[] { tmpjs, i.ToString() };
                     intMax1 = (int)helper.GetValueEx(112, TimeController.CurrentDate(_Context), par, "档次", _Context);
 
-                    return_html = intMax1;
+                    zhiWuDangCi = intMax1;
 
                     decimal BaoChouTS = new decimal(0);//特殊处理
                     objGongZi = ((DataObject)emp)["93工改前工资额"];
@@ -836,12 +836,12 @@ namespace Special.Lanlefen
                     else
                         biaoHao = 39;
                     intMax2 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
-                    if (intMax2 > return_html) return_html = intMax2;
+                    if (intMax2 > zhiWuDangCi) zhiWuDangCi = intMax2;
                     if (tmpjs == "05")
                     {
                         zwdc = (int)helper.GetValue(82, new DateTime(1993, 10, 1), new string[] { CanJiaGongZuoXueLi }, "岗位工资档次", _Context);
                         tmpzw = (string)helper.GetValue(82, new DateTime(1993, 10, 1), new string[] { CanJiaGongZuoXueLi }, "技术等级", _Context);
-                        if (return_html < zwdc) return_html = zwdc;
+                        if (zhiWuDangCi < zwdc) zhiWuDangCi = zwdc;
                     }
 
                     vars["地区差"] = PublicDefine.ComputeDistSubsidy(BaoChouTS, strDiQuGongZi, _Context);
@@ -862,34 +862,34 @@ namespace Special.Lanlefen
                             {
                                 par = new string[] { tmpjs, "" };
                                 intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
-                                if (return_html == intMax3)
+                                if (zhiWuDangCi == intMax3)
                                 {
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context) + BaoChouTS - (BaoChou - 64 - GongLing);
-                                    return_html = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
+                                    zhiWuDangCi = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
                                 }
                                 else
                                 {
                                     par[0] = tmpjs;
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinE1 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     par[1] = intMax3.ToString();
                                     jinE2 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
-                                    if (jinE1 - jinE2 < BaoChouTS - (BaoChou - 64 - GongLing)) return_html++;
+                                    if (jinE1 - jinE2 < BaoChouTS - (BaoChou - 64 - GongLing)) zhiWuDangCi++;
                                 }
-                                if (return_html > intMax3)
+                                if (zhiWuDangCi > intMax3)
                                 {// 工改后应奖励档次,以方便按规则计算合计				
-                                    ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                                 }
                                 else
                                 {
-                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
-                                    return_html = intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
+                                    zhiWuDangCi = intMax3;
                                 }
                                 if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                                 {// 工改后应奖励档次,以方便按规则计算合计
                                     ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                    return_html++;
+                                    zhiWuDangCi++;
                                 }
                             }
                             else
@@ -897,35 +897,35 @@ namespace Special.Lanlefen
                                 par = new string[] { tmpjs, "" };
                                 intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
                                 intMax3 += (int)((DataObject)emp)["工改前奖励档次"];
-                                if (return_html < intMax3) return_html = intMax3;
+                                if (zhiWuDangCi < intMax3) zhiWuDangCi = intMax3;
                             }
                         }
                         else if (!issf)
                         {
                             BaoChou = SearchLowerBCBZ1(BaoChouTS, (int)((DataObject)emp)["工改前奖励档次"]);
-                            par = new string[] { tmpjs, return_html.ToString() };
+                            par = new string[] { tmpjs, zhiWuDangCi.ToString() };
                             jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context) + BaoChouTS - BaoChou;
                             intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
-                            if (return_html > intMax3)
+                            if (zhiWuDangCi > intMax3)
                             {// 工改后应奖励档次,以方便按规则计算合计				
-                                ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                             }
                             else
                             {
-                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
+                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
                             }
-                            return_html = intMax3;
+                            zhiWuDangCi = intMax3;
                             if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                             {
                                 ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                return_html++;
+                                zhiWuDangCi++;
                             }//if
                         }
                         else
                         {
-                            return_html += (int)((DataObject)emp)["工改前奖励档次"];
+                            zhiWuDangCi += (int)((DataObject)emp)["工改前奖励档次"];
                         }//if
-                    vars["职务工资档次"] = return_html;
+                    vars["职务工资档次"] = zhiWuDangCi;
                     vars["职务工资待遇"] = tmpjs;
                     break;
                 case "4": // 工勤人员套改
@@ -935,7 +935,7 @@ namespace Special.Lanlefen
                         biaoHao = 42;
                     intMax1 = (int)helper.GetValueEx(92, TimeController.CurrentDate(_Context), new string[] { "01", i.ToString() }, "档次", _Context);
 
-                    return_html = intMax1;
+                    zhiWuDangCi = intMax1;
 
                     decimal BaoChouTS1 = new decimal(0);//特殊处理
                     objGongZi = ((DataObject)emp)["93工改前工资额"];
@@ -953,10 +953,10 @@ namespace Special.Lanlefen
                     BaoChou += 64 + GongLing;
                     par = new string[] { "01", "" };
                     intMax2 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
-                    if (intMax2 > return_html) return_html = intMax2;
+                    if (intMax2 > zhiWuDangCi) zhiWuDangCi = intMax2;
 
                     zwdc = (int)helper.GetValue(83, new DateTime(1993, 10, 1), new string[] { CanJiaGongZuoXueLi }, "岗位工资档次", _Context);
-                    if (return_html < zwdc) return_html = zwdc;
+                    if (zhiWuDangCi < zwdc) zhiWuDangCi = zwdc;
 
                     vars["地区差"] = PublicDefine.ComputeDistSubsidy(BaoChouTS1, strDiQuGongZi, _Context);
 
@@ -976,35 +976,35 @@ namespace Special.Lanlefen
                             if (!issf)
                             {
                                 intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
-                                if (return_html == intMax3)
+                                if (zhiWuDangCi == intMax3)
                                 {
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context) + BaoChouTS1 - (BaoChou - 64 - GongLing);
-                                    return_html = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
+                                    zhiWuDangCi = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
                                 }
                                 else
                                 {
                                     par[0] = "01";
-                                    par[1] = return_html.ToString();
+                                    par[1] = zhiWuDangCi.ToString();
                                     jinE1 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     par[1] = intMax3.ToString();
                                     jinE2 = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context);
                                     if (jinE1 - jinE2 < BaoChouTS1 - (BaoChou - 64 - GongLing))
-                                        return_html++;
+                                        zhiWuDangCi++;
                                 }
-                                if (return_html > intMax3)
+                                if (zhiWuDangCi > intMax3)
                                 {// 工改后应奖励档次,以方便按规则计算合计				
-                                    ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                                 }
                                 else
                                 {
-                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
-                                    return_html = intMax3;
+                                    ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
+                                    zhiWuDangCi = intMax3;
                                 }
                                 if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                                 {// 工改后应奖励档次,以方便按规则计算合计
                                     ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                    return_html++;
+                                    zhiWuDangCi++;
                                 }
                             }
                             else
@@ -1012,35 +1012,35 @@ namespace Special.Lanlefen
                                 par = new string[] { "01", "" };
                                 intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", BaoChou, _Context);
                                 intMax3 += (int)((DataObject)emp)["工改前奖励档次"];
-                                if (return_html < intMax3) return_html = intMax3;
+                                if (zhiWuDangCi < intMax3) zhiWuDangCi = intMax3;
                             }
                         }
                         else if (!issf)
                         {
                             BaoChou = SearchLowerBCBZ1(BaoChouTS1, (int)((DataObject)emp)["工改前奖励档次"]);
-                            par = new string[] { "01", return_html.ToString() };
+                            par = new string[] { "01", zhiWuDangCi.ToString() };
                             jinETmp = (decimal)helper.GetValue(biaoHao, new DateTime(1993, 10, 1), par, "金额", _Context) + BaoChouTS1 - BaoChou;
                             intMax3 = (int)helper.JiuGao(biaoHao, new DateTime(1993, 10, 1), par, "金额", jinETmp, _Context);
-                            if (return_html > intMax3)
+                            if (zhiWuDangCi > intMax3)
                             {// 工改后应奖励档次,以方便按规则计算合计				
-                                ((DataObject)emp)["工改后应奖励档次"] = return_html - intMax3;
+                                ((DataObject)emp)["工改后应奖励档次"] = zhiWuDangCi - intMax3;
                             }
                             else
                             {
-                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - return_html;
+                                ((DataObject)emp)["工改后应奖励档次"] = intMax3 - zhiWuDangCi;
                             }
-                            return_html = intMax3;
+                            zhiWuDangCi = intMax3;
                             if ((int)((DataObject)emp)["是否享受专家高定两级待遇"] == 1 && (int)((DataObject)emp)["工改后应奖励档次"] == 1)
                             {
                                 ((DataObject)emp)["工改后应奖励档次"] = 2;
-                                return_html++;
+                                zhiWuDangCi++;
                             }//if
                         }
                         else
                         {
-                            return_html += (int)((DataObject)emp)["工改前奖励档次"];
+                            zhiWuDangCi += (int)((DataObject)emp)["工改前奖励档次"];
                         }//if
-                    vars["职务工资档次"] = return_html;
+                    vars["职务工资档次"] = zhiWuDangCi;
                     break;
 
             }
