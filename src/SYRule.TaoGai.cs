@@ -299,10 +299,10 @@ namespace Special.Lanlefen
 
                     switch (strFenLei)
                     {
-                        case "02": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "03": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "11": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "15": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
+                        case "02": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "03": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "11": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "15": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
                     }
 
                     //先调档，然后确定奖励档次，奖励档次的调档要考虑通过97年工改所有的补贴和100%进档的因素
@@ -658,10 +658,10 @@ namespace Special.Lanlefen
 
                     switch (strFenLei)
                     {
-                        case "02": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "03": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "11": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "15": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
+                        case "02": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "03": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "11": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "15": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
                     }
 
                     if ((int)((DataObject)emp)["是否有奖励"] == 1)
@@ -848,10 +848,10 @@ namespace Special.Lanlefen
 
                     switch (strFenLei)
                     {
-                        case "02": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "03": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "11": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "15": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
+                        case "02": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "03": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "11": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "15": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
                     }
 
                     if ((int)((DataObject)emp)["是否有奖励"] == 1)
@@ -962,10 +962,10 @@ namespace Special.Lanlefen
 
                     switch (strFenLei)
                     {
-                        case "02": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "03": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "11": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
-                        case "15": vars["地区差"] = (double)(Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0); break;
+                        case "02": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "03": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "11": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
+                        case "15": vars["地区差"] = Math.Round(double.Parse(vars["地区差"].ToString()) * 1.1 * 2.0, 0) / 2.0; break;
                     }
 
                     if ((int)((DataObject)emp)["是否有奖励"] == 1)
