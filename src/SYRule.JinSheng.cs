@@ -32,7 +32,7 @@ namespace Special.Lanlefen
             int intDangCi;
             string strDengJiDaiMa; int intStage2Level;
             int intStage2;
-            string[] AddItem; decimal intJinE;
+            string[] AddItem;
             string strJiangLiDaiMa;
             string strDengJi;
             string strZhiYuanDengJi;
@@ -127,8 +127,8 @@ namespace Special.Lanlefen
                 }
                 if (strJiShuDaiMa != "博士后一站" && strJiShuDaiMa != "博士后二站")
                 {
-                    intJinE = (decimal)helper.GetValue(intStage2Level, dtmDate, new string[] { strEmpZhiWuDaiYu, intDangCi.ToString() }, "金额", _Context);
-                    intDangCi = (int)helper.JiuGao(intStage2Level, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", intJinE, _Context);
+                    decJinE = (decimal)helper.GetValue(intStage2Level, dtmDate, new string[] { strEmpZhiWuDaiYu, intDangCi.ToString() }, "金额", _Context);
+                    intDangCi = (int)helper.JiuGao(intStage2Level, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", decJinE, _Context);
                 }
                 if (intDangCi == 1)
                 {
