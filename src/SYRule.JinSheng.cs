@@ -30,8 +30,8 @@ namespace Special.Lanlefen
 
             string strEmpZhiWuDaiYu = (string)vars["职务工资待遇"];
             int intDangCi;
-            string strDengJiDaiMa; int intStage2Level;
-            int intStage2;
+            string strDengJiDaiMa;
+            int intBiaoHao;
             string[] AddItem;
             string strJiangLiDaiMa;
             string strDengJi;
@@ -44,9 +44,9 @@ namespace Special.Lanlefen
             {
 
                 if (DWLX != 1)
-                    intStage2 = 77;
+                    intBiaoHao = 77;
                 else
-                    intStage2 = 20;
+                    intBiaoHao = 20;
                 strDengJiDaiMa = (string)ep["职务工资待遇"];
                 RenZhiZhiWu = strDengJiDaiMa;
                 RenZhiSiJian = (DateTime)ep["日期"];
@@ -67,9 +67,9 @@ namespace Special.Lanlefen
                 if (int.Parse(strDengJi) < int.Parse(strEmpZhiWuDaiYu))
                 {
                     AddItem = new string[] { strEmpZhiWuDaiYu, intDangCi.ToString() };
-                    decJinE = (decimal)helper.GetValue(intStage2, dtmDate, AddItem, "金额", _Context);
+                    decJinE = (decimal)helper.GetValue(intBiaoHao, dtmDate, AddItem, "金额", _Context);
                     AddItem[0] = strDengJi;
-                    intDangCi = (int)helper.JiuGao(intStage2, dtmDate, AddItem, "金额", decJinE, _Context);
+                    intDangCi = (int)helper.JiuGao(intBiaoHao, dtmDate, AddItem, "金额", decJinE, _Context);
 
                     int ZuiGaoDangCi = (int)helper.GetValue(110, TimeController.CurrentDate(_Context), new string[] { (string)ep["职务系列代码"], (string)ep["职务名称代码"] }, "最高档次", _Context);
                     if (intDangCi <= ZuiGaoDangCi)
@@ -106,9 +106,9 @@ namespace Special.Lanlefen
                 strJiShuDaiMa = (string)ep["职务名称"];
                 if (strDengJiDaiMa == strZhiWuDaiMa && int.Parse(strDengJiDaiMa) >= int.Parse(strEmpZhiWuDaiYu) && strJiShuDaiMa != "博士后一站" && strJiShuDaiMa != "博士后二站") return;
 
-                intStage2Level = 23;
-                if (strFenLei == "12") intStage2Level = 34;
-                if (strFenLei == "13") intStage2Level = 35;
+                intBiaoHao = 23;
+                if (strFenLei == "12") intBiaoHao = 34;
+                if (strFenLei == "13") intBiaoHao = 35;
                 strDengJiDaiMa = strZhiWuDaiMa;
                 intDangCi = (int)vars["职务工资档次"];
                 if (strJiShuDaiMa == "博士后一站")
@@ -127,8 +127,8 @@ namespace Special.Lanlefen
                 }
                 if (strJiShuDaiMa != "博士后一站" && strJiShuDaiMa != "博士后二站")
                 {
-                    decJinE = (decimal)helper.GetValue(intStage2Level, dtmDate, new string[] { strEmpZhiWuDaiYu, intDangCi.ToString() }, "金额", _Context);
-                    intDangCi = (int)helper.JiuGao(intStage2Level, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", decJinE, _Context);
+                    decJinE = (decimal)helper.GetValue(intBiaoHao, dtmDate, new string[] { strEmpZhiWuDaiYu, intDangCi.ToString() }, "金额", _Context);
+                    intDangCi = (int)helper.JiuGao(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", decJinE, _Context);
                 }
                 if (intDangCi == 1)
                 {
@@ -150,17 +150,17 @@ namespace Special.Lanlefen
             {
 
                 if (DWLX != 1)
-                    intStage2Level = 78;
+                    intBiaoHao = 78;
                 else
-                    intStage2Level = 39;
+                    intBiaoHao = 39;
                 strJiShuDaiMa = (string)ep["技术等级"];
                 RenZhiZhiWu = strJiShuDaiMa;
                 RenZhiSiJian = (DateTime)ep["日期"];
                 strZhiWuMingCheng = (string)ep["技术等级名称"];
                 if (strJiShuDaiMa == strEmpZhiWuDaiYu) return;
                 intDangCi = (int)vars["职务工资档次"];
-                decJinE = (decimal)helper.GetValue(intStage2Level, dtmDate, new string[] { strEmpZhiWuDaiYu, intDangCi.ToString() }, "金额", _Context);
-                intDangCi = (int)helper.JiuGao(intStage2Level, dtmDate, new string[] { strJiShuDaiMa, "" }, "金额", decJinE, _Context);
+                decJinE = (decimal)helper.GetValue(intBiaoHao, dtmDate, new string[] { strEmpZhiWuDaiYu, intDangCi.ToString() }, "金额", _Context);
+                intDangCi = (int)helper.JiuGao(intBiaoHao, dtmDate, new string[] { strJiShuDaiMa, "" }, "金额", decJinE, _Context);
                 if (intDangCi == 1)
                 {
                     if ((int)((DataObject)emp)["是否有奖励"] == 1)
@@ -202,8 +202,7 @@ namespace Special.Lanlefen
             string strDengJiDaiMa2_1;
             int intDengJiDangCi_1;
             decimal decJinE;
-            int intStage2_1;
-            int intStage2;
+            int intBiaoHao;
             int intDangCi;
             ExtProperty epFuDong;
             ExtProperty epFuDong2;
@@ -212,9 +211,9 @@ namespace Special.Lanlefen
             if (strShenFen == "1")//行政
             {
                 if (DWLX != 1)
-                    intStage2_1 = 77;
+                    intBiaoHao = 77;
                 else
-                    intStage2_1 = 20;
+                    intBiaoHao = 20;
 
                 intDengJiDangCi_1 = (int)helper.GetValue(95, dtmDate, new string[] { strXueLi }, "行政职员工资档次", _Context);
                 strDengJiDaiMa2_1 = (string)helper.GetValue(95, dtmDate, new string[] { strXueLi }, "行政职员等级", _Context);
@@ -237,7 +236,7 @@ namespace Special.Lanlefen
                 }
                 if (int.Parse(strDengJiDaiMa2_1) < int.Parse(strDengJiDaiMa2))
                 {
-                    decJinE = (decimal)helper.GetValue(intStage2_1, dtmDate, new string[] { strDengJiDaiMa2, intDangCi.ToString() }, "金额", _Context);
+                    decJinE = (decimal)helper.GetValue(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa2, intDangCi.ToString() }, "金额", _Context);
                     if (strXueLi == "15")
                     {
                         GaiGeHouYingJiangLi = (int)((DataObject)emp)["硕博高定一级职务"];
@@ -248,7 +247,7 @@ namespace Special.Lanlefen
                     }
                     else
                         strZhiWuDaiYu = (int.Parse(strZhiWuDaiYu) - 1).ToString().PadLeft(2, '0');//其它学历提级后强制降一级
-                    intDangCi = (int)helper.JiuGao(intStage2_1, dtmDate, new string[] { strDengJiDaiMa2_1, "" }, "金额", decJinE, _Context);
+                    intDangCi = (int)helper.JiuGao(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa2_1, "" }, "金额", decJinE, _Context);
 
                     if (intDangCi < intDengJiDangCi_1)
                     {
@@ -262,8 +261,8 @@ namespace Special.Lanlefen
                 }
                 if (int.Parse(strDengJiDaiMa2_1) > int.Parse(strDengJiDaiMa2))
                 {
-                    decJinE = (decimal)helper.GetValue(intStage2_1, dtmDate, new string[] { strDengJiDaiMa2_1, intDengJiDangCi_1.ToString() }, "金额", _Context);
-                    intDengJiDangCi_1 = (int)helper.JiuGao(intStage2_1, dtmDate, new string[] { strDengJiDaiMa2, "" }, "金额", decJinE, _Context);
+                    decJinE = (decimal)helper.GetValue(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa2_1, intDengJiDangCi_1.ToString() }, "金额", _Context);
+                    intDengJiDangCi_1 = (int)helper.JiuGao(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa2, "" }, "金额", decJinE, _Context);
                     if (intDangCi < intDengJiDangCi_1)
                         intDangCi = intDengJiDangCi_1;
                 }
@@ -272,9 +271,9 @@ namespace Special.Lanlefen
             }
             if (strShenFen == "2")//专业
             {
-                intStage2 = 23;
-                if (strFenLei == "12") intStage2 = 34;
-                if (strFenLei == "13") intStage2 = 35;
+                intBiaoHao = 23;
+                if (strFenLei == "12") intBiaoHao = 34;
+                if (strFenLei == "13") intBiaoHao = 35;
                 intDengJiDangCi = (int)helper.GetValue(95, dtmDate, new string[] { strXueLi }, "专业技术职务工资档次", _Context);
                 strDengJi = (string)helper.GetValue(95, dtmDate, new string[] { strXueLi }, "专业技术职务等级", _Context);
                 if (strDiQu == "2") intDengJiDangCi++;
@@ -295,9 +294,9 @@ namespace Special.Lanlefen
                 }
                 if (int.Parse(strDengJi) < int.Parse(strDengJiDaiMa))
                 {
-                    decJinE = (decimal)helper.GetValue(intStage2, dtmDate, new string[] { strDengJiDaiMa, intDangCi.ToString() }, "金额", _Context);
+                    decJinE = (decimal)helper.GetValue(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa, intDangCi.ToString() }, "金额", _Context);
                     strDengJiDaiMa = strDengJi;
-                    intDangCi = (int)helper.JiuGao(intStage2, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", decJinE, _Context);
+                    intDangCi = (int)helper.JiuGao(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", decJinE, _Context);
                     if (intDangCi < intDengJiDangCi)
                     {
                         intDangCi = intDengJiDangCi;
@@ -310,8 +309,8 @@ namespace Special.Lanlefen
                 }
                 if (int.Parse(strDengJi) > int.Parse(strDengJiDaiMa))
                 {
-                    decJinE = (decimal)helper.GetValue(intStage2, dtmDate, new string[] { strDengJi, intDengJiDangCi.ToString() }, "金额", _Context);
-                    intDengJiDangCi = (int)helper.JiuGao(intStage2, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", decJinE, _Context);
+                    decJinE = (decimal)helper.GetValue(intBiaoHao, dtmDate, new string[] { strDengJi, intDengJiDangCi.ToString() }, "金额", _Context);
+                    intDengJiDangCi = (int)helper.JiuGao(intBiaoHao, dtmDate, new string[] { strDengJiDaiMa, "" }, "金额", decJinE, _Context);
                     if (intDangCi < intDengJiDangCi)
                         intDangCi = intDengJiDangCi;
                 }
@@ -322,9 +321,9 @@ namespace Special.Lanlefen
             {
 
                 if (DWLX != 1)
-                    intStage2 = 78;
+                    intBiaoHao = 78;
                 else
-                    intStage2 = 39;
+                    intBiaoHao = 39;
                 if (int.Parse(strXueLi) > 10)
                     strXueLi = "10";
                 intDengJiDangCi = (int)helper.GetValue(82, dtmDate, new string[] { strXueLi }, "岗位工资档次", _Context);
