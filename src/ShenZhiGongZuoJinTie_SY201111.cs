@@ -949,12 +949,12 @@ namespace Special.Lanlefen
 							{
 								cha_lenth1=list1.Count;
 								obj=(object[])list1[cha_lenth1-1];
-								string[] teststr=new string[2];
-								teststr[0]=(string)obj[1];  //岗位工资
-								teststr[1]=((int)obj[4]).ToString();//滞岗年
-								int cha_nian=(int)helper.JiuGaoXiangDeng(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",gzbjzwxp,_Context);
-								teststr[1]=cha_nian.ToString();
-								obj[5]=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+								string[] para=new string[2];
+								para[0]=(string)obj[1];  //岗位工资
+								para[1]=((int)obj[4]).ToString();//滞岗年
+								int cha_nian=(int)helper.JiuGaoXiangDeng(210,TimeController.CurrentDate(_Context),para,"工作性津贴",gzbjzwxp,_Context);
+								para[1]=cha_nian.ToString();
+								obj[5]=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 								list1.RemoveAt(cha_lenth1-1);
 								list1.Add(obj);
 								obj=(object[])list2[list2.Count-1];
@@ -968,12 +968,12 @@ namespace Special.Lanlefen
 								{
 									cha_lenth1=list1.Count;
 									obj=(object[])list1[cha_lenth1-1];
-									string[] teststr=new string[2];
-									teststr[0]=(string)obj[1];  //岗位工资
-									teststr[1]=((int)obj[4]).ToString();//滞岗年
-									int cha_nian=(int)helper.JiuDiXiangDeng(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",gzbjzwxp,_Context);
-									teststr[1]=cha_nian.ToString();
-									obj[5]=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+									string[] para=new string[2];
+									para[0]=(string)obj[1];  //岗位工资
+									para[1]=((int)obj[4]).ToString();//滞岗年
+									int cha_nian=(int)helper.JiuDiXiangDeng(210,TimeController.CurrentDate(_Context),para,"工作性津贴",gzbjzwxp,_Context);
+									para[1]=cha_nian.ToString();
+									obj[5]=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 									list1.RemoveAt(cha_lenth1-1);
 									list1.Add(obj);
 									obj=(object[])list2[list2.Count-1];
@@ -1048,12 +1048,12 @@ namespace Special.Lanlefen
 							{
 								cha_lenth1=list1.Count;
 								obj=(object[])list1[cha_lenth1-1];
-								string[] teststr=new string[2];
-								teststr[0]=(string)obj[1];  //岗位工资
-								teststr[1]=((int)obj[4]).ToString();//滞岗年
-								int cha_nian=(int)helper.JiuGaoXiangDeng(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",gzbjzwxg,_Context);
-								teststr[1]=cha_nian.ToString();
-								obj[5]=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+								string[] para=new string[2];
+								para[0]=(string)obj[1];  //岗位工资
+								para[1]=((int)obj[4]).ToString();//滞岗年
+								int cha_nian=(int)helper.JiuGaoXiangDeng(211,TimeController.CurrentDate(_Context),para,"工作性津贴",gzbjzwxg,_Context);
+								para[1]=cha_nian.ToString();
+								obj[5]=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 								list1.RemoveAt(cha_lenth1-1);
 								list1.Add(obj);
 								obj=(object[])list2[list2.Count-1];
@@ -1067,12 +1067,12 @@ namespace Special.Lanlefen
 								{
 									cha_lenth1=list1.Count;
 									obj=(object[])list1[cha_lenth1-1];
-									string[] teststr=new string[2];
-									teststr[0]=(string)obj[1];  //岗位工资
-									teststr[1]=((int)obj[4]).ToString();//滞岗年
-									int cha_nian=(int)helper.JiuDiXiangDeng(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",gzbjzwxg,_Context);
-									teststr[1]=cha_nian.ToString();
-									obj[5]=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+									string[] para=new string[2];
+									para[0]=(string)obj[1];  //岗位工资
+									para[1]=((int)obj[4]).ToString();//滞岗年
+									int cha_nian=(int)helper.JiuDiXiangDeng(211,TimeController.CurrentDate(_Context),para,"工作性津贴",gzbjzwxg,_Context);
+									para[1]=cha_nian.ToString();
+									obj[5]=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 									list1.RemoveAt(cha_lenth1-1);
 									list1.Add(obj);
 									obj=(object[])list2[list2.Count-1];
@@ -1117,10 +1117,10 @@ namespace Special.Lanlefen
 					ZuanZhuanShiJian=ZuanZenSiJian;
 				}
 				nian=jdTime.Year-ZuanZhuanShiJian.Year-Get2006HouKHJieGuo(ZuanZenSiJian,jdTime)+1;
-				string[] teststr=new string[2];
-				teststr[0]=zhiwu;
-				teststr[1]=nian.ToString();
-				gwjtvar=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+				string[] para=new string[2];
+				para[0]=zhiwu;
+				para[1]=nian.ToString();
+				gwjtvar=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 
 				ExtProperty loctab1=emp.GetExtPorperty("2011事业工勤津贴套改信息");
 				for(int i=0;i<2;i++)
@@ -1379,12 +1379,12 @@ namespace Special.Lanlefen
 				}
 			}
 
-			string[] teststr;
+			string[] para;
 			ExtProperty SYzylist;
 			ArrayList calList=new ArrayList();
 			if(SenFen=="1")
 			{
-				teststr=new string[2];
+				para=new string[2];
 				SYzylist=emp.GetExtPorperty("事业专业技术职务历史记录");
 				calList = new ArrayList();
 				if(SYzylist.Select("rq<'"+new DateTime(2006,6,30)+"'")>0)
@@ -1409,9 +1409,9 @@ namespace Special.Lanlefen
 					{
 						nian=0;
 					}
-					teststr[0]=zw1;
-					teststr[1]=nian.ToString();
-					nGongZi=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+					para[0]=zw1;
+					para[1]=nian.ToString();
+					nGongZi=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 				}
 				if(shangZhiWu!=null&&shangZhiWu!="")
 				{
@@ -1430,26 +1430,26 @@ namespace Special.Lanlefen
 					{
 						xianZhiNianXian=0;
 					}
-					teststr[0]=shangZhiWu;
-					teststr[1]=xianZhiNianXian.ToString();
-					xGongZi=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+					para[0]=shangZhiWu;
+					para[1]=xianZhiNianXian.ToString();
+					xGongZi=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 				}
 				zhiXingZhiGong=nian;
 				zGongZi=nGongZi;
 				if(nGongZi<xGongZi)
 				{
 					zGongZi=xGongZi;
-					teststr[0]=zw1;
-					teststr[1]=nian.ToString();
-					zhiXingZhiGong=(int)helper.JiuGaoXiangDeng(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",zGongZi,_Context);
-					teststr[1]=zhiXingZhiGong.ToString();
-					zGongZi=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+					para[0]=zw1;
+					para[1]=nian.ToString();
+					zhiXingZhiGong=(int)helper.JiuGaoXiangDeng(210,TimeController.CurrentDate(_Context),para,"工作性津贴",zGongZi,_Context);
+					para[1]=zhiXingZhiGong.ToString();
+					zGongZi=(decimal)helper.GetValueEx(210,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 				}
 			}
 			else
 			if(SenFen=="3")
 			{
-				teststr=new string[2];
+				para=new string[2];
 				if(zw1!=null&&zw1!="")
 				{
 					nlist=ListQL(nlist);
@@ -1458,9 +1458,9 @@ namespace Special.Lanlefen
 					{
 						nian=0;
 					}
-					teststr[0]=zw1;
-					teststr[1]=nian.ToString();
-					nGongZi=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+					para[0]=zw1;
+					para[1]=nian.ToString();
+					nGongZi=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 				}
 				if(shangZhiWu!=null&&shangZhiWu!="")
 				{
@@ -1470,20 +1470,20 @@ namespace Special.Lanlefen
 					{
 						xianZhiNianXian=0;
 					}
-					teststr[0]=shangZhiWu;
-					teststr[1]=xianZhiNianXian.ToString();
-					xGongZi=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+					para[0]=shangZhiWu;
+					para[1]=xianZhiNianXian.ToString();
+					xGongZi=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 				}
 				zhiXingZhiGong=nian;
 				zGongZi=nGongZi;
 				if(nGongZi<xGongZi)
 				{
 					zGongZi=xGongZi;
-					teststr[0]=zw1;
-					teststr[1]=nian.ToString();
-					zhiXingZhiGong=(int)helper.JiuGaoXiangDeng(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",zGongZi,_Context);
-					teststr[1]=zhiXingZhiGong.ToString();
-					zGongZi=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),teststr,"工作性津贴",_Context);
+					para[0]=zw1;
+					para[1]=nian.ToString();
+					zhiXingZhiGong=(int)helper.JiuGaoXiangDeng(211,TimeController.CurrentDate(_Context),para,"工作性津贴",zGongZi,_Context);
+					para[1]=zhiXingZhiGong.ToString();
+					zGongZi=(decimal)helper.GetValueEx(211,TimeController.CurrentDate(_Context),para,"工作性津贴",_Context);
 				}
 			}
 			//将结果赋值到一个ArrList中更方便对比
