@@ -185,7 +185,7 @@ namespace Special.Lanlefen
             string RZXJ = "0";	 //人职后薪级
             string ZWXJ = "0";   //最高职务的薪级
             string office = "";
-            string XJ1 = "";                //临时香级
+            string LSZW = "";               //临时职务
             int TaoGaiNianXian = 0;         //套改年限
             int intTaoGaiNianXian;
             bool blnChangeSFST = false;
@@ -234,11 +234,11 @@ namespace Special.Lanlefen
                     while (blnChangeSFST == false)
                     {
                         if (XingZheng.Pre())
-                            XJ1 = (string)(XingZheng["职务工资待遇"]);
+                            LSZW = (string)(XingZheng["职务工资待遇"]);
                         else
                             blnChangeSFST = true;
 
-                        if (ZWZW == XJ1)
+                        if (ZWZW == LSZW)
                             SFMaxDate = (DateTime)XingZheng["日期"];
                     }
 
@@ -285,10 +285,10 @@ namespace Special.Lanlefen
                     while (blnChangeSFST == false)
                     {
                         if (ZhuanYe1.Pre())
-                            XJ1 = (string)(ZhuanYe1["专业技术职务"]);
+                            LSZW = (string)(ZhuanYe1["专业技术职务"]);
                         else
                             blnChangeSFST = true;
-                        if (ZWZW == XJ1)
+                        if (ZWZW == LSZW)
                             SFMaxDate = (DateTime)ZhuanYe1["日期"];
                     }
                     if (ZWZW != "-1")
@@ -335,10 +335,10 @@ namespace Special.Lanlefen
                     while (blnChangeSFST == false)
                     {
                         if (JiShu.Pre())
-                            XJ1 = (string)(JiShu["技术等级"]);
+                            LSZW = (string)(JiShu["技术等级"]);
                         else
                             blnChangeSFST = true;
-                        if (ZWZW == XJ1)
+                        if (ZWZW == LSZW)
                             SFMaxDate = (DateTime)JiShu["日期"];
                     }
                     if (ZWZW != "-1")
