@@ -1603,17 +1603,14 @@ namespace Special.Lanlefen
         private void AddSJ(DateTime date, string SJCode, int px)
         {
             string hourPx = DateFormat.Format(new DateTime(date.Year, date.Month, date.Day, px, date.Minute, date.Second), "yyyyMMddHH"); ;
-            SortedList TheYSJ = null;
 
-            TheYSJ = YDYSJ;
-
-            if (!TheYSJ.Contains(hourPx))
+            if (!YDYSJ.Contains(hourPx))
             {
-                TheYSJ.Add(hourPx, DateFormat.Format(date, "yyyyMMdd") + SJCode);
+                YDYSJ.Add(hourPx, DateFormat.Format(date, "yyyyMMdd") + SJCode);
             }
             else
             {
-                TheYSJ[hourPx] = DateFormat.Format(date, "yyyyMMdd") + SJCode;
+                YDYSJ[hourPx] = DateFormat.Format(date, "yyyyMMdd") + SJCode;
             }
         }
 
