@@ -149,8 +149,8 @@ namespace Special.Lanlefen.ReportDataProvider {
 					if(oldgwlx=="0")
 						gwyfensttime=(DateTime)gwyfenretordata["终止时间"];
 				}
-				this.g[int.Parse(newgwlx)] = 1;
-				this.g[int.Parse(oldgwlx)] = 1;
+				this.gwlxflag[int.Parse(newgwlx)] = 1;
+				this.gwlxflag[int.Parse(oldgwlx)] = 1;
 				GWYType = int.Parse(newgwlx);
 				oldGWYType = int.Parse(oldgwlx);
 				newGWYType = int.Parse(newgwlx);

@@ -35,7 +35,7 @@ namespace Special.Lanlefen.ReportDataProvider
 		internal DateTime bdrq;
 		internal DateTime zxrq;
 		internal string bdyy;		//--变动原因
-		internal int[] g=new int[13];			//--每月的天数;
+		internal int[] gwlxflag=new int[13];			//--出现的职务序列;
         internal bool IsZXFenLei = false;
         internal string oldgwlx = null;
         internal string newgwlx = null;

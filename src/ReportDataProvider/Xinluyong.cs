@@ -779,9 +779,9 @@ namespace Special.Lanlefen.ReportDataProvider
 		private bool IsZhuanGang()
 		{
 			bool zhuangang = false;
-			for (int i = 1; i < g.Length; i++)
+			for (int i = 1; i < gwlxflag.Length; i++)
 			{
-				if (g[i] > 0)
+				if (gwlxflag[i] > 0)
 				{
 					zhuangang = true;
 				}

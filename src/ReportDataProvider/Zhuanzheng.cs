@@ -132,15 +132,15 @@ namespace Special.Lanlefen.ReportDataProvider
                 {
                     oldgwlx = (string)gwlx["职务序列"];
                 }                
-                g[int.Parse (newgwlx)] = 1;
-                g[int.Parse (oldgwlx)] = 1;
+                gwlxflag[int.Parse (newgwlx)] = 1;
+                gwlxflag[int.Parse (oldgwlx)] = 1;
 
                 GWYType = int.Parse(newgwlx);
                 
             }
-            for (int i = 1; i < g.Length; i++)
+            for (int i = 1; i < gwlxflag.Length; i++)
             {
-                if (g[i] > 0)
+                if (gwlxflag[i] > 0)
                 {
                     IsZXFenLei = true;  
                     
