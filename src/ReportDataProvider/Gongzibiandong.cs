@@ -135,19 +135,19 @@ namespace Special.Lanlefen.ReportDataProvider {
 			string oldzwdy = "";//变动前职务待遇
 			string newzwdy = "";//变动后职务待遇
 			DateTime gwyfensttime=new DateTime(9999,12,31);
-			ExtProperty gwyfenretordata=emp.GetExtPorperty("2017职务序列历史记录");
+			ExtProperty zwxllishi=emp.GetExtPorperty("2017职务序列历史记录");
 			DateTime GWYDATE;
-			if(gwyfenretordata.Select("rq<="+context.db.DBString(bdrq))>0)
+			if(zwxllishi.Select("rq<="+context.db.DBString(bdrq))>0)
 			{
-				gwyfenretordata.Last();
-				newgwlx = (string)gwyfenretordata["职务序列"];
-				GWYDATE=(DateTime)gwyfenretordata["任职时间"];//任职时间
+				zwxllishi.Last();
+				newgwlx = (string)zwxllishi["职务序列"];
+				GWYDATE=(DateTime)zwxllishi["任职时间"];//任职时间
 				//上一条
-				if(gwyfenretordata.Pre())
+				if(zwxllishi.Pre())
 				{
-					oldgwlx = (string)gwyfenretordata["职务序列"];
+					oldgwlx = (string)zwxllishi["职务序列"];
 					if(oldgwlx=="0")
-						gwyfensttime=(DateTime)gwyfenretordata["终止时间"];
+						gwyfensttime=(DateTime)zwxllishi["终止时间"];
 				}
 				this.gwlxflag[int.Parse(newgwlx)] = 1;
 				this.gwlxflag[int.Parse(oldgwlx)] = 1;
@@ -194,10 +194,10 @@ namespace Special.Lanlefen.ReportDataProvider {
 			if(this.bdyy == "01")
 			{
 				//取变动日期前的最近一次
-				if(gwyfenretordata.Select("rq<"+context.db.DBString(bdrq))>0)
+				if(zwxllishi.Select("rq<"+context.db.DBString(bdrq))>0)
 				{
-					gwyfenretordata.Last();
-					oldgwlx = (string)gwyfenretordata["职务序列"];
+					zwxllishi.Last();
+					oldgwlx = (string)zwxllishi["职务序列"];
 					oldGWYType = int.Parse(oldgwlx);
 				}
 					this.newGWYType = this.oldGWYType;
@@ -255,17 +255,17 @@ namespace Special.Lanlefen.ReportDataProvider {
 			int xuexifzwgongl = 0;
 			//冲突规则中的融入学历
 			string xuexirongru = "";
-			ExtProperty xuelirorydata = emp.GetExtPorperty("学历历史记录");
-			if(xuelirorydata.Select("rq<="+context.db.DBString(bdrq))>0)
-			while(xuelirorydata.Next())
+			ExtProperty xuelilishi = emp.GetExtPorperty("学历历史记录");
+			if(xuelilishi.Select("rq<="+context.db.DBString(bdrq))>0)
+			while(xuelilishi.Next())
 			{
-				xuexi = EnumDataAccess.GetEnumByID(5,context).GetByKey((string)xuelirorydata["学历"]);
-				xuexifzwgongl +=(int)xuelirorydata["不计入工龄的年限"];
+				xuexi = EnumDataAccess.GetEnumByID(5,context).GetByKey((string)xuelilishi["学历"]);
+				xuexifzwgongl +=(int)xuelilishi["不计入工龄的年限"];
 			}
 			//冲突规则中的融入学历
-			if(xuelirorydata.Select("rq<"+context.db.DBString(bdrq))>0)
-				if(xuelirorydata.Last())
-					xuexirongru = (string)xuelirorydata["学历"];	
+			if(xuelilishi.Select("rq<"+context.db.DBString(bdrq))>0)
+				if(xuelilishi.Last())
+					xuexirongru = (string)xuelilishi["学历"];	
 			pair[this.fields.GetKey(7)] = xuexi;
 			pair[this.fields.GetKey(8)] = xuexifzwgongl;
 
@@ -625,22 +625,22 @@ namespace Special.Lanlefen.ReportDataProvider {
 								decimal zwgz =(decimal)zwread["职务工资"];
 								decimal fenlzwgz = (decimal)zwread["分类职务工资"];
 								//读取历史中的人员类型
-								if(fenlzwstr != "" && gwyfenretordata.Select("rq<="+context.db.DBString(tmpdt))>0)
+								if(fenlzwstr != "" && zwxllishi.Select("rq<="+context.db.DBString(tmpdt))>0)
 								{
-									if(bdyy == "51" && gwyfenretordata.Select("rq<"+context.db.DBString(bdrq)) == 0)
+									if(bdyy == "51" && zwxllishi.Select("rq<"+context.db.DBString(bdrq)) == 0)
 									{
-										gwyfenretordata.Select("rq<="+context.db.DBString(tmpdt));
+										zwxllishi.Select("rq<="+context.db.DBString(tmpdt));
 									}
-									gwyfenretordata.Last();
-									string lztype = (string)gwyfenretordata["职务序列"];
+									zwxllishi.Last();
+									string lztype = (string)zwxllishi["职务序列"];
 									oldGWYType = int.Parse(lztype);
 									if(bdyy=="02")
 										oldGWYType = 0;
 								}
-								if(bdyy == "52" && fenlzwstr != "" && gwyfenretordata.Select("type=0 and rq<="+context.db.DBString(this.zxrq))>0)
+								if(bdyy == "52" && fenlzwstr != "" && zwxllishi.Select("type=0 and rq<="+context.db.DBString(this.zxrq))>0)
 								{
-									gwyfenretordata.Last();
-									DateTime jsljsq2 = (DateTime)gwyfenretordata["终止时间"];
+									zwxllishi.Last();
+									DateTime jsljsq2 = (DateTime)zwxllishi["终止时间"];
 									if(jsljsq2 != new DateTime(1900,1,1) && jsljsq2 < this.zxrq)
 									{
 										if((decimal)zwread["职务工资"] + (decimal)zwread["级别工资"] > (decimal)zwread["分类职务工资"] + (decimal)zwread["分类等级工资"])
@@ -651,10 +651,10 @@ namespace Special.Lanlefen.ReportDataProvider {
 										}
 									}
 								}
-								if(bdyy == "51" && fenlzwstr != "" && gwyfenretordata.Select("type=0 and rq<="+context.db.DBString(this.zxrq))>0)
+								if(bdyy == "51" && fenlzwstr != "" && zwxllishi.Select("type=0 and rq<="+context.db.DBString(this.zxrq))>0)
 								{
-									gwyfenretordata.Last();
-									DateTime jsljsq2 = (DateTime)gwyfenretordata["终止时间"];
+									zwxllishi.Last();
+									DateTime jsljsq2 = (DateTime)zwxllishi["终止时间"];
 									if(jsljsq2 != new DateTime(1900,1,1) && jsljsq2 <= this.bdrq)
 									{
 										if((decimal)zwread["职务工资"] + (decimal)zwread["级别工资"] >(decimal)zwread["分类职务工资"] + (decimal)zwread["分类等级工资"])
@@ -1415,10 +1415,10 @@ namespace Special.Lanlefen.ReportDataProvider {
 								if(((decimal)zwread["职务工资"] + (decimal)zwread["级别工资"]) > ((decimal)zwread["分类职务工资"] + (decimal)zwread["分类等级工资"]))
 								{
 									ischuchongbaoliu = true;
-									if(fenlzwstr != "" && gwyfenretordata.Select("type=0 and rq<="+context.db.DBString(this.zxrq))>0)
+									if(fenlzwstr != "" && zwxllishi.Select("type=0 and rq<="+context.db.DBString(this.zxrq))>0)
 									{
-										gwyfenretordata.Last();
-										DateTime jsljsq2 = (DateTime)gwyfenretordata["终止时间"];
+										zwxllishi.Last();
+										DateTime jsljsq2 = (DateTime)zwxllishi["终止时间"];
 										if(jsljsq2 != new DateTime(1900,1,1) && jsljsq2 < this.zxrq)
 										{
 											ischuchongbaoliu = false;
