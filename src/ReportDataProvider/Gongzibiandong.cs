@@ -2296,7 +2296,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 		private ArrayList FlZwRZRQ(Employee emp,int GWYType,DateTime FLZXDate,Boolean IsNewZW)
 		{
 			ArrayList arguments = new ArrayList();
-			DateTime FanHuiZiFu = new DateTime(1900,1,1);
+			DateTime rzrq = new DateTime(1900,1,1);
 			String zw = "";
 			String zwj = "";
 			String strrq = "rq<=";
@@ -2327,7 +2327,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 				gwylist = emp.GetExtPorperty("2017检察院书记员职务历史记录");
 			if(gwylist.Select(strrq+context.db.DBString(FLZXDate))>0&&gwylist.Last())
 			{
-				FanHuiZiFu = (DateTime)gwylist["任职时间"];
+				rzrq = (DateTime)gwylist["任职时间"];
 				if(GWYType == 10||GWYType == 11||GWYType == 12||GWYType == 1||GWYType == 2)
 				{
 					zw = (string)gwylist["职务名称"];
@@ -2342,7 +2342,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 					zw = GetEnumName(156,zwj);
 				
 			}
-			arguments.Add(FanHuiZiFu);
+			arguments.Add(rzrq);
 			arguments.Add(zw);
 			return arguments;
 		}		
