@@ -363,7 +363,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 			else if(emp.Etype.ID==2)
 				bdlb = EnumDataAccess.GetEnumByID(38,context).GetByKey(this.bdyy);
 			//地区差
-			if(((object)emp["进入单位原因"]).ToString() == "1" && bdlb=="转正定级")
+			if(emp["进入单位原因"].ToString() == "1" && bdlb=="转正定级")
 			{
 				if((int)emp["人员类型ID"] == 1)
 					pair[fields.GetKey(27)] = this.zxrq<DateTime.Parse("2018-01-01")?NewXZRule.XinCanJiaDiQiCha:decimal.Parse("0");
@@ -557,7 +557,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 				ExtProperty zwread = null;
 				ExtProperty zwread2 = null;
 				#region 方案一到七
-				if(((object)emp["进入单位原因"]).ToString() == "1" && bdrq == new DateTime(2006,7,1) && bdlb=="转正定级")
+				if(emp["进入单位原因"].ToString() == "1" && bdrq == new DateTime(2006,7,1) && bdlb=="转正定级")
 				{
 					if(tmptype == 1)
 					{
@@ -897,7 +897,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								if(zwread.Last())
 								{
 									tmpdt = (DateTime)zwread["执行日期"];
-									tmpzwlevel = ((object)zwread["岗位"]).ToString();
+									tmpzwlevel = zwread["岗位"].ToString();
 									tmpzwage = EnumDataAccess.GetEnumByID(103,context).GetByKey(tmpzwlevel);
 									tmpglev = (int)zwread["薪级"];
 									tmpgldep =0;
@@ -929,7 +929,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 								if(zwread.Last())
 								{
 									tmpdt = (DateTime)zwread["执行日期"];
-									tmpzwlevel = ((object)zwread["岗位"]).ToString();
+									tmpzwlevel = zwread["岗位"].ToString();
 									if(tmpzwlevel == "6")
 									{
 										return;
@@ -1262,7 +1262,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 						pair[this.fields.GetKey(26)] = PowerTools.Round(pvalues[1]*60/100,"0.00");//60%
 					else
 						pair[this.fields.GetKey(26)] = pvalues[1];
-					if(tmptype == 2&&(object)emp["特殊事业管理岗位类别"] != null)
+					if(tmptype == 2&&emp["特殊事业管理岗位类别"] != null)
 					{
 						if(this.zxrq>=new DateTime(2014,10,1))
 						{
@@ -1583,7 +1583,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 							{
 								if(zwread.Last())
 								{
-									hgwlevel = ((object)zwread["岗位"]).ToString();
+									hgwlevel = zwread["岗位"].ToString();
 									hjcjt = EnumDataAccess.GetEnumByID(103,context).GetByKey(hgwlevel);
 									qhzwjb = (int)zwread["薪级"];
 									qhzwdd = 0;
@@ -1614,7 +1614,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 							{
 								if(zwread.Last())
 								{
-									hgwlevel = ((object)zwread["岗位"]).ToString();
+									hgwlevel = zwread["岗位"].ToString();
 									if(hgwlevel == "6")
 									{
 										return;
@@ -1934,7 +1934,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 						pair[this.fields.GetKey(34)] = pvalues[1] - this.ComputeDangCha(qhzwjb);
 					else
 						pair[this.fields.GetKey(34)] = pvalues[1];
-					if(tmpetypeid==2&&(object)emp["特殊事业管理岗位类别"]!=null)
+					if(tmpetypeid==2&&emp["特殊事业管理岗位类别"]!=null)
 					{
 						if(this.zxrq>=new DateTime(2014,10,1))
 						{
