@@ -398,7 +398,6 @@ namespace Special.Lanlefen.ReportDataProvider {
 			int tmpolidept = 0;		//部门事业标准类型		
 			int tmpdept = (int)emp.Department["事业标准类型"];
 			int tmpolisec = (int)emp.Section["部门事业标准类型"];
-			int tmpolitype = tmpolisec;
 			DateTime ydybzrq = new DateTime(2006,7,1);
 
 			if(tmpolisec == 0)
@@ -410,14 +409,14 @@ namespace Special.Lanlefen.ReportDataProvider {
 				tmpolidept = tmpolisec;
 			}
 			#endregion
-			if(etypeid == 2 && (tmpolitype == 8 || tmpolitype == 9))
+			if(etypeid == 2 && (tmpolisec == 8 || tmpolisec == 9))
 			{
 				#region 运动员
 				pair[this.fields.GetKey(9)] = "普工";
 				pair[this.fields.GetKey(11)] = "普工";
 				pair[this.fields.GetKey(30)] = "";
 				//运动员
-				if(tmpolitype == 8)
+				if(tmpolisec == 8)
 				{
 					ExtProperty ydyread = emp.GetExtPorperty("06工资制度事业运动员工资历史记录");
 					if(ydyread.Select("zxrq<"+context.db.DBString(this.zxrq))>0)
@@ -486,7 +485,7 @@ namespace Special.Lanlefen.ReportDataProvider {
 					}
 				}
 				//登山运动员
-				if(tmpolitype == 9)
+				if(tmpolisec == 9)
 				{
 					ExtProperty dsread = emp.GetExtPorperty("06工资制度事业登山运动员工资历史记录");
 					if(dsread.Select("bdrq<"+context.db.DBString(bdrq))>0)
