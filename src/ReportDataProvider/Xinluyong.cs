@@ -275,7 +275,7 @@ namespace Special.Lanlefen.ReportDataProvider
 			ld[fields.GetKey(8)] = bjrgl;
 
 
-			string jyyy = ((Object)emp["进入单位原因"]).ToString();
+			string jyyy = emp["进入单位原因"].ToString();
 			if (etype == 2 && jyyy == "1")
 			{
 				gw = "";
@@ -346,7 +346,7 @@ namespace Special.Lanlefen.ReportDataProvider
 			{
 				while (dt2.Next())
 				{
-					khqk = khqk + ((Object)dt2["考核年度"]).ToString() + " ";
+					khqk = khqk + dt2["考核年度"].ToString() + " ";
 					khqk = khqk + EnumDataAccess.GetEnumByID(20, context).GetByKey((string)dt2["考核结果"]) + ";";
 				}
 			}
@@ -370,7 +370,7 @@ namespace Special.Lanlefen.ReportDataProvider
 						kdgz = emp.GetExtPorperty("06工资制度事业运动员工资历史记录");
 						string zxbscjjb = (string)kdgz["执行比赛成绩级别"];
 						string zxbscjmc = (string)kdgz["执行比赛成绩名次"];
-						string jcjtdc = ((Object)kdgz["基础津贴档次"]).ToString();
+						string jcjtdc = kdgz["基础津贴档次"].ToString();
 						string bdyy1 = (string)kdgz["变动原因"];
 						if (jcjtdc.Length == 1)
 						{
@@ -392,7 +392,7 @@ namespace Special.Lanlefen.ReportDataProvider
 						}
 						else
 						{
-							ld[fields.GetKey(27)] = ((Object)kdgz["基础津贴档次"]).ToString();
+							ld[fields.GetKey(27)] = kdgz["基础津贴档次"].ToString();
 						}
 
 						ld[fields.GetKey(29)] = jctjbz;
@@ -407,7 +407,7 @@ namespace Special.Lanlefen.ReportDataProvider
 						dsgz = emp.GetExtPorperty("06工资制度事业登山运动员工资历史记录");
 						string zxdscjjb = (string)dsgz["执行登山成绩级别"];
 						string zxdscjmc = (string)dsgz["执行登山成绩名次"];
-						string jcjtdc = ((Object)dsgz["基础津贴档次"]).ToString();
+						string jcjtdc = dsgz["基础津贴档次"].ToString();
 						if (jcjtdc.Length == 1)
 						{
 							jcjtdc = "0" + jcjtdc;
@@ -601,19 +601,19 @@ namespace Special.Lanlefen.ReportDataProvider
 								ld[fields.GetKey(26)] = 0;
 								if ((int)flg["倒档差"] == 0)
 								{
-									ld[fields.GetKey(27)] = ((Object)(flg["级别"])).ToString();
+									ld[fields.GetKey(27)] = flg["级别"].ToString();
 								}
 								else
 								{
-									ld[fields.GetKey(27)] = (((Object)(flg["级别"])).ToString() + "倒" + ((Object)(flg["倒档差"])).ToString());
+									ld[fields.GetKey(27)] = (flg["级别"].ToString() + "倒" + flg["倒档差"].ToString());
 								}
 								if ((int)flg["浮动档次"] == 0)
 								{
-									ld[fields.GetKey(28)] = ((Object)(flg["级别工资档次"])).ToString();
+									ld[fields.GetKey(28)] = flg["级别工资档次"].ToString();
 								}
 								else
 								{
-									ld[fields.GetKey(28)] = flg["级别工资档次"] + "浮" + ((Object)(flg["浮动档次"])).ToString();
+									ld[fields.GetKey(28)] = flg["级别工资档次"] + "浮" + flg["浮动档次"].ToString();
 								}
 								ld[fields.GetKey(29)] = 0;
 								decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, (string)flg["职务工资待遇"], (string)flg["是否领导"], (int)flg["级别"], (int)flg["级别工资档次"], (int)flg["倒档差"], (int)flg["浮动档次"]);
@@ -635,9 +635,9 @@ namespace Special.Lanlefen.ReportDataProvider
 
 								ld[fields.GetKey(24)] = EnumDataAccess.GetEnumByID(156, context).GetByKey(fzwdy);
 								ld[fields.GetKey(26)] = (decimal)flg["分类职务工资"];
-								ld[fields.GetKey(27)] = ((Object)flg["分类等级"]).ToString();
+								ld[fields.GetKey(27)] = flg["分类等级"].ToString();
 
-								ld[fields.GetKey(28)] = ((Object)flg["分类档次"]).ToString();
+								ld[fields.GetKey(28)] = flg["分类档次"].ToString();
 								ld[fields.GetKey(29)] = (decimal)flg["分类等级工资"];
 							}
 						}
@@ -653,13 +653,13 @@ namespace Special.Lanlefen.ReportDataProvider
 
 								if ((int)gl["浮动薪级"] == 0)
 								{
-									ld[fields.GetKey(27)] = ((Object)gl["薪级"]).ToString();
+									ld[fields.GetKey(27)] = gl["薪级"].ToString();
 								}
 								else
 								{
-									ld[fields.GetKey(27)] = gl["薪级"] + "浮" + ((Object)gl["浮动薪级"]).ToString();
+									ld[fields.GetKey(27)] = gl["薪级"] + "浮" + gl["浮动薪级"].ToString();
 								}
-								decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, (string) gl["岗位工资待遇"], ((Object)emp["是否领导职务"]).ToString(), (int) gl["薪级"], 0, 0, (int) gl["浮动薪级"]);
+								decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, (string) gl["岗位工资待遇"], emp["是否领导职务"].ToString(), (int) gl["薪级"], 0, 0, (int) gl["浮动薪级"]);
 								ld[fields.GetKey(26)] = gz[0];
 								ld[fields.GetKey(29)] = gz[1];
 
@@ -683,16 +683,16 @@ namespace Special.Lanlefen.ReportDataProvider
 							ExtProperty zy = emp.GetExtPorperty("06工资制度专业技术人员工资历史记录");
 							if (zy.Select("zxrq=" + context.db.DBString(this.zxrq)) > 0 && zy.Last())
 							{
-								ld[fields.GetKey(24)] = EnumDataAccess.GetEnumByID(103, context).GetByKey(((Object)zy["岗位"]).ToString());
+								ld[fields.GetKey(24)] = EnumDataAccess.GetEnumByID(103, context).GetByKey(zy["岗位"].ToString());
 								if ((int)zy["浮动薪级"] == 0)
 								{
-									ld[fields.GetKey(27)] = ((Object)zy["薪级"]).ToString();
+									ld[fields.GetKey(27)] = zy["薪级"].ToString();
 								}
 								else
 								{
-									ld[fields.GetKey(27)] = zy["薪级"] + "浮" + ((Object)zy["浮动薪级"]).ToString();
+									ld[fields.GetKey(27)] = zy["薪级"] + "浮" + zy["浮动薪级"].ToString();
 								}
-								decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, ((Object)zy["岗位"]).ToString(), ((Object)emp["是否领导职务"]).ToString(), (int)zy["薪级"], 0, 0, (int)zy["浮动薪级"]);
+								decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, zy["岗位"].ToString(), emp["是否领导职务"].ToString(), (int)zy["薪级"], 0, 0, (int)zy["浮动薪级"]);
 								ld[fields.GetKey(26)] = gz[0];
 								ld[fields.GetKey(29)] = gz[1];
 							}
@@ -707,18 +707,18 @@ namespace Special.Lanlefen.ReportDataProvider
 
 								if ((int)jg["浮动薪级"] == 0)
 								{
-									ld[fields.GetKey(27)] = ((Object)jg["薪级"]).ToString();
+									ld[fields.GetKey(27)] = jg["薪级"].ToString();
 								}
 								else
 								{
-									ld[fields.GetKey(27)] = jg["薪级"] + "浮" + ((Object)jg["浮动薪级"]).ToString();
+									ld[fields.GetKey(27)] = jg["薪级"] + "浮" + jg["浮动薪级"].ToString();
 								}
 								if ((string)jg["岗位工资待遇"] == "06")
 								{
 									return;
 								}
 
-								decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, (string) jg["岗位工资待遇"], ((Object)emp["是否领导职务"]).ToString(), (int) jg["薪级"], 0, 0, (int) jg["浮动薪级"]);
+								decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, (string) jg["岗位工资待遇"], emp["是否领导职务"].ToString(), (int) jg["薪级"], 0, 0, (int) jg["浮动薪级"]);
 								ld[fields.GetKey(26)] = gz[0];
 								ld[fields.GetKey(29)] = gz[1];
 
@@ -733,11 +733,11 @@ namespace Special.Lanlefen.ReportDataProvider
 								ld[fields.GetKey(24)] = "普工";
 								if ((int)ptgr["浮动薪级"] == 0)
 								{
-									ld[fields.GetKey(27)] = ((Object)ptgr["薪级"]).ToString();
+									ld[fields.GetKey(27)] = ptgr["薪级"].ToString();
 								}
 								else
 								{
-									ld[fields.GetKey(27)] = ptgr["薪级"] + "浮" + ((Object)ptgr["浮动薪级"]).ToString();
+									ld[fields.GetKey(27)] = ptgr["薪级"] + "浮" + ptgr["浮动薪级"].ToString();
 								}
 								decimal[] gz = calcGZ(context,this.zxrq,emp, etype,gw, "06", "",(int) ptgr["薪级"], 0, 0, (int) ptgr["浮动薪级"]);
 								ld[fields.GetKey(26)] = gz[0];
@@ -758,7 +758,7 @@ namespace Special.Lanlefen.ReportDataProvider
 							int gwxj = (int)emp["军转取高岗位薪级"];
 							ld[fields.GetKey(24)] = EnumDataAccess.GetEnumByID(18, context).GetByKey((string)emp["军转取高岗位级别"]);
 
-							decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, gwdy, ((Object)emp["是否领导职务"]).ToString(), gwxj, 0, 0, (int)emp["浮动工资薪级"]);
+							decimal[] gz = calcGZ(context, this.zxrq, emp, etype, gw, gwdy, emp["是否领导职务"].ToString(), gwxj, 0, 0, (int)emp["浮动工资薪级"]);
 							ld[fields.GetKey(26)] = gz[0];
 							ld[fields.GetKey(29)] = gz[1];
 						}
