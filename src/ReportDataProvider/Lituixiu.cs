@@ -216,25 +216,25 @@ namespace Special.Lanlefen.ReportDataProvider
                 values[fields.GetKey(15)] = district_supp_wage;
 
                 // 计发比例
-                int left_radio = (int)manager1to3.GetItem("计发比例");
+                int left_ratio = (int)manager1to3.GetItem("计发比例");
                 // 特殊岗位加发比例
-                int special_radio = (int)manager1to3.GetItem("特殊岗位加发比例");
-                int left_sum_radio = (int)manager1to3.GetItem("计发比例") + (int)manager1to3.GetItem("特殊岗位加发比例");
+                int special_ratio = (int)manager1to3.GetItem("特殊岗位加发比例");
+                int left_sum_ratio = (int)manager1to3.GetItem("计发比例") + (int)manager1to3.GetItem("特殊岗位加发比例");
                 // 省生活补贴比例
-                int life_radio = (int)manager1to3.GetItem("省退休补助费比例");
-                int life_sum_radio = left_sum_radio + life_radio;
+                int life_ratio = (int)manager1to3.GetItem("省退休补助费比例");
+                int life_sum_ratio = left_sum_ratio + life_ratio;
 
-                values[fields.GetKey(17)] = left_radio;
-                values[fields.GetKey(18)] = left_radio * (duty_wage + level_add_wage + edu_wage) / 100;
-                values[fields.GetKey(19)] = life_radio;
+                values[fields.GetKey(17)] = left_ratio;
+                values[fields.GetKey(18)] = left_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(19)] = life_ratio;
                 values[fields.GetKey(20)] = manager1to3.GetItem("省退休补助费");
-                values[fields.GetKey(21)] = special_radio;
-                values[fields.GetKey(22)] = special_radio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(21)] = special_ratio;
+                values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
                 values[fields.GetKey(23)] = zxrq < DateTime.Parse("2018-01-01") ? emp["地区差"] : Decimal.Parse("0");
-                values[fields.GetKey(24)] = life_sum_radio;
-                values[fields.GetKey(25)] = (life_sum_radio) * (police_rank + district_supp_wage) / 100;
+                values[fields.GetKey(24)] = life_sum_ratio;
+                values[fields.GetKey(25)] = (life_sum_ratio) * (police_rank + district_supp_wage) / 100;
                 values[fields.GetKey(26)] = (decimal)manager1to3.GetItem("工改保留部分") + (decimal)manager1to3.GetItem("交通费") + (decimal)manager1to3.GetItem("护理费");
-                values[fields.GetKey(27)] = left_sum_radio;
+                values[fields.GetKey(27)] = left_sum_ratio;
                 values[fields.GetKey(28)] = manager1to3.GetItem("其它费");
                 values[fields.GetKey(29)] = manager1to3.GetItem("基本离退休费");
             }
@@ -263,25 +263,25 @@ namespace Special.Lanlefen.ReportDataProvider
                 values[fields.GetKey(15)] = district_supp_wage;
 
                 // 计发比例
-                int left_radio = (int)manager2to4.GetItem("计发比例");
+                int left_ratio = (int)manager2to4.GetItem("计发比例");
                 // 特殊岗位加发比例
-                int special_radio = (int)manager2to4.GetItem("特殊贡献加发比例");
-                int left_sum_radio = (int)manager2to4.GetItem("计发比例") + (int)manager2to4.GetItem("特殊贡献加发比例");
+                int special_ratio = (int)manager2to4.GetItem("特殊贡献加发比例");
+                int left_sum_ratio = (int)manager2to4.GetItem("计发比例") + (int)manager2to4.GetItem("特殊贡献加发比例");
                 // 省生活补贴比例
-                int life_radio = (int)manager2to4.GetItem("省退休补助费比例");
-                int life_sum_radio = 100;
+                int life_ratio = (int)manager2to4.GetItem("省退休补助费比例");
+                int life_sum_ratio = 100;
 
-                values[fields.GetKey(17)] = left_radio;
-                values[fields.GetKey(18)] = left_radio * (duty_wage + level_add_wage + edu_wage) / 100;
-                values[fields.GetKey(19)] = life_radio;
+                values[fields.GetKey(17)] = left_ratio;
+                values[fields.GetKey(18)] = left_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(19)] = life_ratio;
                 values[fields.GetKey(20)] = manager2to4.GetItem("省退休补助费");
-                values[fields.GetKey(21)] = special_radio;
-                values[fields.GetKey(22)] = special_radio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(21)] = special_ratio;
+                values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
                 values[fields.GetKey(23)] = zxrq < DateTime.Parse("2018-01-01") ? emp["地区差"] : Decimal.Parse("0");
-                values[fields.GetKey(24)] = life_sum_radio;
-                values[fields.GetKey(25)] = (life_sum_radio) * (level_supp_wage + district_supp_wage) / 100;
+                values[fields.GetKey(24)] = life_sum_ratio;
+                values[fields.GetKey(25)] = (life_sum_ratio) * (level_supp_wage + district_supp_wage) / 100;
                 values[fields.GetKey(26)] = (decimal)manager2to4.GetItem("工改保留部分") + (decimal)manager2to4.GetItem("交通费") + (decimal)manager2to4.GetItem("护理费");
-                values[fields.GetKey(27)] = left_sum_radio;
+                values[fields.GetKey(27)] = left_sum_ratio;
                 values[fields.GetKey(28)] = manager2to4.GetItem("其他保留工资");
                 values[fields.GetKey(29)] = manager2to4.GetItem("基本离退休费");
             }
