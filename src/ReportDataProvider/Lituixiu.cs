@@ -193,10 +193,10 @@ namespace Special.Lanlefen.ReportDataProvider
                 decimal duty_wage = (decimal)manager1to3.GetItem("职务工资");
                 decimal level_add_wage = (decimal)manager1to3.GetItem("级别工资") + (decimal)manager1to3.GetItem("增加一档级别工资");
                 decimal level_supp_wage = (decimal)manager1to3.GetItem("级别工资附加额");
-                decimal police_rank = (decimal)manager1to3.GetItem("警衔津贴");
+                decimal police_rank_wage = (decimal)manager1to3.GetItem("警衔津贴");
                 decimal edu_wage = new decimal(0);
 
-                decimal district_supp_wage = new decimal(0);
+                decimal teach_nurse_wage = new decimal(0);
 
                 // 连续工龄
                 values[fields.GetKey(7)] = manager1to3.GetItem("连续工龄");
@@ -211,9 +211,9 @@ namespace Special.Lanlefen.ReportDataProvider
                 // 级别工资
                 values[fields.GetKey(13)] = level_add_wage + level_supp_wage;
                 // 警衔津贴
-                values[fields.GetKey(14)] = police_rank + edu_wage;
+                values[fields.GetKey(14)] = police_rank_wage + edu_wage;
                 //地区工资补贴
-                values[fields.GetKey(15)] = district_supp_wage;
+                values[fields.GetKey(15)] = teach_nurse_wage;
 
                 // 计发比例
                 int left_ratio = (int)manager1to3.GetItem("计发比例");
@@ -232,7 +232,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
                 values[fields.GetKey(23)] = zxrq < DateTime.Parse("2018-01-01") ? emp["地区差"] : Decimal.Parse("0");
                 values[fields.GetKey(24)] = life_sum_ratio;
-                values[fields.GetKey(25)] = (life_sum_ratio) * (police_rank + district_supp_wage) / 100;
+                values[fields.GetKey(25)] = (life_sum_ratio) * (police_rank_wage + teach_nurse_wage) / 100;
                 values[fields.GetKey(26)] = (decimal)manager1to3.GetItem("工改保留部分") + (decimal)manager1to3.GetItem("交通费") + (decimal)manager1to3.GetItem("护理费");
                 values[fields.GetKey(27)] = left_sum_ratio;
                 values[fields.GetKey(28)] = manager1to3.GetItem("其它费");
@@ -243,7 +243,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 decimal level_add_wage = (decimal)manager2to4.GetItem("薪级工资") + (decimal)manager2to4.GetItem("增加一级薪级工资");
                 decimal level_supp_wage = new decimal(0);
                 decimal edu_wage = (decimal)manager2to4.GetItem("活工资保留额");
-                decimal district_supp_wage = (decimal)manager2to4.GetItem("教护龄津贴");
+                decimal teach_nurse_wage = (decimal)manager2to4.GetItem("教护龄津贴");
 
                 // 连续工龄
                 values[fields.GetKey(7)] = manager2to4.GetItem("连续工龄");
@@ -260,7 +260,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 // 警衔津贴
                 values[fields.GetKey(14)] = level_supp_wage + edu_wage;
                 //地区工资补贴
-                values[fields.GetKey(15)] = district_supp_wage;
+                values[fields.GetKey(15)] = teach_nurse_wage;
 
                 // 计发比例
                 int left_ratio = (int)manager2to4.GetItem("计发比例");
@@ -279,7 +279,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
                 values[fields.GetKey(23)] = zxrq < DateTime.Parse("2018-01-01") ? emp["地区差"] : Decimal.Parse("0");
                 values[fields.GetKey(24)] = life_sum_ratio;
-                values[fields.GetKey(25)] = (life_sum_ratio) * (level_supp_wage + district_supp_wage) / 100;
+                values[fields.GetKey(25)] = (life_sum_ratio) * (level_supp_wage + teach_nurse_wage) / 100;
                 values[fields.GetKey(26)] = (decimal)manager2to4.GetItem("工改保留部分") + (decimal)manager2to4.GetItem("交通费") + (decimal)manager2to4.GetItem("护理费");
                 values[fields.GetKey(27)] = left_sum_ratio;
                 values[fields.GetKey(28)] = manager2to4.GetItem("其他保留工资");
