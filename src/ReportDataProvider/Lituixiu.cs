@@ -212,7 +212,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 values[fields.GetKey(13)] = level_add_wage + level_supp_wage;
                 // 警衔津贴
                 values[fields.GetKey(14)] = police_rank_wage + edu_wage;
-                //地区工资补贴
+                //教护龄津贴
                 values[fields.GetKey(15)] = teach_nurse_wage;
 
                 // 计发比例
@@ -259,7 +259,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 values[fields.GetKey(13)] = level_add_wage;
                 // 警衔津贴
                 values[fields.GetKey(14)] = level_supp_wage + edu_wage;
-                //地区工资补贴
+                //教护龄津贴
                 values[fields.GetKey(15)] = teach_nurse_wage;
 
                 // 计发比例
