@@ -194,7 +194,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 decimal level_add_wage = (decimal)manager1to3.GetItem("级别工资") + (decimal)manager1to3.GetItem("增加一档级别工资");
                 decimal level_supp_wage = (decimal)manager1to3.GetItem("级别工资附加额");
                 decimal police_rank_wage = (decimal)manager1to3.GetItem("警衔津贴");
-                decimal edu_wage = new decimal(0);
+                decimal retained_wage = new decimal(0);
 
                 decimal teach_nurse_wage = new decimal(0);
 
@@ -211,7 +211,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 // 级别工资
                 values[fields.GetKey(13)] = level_add_wage + level_supp_wage;
                 // 警衔津贴
-                values[fields.GetKey(14)] = police_rank_wage + edu_wage;
+                values[fields.GetKey(14)] = police_rank_wage + retained_wage;
                 //教护龄津贴
                 values[fields.GetKey(15)] = teach_nurse_wage;
 
@@ -225,11 +225,11 @@ namespace Special.Lanlefen.ReportDataProvider
                 int life_sum_ratio = left_sum_ratio + life_ratio;
 
                 values[fields.GetKey(17)] = left_ratio;
-                values[fields.GetKey(18)] = left_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(18)] = left_ratio * (duty_wage + level_add_wage + retained_wage) / 100;
                 values[fields.GetKey(19)] = life_ratio;
                 values[fields.GetKey(20)] = manager1to3.GetItem("省退休补助费");
                 values[fields.GetKey(21)] = special_ratio;
-                values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + retained_wage) / 100;
                 values[fields.GetKey(23)] = zxrq < DateTime.Parse("2018-01-01") ? emp["地区差"] : Decimal.Parse("0");
                 values[fields.GetKey(24)] = life_sum_ratio;
                 values[fields.GetKey(25)] = (life_sum_ratio) * (police_rank_wage + teach_nurse_wage) / 100;
@@ -242,7 +242,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 decimal duty_wage = (decimal)manager2to4.GetItem("岗位工资");
                 decimal level_add_wage = (decimal)manager2to4.GetItem("薪级工资") + (decimal)manager2to4.GetItem("增加一级薪级工资");
                 decimal level_supp_wage = new decimal(0);
-                decimal edu_wage = (decimal)manager2to4.GetItem("活工资保留额");
+                decimal retained_wage = (decimal)manager2to4.GetItem("活工资保留额");
                 decimal teach_nurse_wage = (decimal)manager2to4.GetItem("教护龄津贴");
 
                 // 连续工龄
@@ -258,7 +258,7 @@ namespace Special.Lanlefen.ReportDataProvider
                 // 级别工资
                 values[fields.GetKey(13)] = level_add_wage;
                 // 警衔津贴
-                values[fields.GetKey(14)] = level_supp_wage + edu_wage;
+                values[fields.GetKey(14)] = level_supp_wage + retained_wage;
                 //教护龄津贴
                 values[fields.GetKey(15)] = teach_nurse_wage;
 
@@ -272,11 +272,11 @@ namespace Special.Lanlefen.ReportDataProvider
                 int life_sum_ratio = 100;
 
                 values[fields.GetKey(17)] = left_ratio;
-                values[fields.GetKey(18)] = left_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(18)] = left_ratio * (duty_wage + level_add_wage + retained_wage) / 100;
                 values[fields.GetKey(19)] = life_ratio;
                 values[fields.GetKey(20)] = manager2to4.GetItem("省退休补助费");
                 values[fields.GetKey(21)] = special_ratio;
-                values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + edu_wage) / 100;
+                values[fields.GetKey(22)] = special_ratio * (duty_wage + level_add_wage + retained_wage) / 100;
                 values[fields.GetKey(23)] = zxrq < DateTime.Parse("2018-01-01") ? emp["地区差"] : Decimal.Parse("0");
                 values[fields.GetKey(24)] = life_sum_ratio;
                 values[fields.GetKey(25)] = (life_sum_ratio) * (level_supp_wage + teach_nurse_wage) / 100;
